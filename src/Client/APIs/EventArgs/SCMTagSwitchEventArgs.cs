@@ -1,0 +1,41 @@
+using IXVOTIA.Environment.Extension.Interface;
+using IXVOTIA.SCM.Client.APIs;
+using IXVOTIA.SCM.Interface.EventArgs;
+using IXVOTIA.SCM.Interface.Repo;
+
+namespace IXVOTIA.SCM.Client.APIs.EventArgs
+{
+    /// <summary>
+    /// Checkout event data that adds the tag being switched to.
+    /// </summary>
+    internal class SCMTagSwitchEventArgs : SCMRepoCheckoutEventArgs, ISCMTagSwitchEventArgs
+    {
+        #region Property
+
+        public IRepoTag Tag
+        {
+            get;
+            internal set;
+        }
+
+        #endregion Property
+
+        #region Constructor
+
+        internal SCMTagSwitchEventArgs()
+        {
+
+        }
+
+        #endregion Constructor
+
+        /// <summary>
+        /// Forwards to the inherited Cancel flag.
+        /// </summary>
+        bool ISCMCancelEventArgs.Cancel
+        {
+            get { return this.Cancel; }
+            set { this.Cancel = value; }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+using Newtonsoft.Json;
+
+namespace IXVOTIA.SCM.Interface.EventArgs
+{
+    /// <summary>
+    /// SCM Fail 事件參數
+    /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
+    public interface ISCMFailEventArgs
+    {
+        /// <summary>
+        /// Error 訊息
+        /// </summary>
+        string Message { get; }
+
+        /// <summary>
+        /// StackTrace 訊息
+        /// </summary>
+        string StackTrace { get; }
+
+
+        /// <summary>
+        /// Error Code
+        /// </summary>
+        int ErrorCode { get; }
+    }
+}
