@@ -10,13 +10,6 @@ namespace IXVOTIA.Environment.Extension.Interface
     /// <summary>A server that holds feature repositories.</summary>
     public interface IFeatureServer
     {
-        string URL { get; }
-
-        int? Priority { get; }
-
-        bool? Active { get; }
-
-        int? ServerType { get; }
     }
 }
 
