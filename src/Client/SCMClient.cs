@@ -36,7 +36,7 @@ namespace IXVOTIA.SCM.Client
                 switch (center.Environment.LocalRepo.RepoType)
                 {
                     case eRepositoryType.Svn:
-                        return new Svn(this, center);
+                        return new APIs.VersionControl.Svn(this, center);
                     case eRepositoryType.Git:
                         return new Git(this, center);
                 }

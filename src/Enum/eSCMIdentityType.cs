@@ -26,6 +26,26 @@ namespace IXVOTIA.SCM.Enum
         /// </summary>
         Head = 0x00000002,
 
+        /// <summary>
+        /// GIT Revision 前綴
+        /// </summary>
+        RevisionPrefix = 0x0000000E,
+
+        /// <summary>
+        /// GIT 完整參考名稱 (refs/heads/..., refs/tags/...)
+        /// </summary>
+        GitReference = 0x0000000F,
+
+        /// <summary>
+        /// GIT 物件 (Commit SHA)，與 None | Zero | GIT 相同
+        /// </summary>
+        GitObject = None | Zero | GIT,
+
+        /// <summary>
+        /// GIT 縮短的 ID，與 RevisionPrefix 合用
+        /// </summary>
+        ShortenedID = 0x00010000,
+
         #endregion
 
 
@@ -80,6 +100,16 @@ namespace IXVOTIA.SCM.Enum
         /// Tag
         /// </summary>
         Tag = 0x0000000B,
+
+        /// <summary>
+        /// Branch 指定日期
+        /// </summary>
+        BranchDate = 0x0000000C,
+
+        /// <summary>
+        /// Branch 指定版本
+        /// </summary>
+        BranchVersion = 0x0000000D,
 
         /// <summary>
         /// GIT

@@ -255,5 +255,71 @@ namespace IXVOTIA.SCM.MultiLang
         {
             return Lang.Instance.Get(tokenId, args);
         }
+
+        //////////////////////////////////////////////////////////////////////////
+        // Class's static properties: the messages of the operation-canceled exceptions. Each name
+        // is also its resource key (MultiLang.MultiLang.Lang.resx); the callers use them through
+        // nameof. GitRepoUnReadable takes the repository URL as {0}.
+
+        internal static string Msg_of_OperationCanceled_GitAddIndex => Lang.GetString(nameof(Msg_of_OperationCanceled_GitAddIndex));
+        internal static string Msg_of_OperationCanceled_GitAddRemote => Lang.GetString(nameof(Msg_of_OperationCanceled_GitAddRemote));
+        internal static string Msg_of_OperationCanceled_GitApplyPatch => Lang.GetString(nameof(Msg_of_OperationCanceled_GitApplyPatch));
+        internal static string Msg_of_OperationCanceled_GitCheckoutToBranch => Lang.GetString(nameof(Msg_of_OperationCanceled_GitCheckoutToBranch));
+        internal static string Msg_of_OperationCanceled_GitCheckoutToRevision => Lang.GetString(nameof(Msg_of_OperationCanceled_GitCheckoutToRevision));
+        internal static string Msg_of_OperationCanceled_GitCreateBranch => Lang.GetString(nameof(Msg_of_OperationCanceled_GitCreateBranch));
+        internal static string Msg_of_OperationCanceled_GitCreateCommit => Lang.GetString(nameof(Msg_of_OperationCanceled_GitCreateCommit));
+        internal static string Msg_of_OperationCanceled_GitCreateTag => Lang.GetString(nameof(Msg_of_OperationCanceled_GitCreateTag));
+        internal static string Msg_of_OperationCanceled_GitDeleteBranch => Lang.GetString(nameof(Msg_of_OperationCanceled_GitDeleteBranch));
+        internal static string Msg_of_OperationCanceled_GitDeleteRemote => Lang.GetString(nameof(Msg_of_OperationCanceled_GitDeleteRemote));
+        internal static string Msg_of_OperationCanceled_GitDeleteTag => Lang.GetString(nameof(Msg_of_OperationCanceled_GitDeleteTag));
+        internal static string Msg_of_OperationCanceled_GitEditRemoteInfo => Lang.GetString(nameof(Msg_of_OperationCanceled_GitEditRemoteInfo));
+        internal static string Msg_of_OperationCanceled_GitExportFile => Lang.GetString(nameof(Msg_of_OperationCanceled_GitExportFile));
+        internal static string Msg_of_OperationCanceled_GitFetch => Lang.GetString(nameof(Msg_of_OperationCanceled_GitFetch));
+        internal static string Msg_of_OperationCanceled_GitFetchTags => Lang.GetString(nameof(Msg_of_OperationCanceled_GitFetchTags));
+        internal static string Msg_of_OperationCanceled_GitGetBranchInfo => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetBranchInfo));
+        internal static string Msg_of_OperationCanceled_GitGetBranchTags => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetBranchTags));
+        internal static string Msg_of_OperationCanceled_GitGetBranches => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetBranches));
+        internal static string Msg_of_OperationCanceled_GitGetCommits => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetCommits));
+        internal static string Msg_of_OperationCanceled_GitGetDiff => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetDiff));
+        internal static string Msg_of_OperationCanceled_GitGetProcessState => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetProcessState));
+        internal static string Msg_of_OperationCanceled_GitGetRemotes => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetRemotes));
+        internal static string Msg_of_OperationCanceled_GitGetStatus => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetStatus));
+        internal static string Msg_of_OperationCanceled_GitGetTags => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetTags));
+        internal static string Msg_of_OperationCanceled_GitGetTrunkingBranchInfo => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetTrunkingBranchInfo));
+        internal static string Msg_of_OperationCanceled_GitGetTrunkingBranchRevision => Lang.GetString(nameof(Msg_of_OperationCanceled_GitGetTrunkingBranchRevision));
+        internal static string Msg_of_OperationCanceled_GitLocalCachNotFound => Lang.GetString(nameof(Msg_of_OperationCanceled_GitLocalCachNotFound));
+        internal static string Msg_of_OperationCanceled_GitMerge => Lang.GetString(nameof(Msg_of_OperationCanceled_GitMerge));
+        internal static string Msg_of_OperationCanceled_GitMergeAbort => Lang.GetString(nameof(Msg_of_OperationCanceled_GitMergeAbort));
+        internal static string Msg_of_OperationCanceled_GitPushBranchToRemote => Lang.GetString(nameof(Msg_of_OperationCanceled_GitPushBranchToRemote));
+        internal static string Msg_of_OperationCanceled_GitPushTag => Lang.GetString(nameof(Msg_of_OperationCanceled_GitPushTag));
+        internal static string Msg_of_OperationCanceled_GitRebaseMerge => Lang.GetString(nameof(Msg_of_OperationCanceled_GitRebaseMerge));
+        internal static string Msg_of_OperationCanceled_GitRebaseMergeAbort => Lang.GetString(nameof(Msg_of_OperationCanceled_GitRebaseMergeAbort));
+        internal static string Msg_of_OperationCanceled_GitRemoveIndex => Lang.GetString(nameof(Msg_of_OperationCanceled_GitRemoveIndex));
+        internal static string Msg_of_OperationCanceled_GitRepoUnReadable => Lang.GetString(nameof(Msg_of_OperationCanceled_GitRepoUnReadable));
+        internal static string Msg_of_OperationCanceled_GitReset => Lang.GetString(nameof(Msg_of_OperationCanceled_GitReset));
+        internal static string Msg_of_OperationCanceled_GitRevertAbort => Lang.GetString(nameof(Msg_of_OperationCanceled_GitRevertAbort));
+        internal static string Msg_of_OperationCanceled_GitRevertFileChanges => Lang.GetString(nameof(Msg_of_OperationCanceled_GitRevertFileChanges));
+        internal static string Msg_of_OperationCanceled_GitSetTrunkingBranchInfo => Lang.GetString(nameof(Msg_of_OperationCanceled_GitSetTrunkingBranchInfo));
+        internal static string Msg_of_OperationCanceled_GitStash => Lang.GetString(nameof(Msg_of_OperationCanceled_GitStash));
+        internal static string Msg_of_OperationCanceled_GitStashPop => Lang.GetString(nameof(Msg_of_OperationCanceled_GitStashPop));
+        internal static string Msg_of_OperationCanceled_SvnAddIndex => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnAddIndex));
+        internal static string Msg_of_OperationCanceled_SvnCheckoutRepo => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnCheckoutRepo));
+        internal static string Msg_of_OperationCanceled_SvnCheckoutToBranch => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnCheckoutToBranch));
+        internal static string Msg_of_OperationCanceled_SvnCommit => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnCommit));
+        internal static string Msg_of_OperationCanceled_SvnCreateBranch => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnCreateBranch));
+        internal static string Msg_of_OperationCanceled_SvnDeleteRemoteUri => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnDeleteRemoteUri));
+        internal static string Msg_of_OperationCanceled_SvnExportFile => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnExportFile));
+        internal static string Msg_of_OperationCanceled_SvnGetDiff => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnGetDiff));
+        internal static string Msg_of_OperationCanceled_SvnGetInfo => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnGetInfo));
+        internal static string Msg_of_OperationCanceled_SvnGetList => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnGetList));
+        internal static string Msg_of_OperationCanceled_SvnGetLog => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnGetLog));
+        internal static string Msg_of_OperationCanceled_SvnGetProperty => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnGetProperty));
+        internal static string Msg_of_OperationCanceled_SvnGetStatus => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnGetStatus));
+        internal static string Msg_of_OperationCanceled_SvnMerge => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnMerge));
+        internal static string Msg_of_OperationCanceled_SvnRemoveIndex => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnRemoveIndex));
+        internal static string Msg_of_OperationCanceled_SvnResolve => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnResolve));
+        internal static string Msg_of_OperationCanceled_SvnRevertFileChanges => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnRevertFileChanges));
+        internal static string Msg_of_OperationCanceled_SvnSetProperty => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnSetProperty));
+        internal static string Msg_of_OperationCanceled_SvnUpdate => Lang.GetString(nameof(Msg_of_OperationCanceled_SvnUpdate));
     }
 }

@@ -39,6 +39,15 @@ namespace IXVOTIA.SCM.Settings
             };
         }
 
+        /// <summary>
+        /// For a branch seen from no working copy, such as a clone target: with no local info the
+        /// local, tracking and head flags are all false.
+        /// </summary>
+        internal static RepoBranch CreateSvnBranch(IRepoBase repo, SvnInfoEventArgs branchInfo)
+        {
+            return CreateSvnBranch(repo, branchInfo, null);
+        }
+
         internal static RepoBranch CreateSvnBranch(IRepoBase repo, SvnInfoEventArgs branchInfo, SvnInfoEventArgs localInfo)
         {
             if (repo == null)

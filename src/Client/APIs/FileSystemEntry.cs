@@ -88,6 +88,24 @@ namespace IXVOTIA.SCM.Client.APIs
         }
 
         /// <summary>
+        /// Creates a normal file entry, a directory one when <paramref name="fullpath"/> is an
+        /// existing directory.
+        /// </summary>
+        /// <param name="root">
+        ///     The root directory.
+        /// </param>
+        /// <param name="fullpath">
+        ///     The full path. A path that does not exist gives a file entry.
+        /// </param>
+        /// <returns>
+        ///     The new instance of <see cref="FileSystemEntry"/>.
+        /// </returns>
+        internal static FileSystemEntry CreateNormalEntry(string root, string fullpath)
+        {
+            return CreateNormalEntry(root, fullpath, Directory.Exists(fullpath));
+        }
+
+        /// <summary>
         /// Creates a added file entry.
         /// </summary>
         /// <param name="root">
@@ -162,7 +180,7 @@ namespace IXVOTIA.SCM.Client.APIs
             // setter then stores it as an empty string, never null.
             return new FileSystemEntry(root, FileBrowserUtility.PathCombine(root, info.SourcePath), false, (eFileEntryStatus)info.Status)
             {
-                EntryMode = info.EntryMode,
+                EntryMode = (eTreeEntryTargetMode?)info.EntryMode,
                 CopyFromRelPath = !string.IsNullOrEmpty(info.TargetPath) ? info.TargetPath : null
             };
         }

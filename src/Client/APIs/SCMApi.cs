@@ -1,6 +1,7 @@
 using System;
 using IXVOTIA.Common.Utility;
 using IXVOTIA.SCM.Client.APIs.EventArgs;
+using IXVOTIA.SCM.Enum;
 using IXVOTIA.SCM.Interface;
 using IXVOTIA.SCM.Unit;
 
@@ -74,6 +75,21 @@ namespace IXVOTIA.SCM.Client.APIs
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Notifies event handler.
+        /// </summary>
+        /// <param name="eventDelegate">The generic event delegate. Nothing happens when it is null.</param>
+        /// <param name="sender">The sender passed to the handlers.</param>
+        /// <param name="args">The event arguments.</param>
+        /// <remarks>
+        /// Unlike the overload above, there is no cancel check; a Cancel set by a handler is left
+        /// for the caller to read.
+        /// </remarks>
+        protected void NotifyEventHander(Delegate eventDelegate, object sender, System.EventArgs args)
+        {
+            eventDelegate.NotifyEventHander(sender, args);
         }
 
         /// <summary>

@@ -10,9 +10,7 @@ using IXVOTIA.SCM.Client.CanceledException;
 using IXVOTIA.SCM.Enum;
 using IXVOTIA.SCM.Interface;
 using IXVOTIA.SCM.Interface.Option;
-using IXVOTIA.SCM.Interface.Property;
 using IXVOTIA.SCM.Interface.Repo;
-using IXVOTIA.SCM.Interface.Revision;
 using Ionic.Zip;
 using Ionic.Zlib;
 using System;
@@ -487,7 +485,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         }, out exportedFilesTemp))
                             throw new GitExportFileFailException();
 
-                        diffPaths.AddRange(exportedFilesTemp.Select(o => FileBrowserUtility.GetRelativePath(srcFolder, o)));
+                        diffPaths.AddRange(exportedFilesTemp.Select(o => FileBrowserUtility.GetRelativePath(destFolder, o)));
                     }
                     catch (TreeEntryNotFoundException)
                     {
@@ -611,7 +609,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         }, out exportedFilesTemp))
                             throw new GitExportFileFailException();
 
-                        diffPaths.AddRange(exportedFilesTemp.Select(o => FileBrowserUtility.GetRelativePath(srcFolder, o)));
+                        diffPaths.AddRange(exportedFilesTemp.Select(o => FileBrowserUtility.GetRelativePath(destFolder, o)));
                     }
                     catch (TreeEntryNotFoundException)
                     {

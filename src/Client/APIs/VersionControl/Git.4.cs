@@ -359,7 +359,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // A cancellation is not treated as a failure to report, so FailDelegate is not
                     // called for it.
-                    case GitOperationCanceledException g:
+                    case Git2Sharp.Exceptions.GitOperationCanceledException g:
                         return false;
                     default:
                         EventDelegate.NotifyEventHander(
@@ -488,7 +488,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     switch (ex)
                     {
                         // A cancellation returns false without calling FailDelegate.
-                        case GitOperationCanceledException g:
+                        case Git2Sharp.Exceptions.GitOperationCanceledException g:
                             return false;
                         default:
                             EventDelegate.NotifyEventHander(

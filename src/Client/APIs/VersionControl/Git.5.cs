@@ -7,20 +7,14 @@ using IXVOTIA.SCM.Client.APIs;
 using IXVOTIA.SCM.Client.APIs.EventArgs;
 using IXVOTIA.SCM.Client.CanceledException;
 using IXVOTIA.SCM.Client.APIs.Options;
-using IXVOTIA.SCM.Client.LogMessage;
-using IXVOTIA.SCM.Client.Option.Remote;
 using IXVOTIA.SCM.Enum;
 using IXVOTIA.SCM.Interface;
-using IXVOTIA.SCM.Client.Option;
-using IXVOTIA.SCM.Interface.Manipulate;
 using IXVOTIA.SCM.Interface.Option;
-using IXVOTIA.SCM.Interface.Remote.Gerrit;
 using IXVOTIA.SCM.Interface.Repo;
 using IXVOTIA.SCM.Settings;
 using IXVOTIA.Git2Sharp;
 using IXVOTIA.Git2Sharp.Enum;
 using IXVOTIA.Git2Sharp.Exceptions;
-using IXVOTIA.Git2Sharp.Call;
 using IXVOTIA.Git2Sharp.Unit.GitStruct;
 using IXVOTIA.Git2Sharp.Unit.GitStruct.Handler;
 using IXVOTIA.Git2Sharp.Interface;
@@ -319,7 +313,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     {
                         if (!accessor.Commit.Reset(new CommitResetHandler
                         {
-                            ResetMode = eResetMode.Mixed,
+                            ResetMode = Git2Sharp.Enum.eResetMode.Mixed,
                             GitIdentity = accessor.Reference.Head.Revision
                         }))
                         {

@@ -21,7 +21,6 @@ using IXVOTIA.SCM.Settings;
 using GitStatusHandler = IXVOTIA.Git2Sharp.Unit.GitStruct.Handler.StatusHandler;
 
 using Repo = IXVOTIA.SCM.Settings.Repo;
-using SCMStatusHandler = IXVOTIA.SCM.Client.APIs.Handler.StatusHandler;
 
 #endregion Using Directives
 

@@ -1,11 +1,8 @@
 using IXVOTIA.Common.Utility;
-using IXVOTIA.Common.Utility.RegularExpression;
-using IXVOTIA.Environment.IXVOTIAEnvironment;
 using IXVOTIA.Git2Sharp.Enum;
 using IXVOTIA.Git2Sharp.Exceptions;
 using IXVOTIA.Git2Sharp.Interface;
 using IXVOTIA.Git2Sharp.Unit.GitStruct.Handler;
-using IXVOTIA.SCM.Client.APIs.Center;
 using IXVOTIA.SCM.Client.APIs.EventArgs;
 using IXVOTIA.SCM.Client.CanceledException;
 using IXVOTIA.SCM.Enum;
@@ -13,7 +10,6 @@ using IXVOTIA.SCM.Interface;
 using IXVOTIA.SCM.Interface.Option;
 using IXVOTIA.SCM.Interface.Repo;
 using IXVOTIA.SCM.Settings;
-using IXVOTIA.SVN.Api.Unit.AuthenicationSystem;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -269,7 +265,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         var entry = FileSystemEntry.CreateFileSystemEntry(e.CheckoutPath, git2Accessor.GitWorkspace);
                         // Paths the workspace reports with no status are not passed on to
                         // CheckoutEntryDelegate.
-                        if (entry == null || entry.Status == eFileSystemEntryStatus.None)
+                        if (entry == null || entry.Status == eFileEntryStatus.Normal)
                         {
                             return;
                         }
@@ -477,7 +473,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     rebaseOption.OnCheckoutPath += (s, e) =>
                     {
                         var entry = FileSystemEntry.CreateFileSystemEntry(e.CheckoutPath, git2Accessor.GitWorkspace);
-                        if(entry == null || entry.Status == eFileSystemEntryStatus.None)
+                        if(entry == null || entry.Status == eFileEntryStatus.Normal)
                         {
                             return;
                         }

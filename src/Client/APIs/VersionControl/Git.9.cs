@@ -1,11 +1,6 @@
 using IXVOTIA.Common.Utility;
-using IXVOTIA.Common.Utility.File;
-using IXVOTIA.Common.Utility.FileSystem;
-using IXVOTIA.Common.Utility.System;
 using IXVOTIA.Environment.Extension;
 using IXVOTIA.Environment.Extension.Struct;
-using IXVOTIA.Environment.IXVOTIAEnviron;
-using IXVOTIA.Git2Sharp.Action;
 using IXVOTIA.Git2Sharp.Enum;
 using IXVOTIA.Git2Sharp.Exceptions;
 using IXVOTIA.Git2Sharp.Interface;
@@ -36,7 +31,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 // The identity is rewritten to the tag's canonical name and the tag encoding.
                 // Callers then see a resolved tag even when checkout is skipped.
-                identity.Type = eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.GIT;
+                identity.Type = eSCMIdentityType.None | eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.GIT;
 
                 identity.Identity = gitTag.CanonicalName;
 

@@ -10,7 +10,6 @@ using IXVOTIA.SCM.Interface.Option;
 using IXVOTIA.Git2Sharp.Interface;
 using IXVOTIA.Git2Sharp.Enum;
 using IXVOTIA.Git2Sharp.Unit.GitStruct.Handler;
-using IXVOTIA.Git2Sharp.ExtendInterface.Underlying;
 
 namespace IXVOTIA.SCM.Client.APIs.VersionControl
 {
@@ -246,7 +245,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 case eSCMIdentityType.None | eSCMIdentityType.Base | eSCMIdentityType.GIT:
                                 case eSCMIdentityType.Previous:
                                     string revision;
-                                    if (!GetPreviousRevision(accessor, accessor.Reference.Head.Revision, out revision))
+                                    if (!GetPreviousRevision(accessor, option.EndIdentity.Identity, out revision))
                                         return false;
                                     option.StartIdentity.Identity = revision;
                                     option.StartIdentity.Type = eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.GIT;

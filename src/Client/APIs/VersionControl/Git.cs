@@ -1,4 +1,5 @@
 using System.Linq;
+using IXVOTIA.SCM.Interface;
 
 namespace IXVOTIA.SCM.Client.APIs.VersionControl
 {

@@ -1,26 +1,18 @@
 namespace IXVOTIA.SCM.Client.APIs.VersionControl
 {
-    using IXVOTIA.Bitbucket.API.Unit.Repository;
     using IXVOTIA.Common.Utility;
     using IXVOTIA.Environment;
     using IXVOTIA.Environment.Extension;
     using IXVOTIA.Environment.Extension.Struct;
-    using IXVOTIA.Environment.Struct.Git;
-    using IXVOTIA.Environment.Types;
     using IXVOTIA.Gerrit.API;
     using IXVOTIA.Git2Sharp.Interface;
     using IXVOTIA.Git2Sharp.Unit.GitStruct.Handler;
-    using IXVOTIA.Git2Sharp.Unit.GitStruct.Operator.Handler;
     using IXVOTIA.SCM.Client.APIs.EventArgs;
-    using IXVOTIA.SCM.Client.APIs.Repo;
     using IXVOTIA.SCM.Client.CanceledException;
-    using IXVOTIA.SCM.Client.Types.Repo;
     using IXVOTIA.SCM.Enum;
     using IXVOTIA.SCM.Interface;
-    using IXVOTIA.SCM.Interface.Module;
     using IXVOTIA.SCM.Interface.Option;
     using IXVOTIA.SCM.Interface.Repo;
-    using IXVOTIA.SCM.Types.Module.References.Operator.Handler;
     using System;
     using System.Collections.Generic;
     using System.IO;

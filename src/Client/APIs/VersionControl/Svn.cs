@@ -11,16 +11,14 @@
 using IXVOTIA.Common.Utility;
 using IXVOTIA.Common.Utility.Glob;
 using IXVOTIA.Common.Utility.Random;
-using IXVOTIA.Environment.Extension.Struct.FeatureListCache;
+using static IXVOTIA.Environment.Extension.Struct.FeatureListCache;
 using IXVOTIA.Git2Sharp.Unit;
-using IXVOTIA.Git2Sharp.Unit.Interface;
 using IXVOTIA.Git2Sharp.Unit.Struct;
 using IXVOTIA.SCM.Client.APIs.EventArgs;
 using IXVOTIA.SCM.Enum;
 using IXVOTIA.SCM.Interface;
 using IXVOTIA.SCM.Interface.Option;
 using IXVOTIA.SCM.Interface.Repo;
-using IXVOTIA.SCM.Interface.Struct;
 using IXVOTIA.SCM.Settings;
 using IXVOTIA.SCM.Unit;
 using IXVOTIA.Svn.Extensions;

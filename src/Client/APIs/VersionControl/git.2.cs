@@ -27,7 +27,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
     /// <summary>
     /// Definition of the Git supporting.
     /// </summary>
-    internal class Git : SCMApi, IVersionControl {
+    internal partial class Git : SCMApi, IVersionControl {
         #region APIs
 
         #region Export

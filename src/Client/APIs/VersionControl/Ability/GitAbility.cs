@@ -1,5 +1,4 @@
 using IXVOTIA.Common.Utility;
-using IXVOTIA.SCM.Client.APIs.VersionControl.Ability.PathAbility;
 using IXVOTIA.SCM.Interface;
 using System;
 using System.Linq.Expressions;

@@ -13,7 +13,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
-using IXVOTIA.Common.Extension;
 using IXVOTIA.Common.Utility;
 using IXVOTIA.Git2Sharp.Enum;
 using IXVOTIA.Git2Sharp.Interface;

@@ -1,6 +1,4 @@
 using IXVOTIA.Common.Utility;
-using IXVOTIA.Git2Sharp.Extensions;
-using IXVOTIA.SCM.Extensions;
 using IXVOTIA.SCM.Interface;
 using System;
 
