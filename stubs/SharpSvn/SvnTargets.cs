@@ -2,7 +2,6 @@
 // the work on to Debian's `svn` command-line client; these render as its TARGET[@PEG] and -r text.
 using System;
 using System.Globalization;
-using System.IO;
 
 namespace SharpSvn
 {
