@@ -194,9 +194,8 @@ namespace IXVOTIA.SCM.Unit
             else if (String.IsNullOrEmpty(option.Workspace))
             { throw new ArgumentNullException(CallerUtility.GetMemberName(() => option.Workspace)); }
 
-            // RemoteRepo is cleared first so that the Login below fills it in. The branch that
-            // follows reads RemoteRepo.URL after the clearing, so that comparison depends on
-            // RemoteRepo being set again before it runs.
+            // RemoteRepo is cleared first so that the Login below fills it in. A URL that names
+            // the workspace's own repository is exported from the local repository.
             this.environment.RemoteRepo = null;
             if (String.IsNullOrEmpty(option.URL))
             {
@@ -208,7 +207,7 @@ namespace IXVOTIA.SCM.Unit
 
                 return CreateVersionControl(this.Environment.LocalRepo).ExportToWorkspace(option);
             }
-            else if (this.Environment.LocalRepo != null && UrlUtility.IsSameUri(this.Environment.LocalRepo.URL, this.Environment.RemoteRepo.URL))
+            else if (this.Environment.LocalRepo != null && UrlUtility.IsSameUri(this.Environment.LocalRepo.URL, option.URL))
             { return CreateVersionControl(this.Environment.LocalRepo).ExportToWorkspace(option); }
             else
             {
@@ -774,10 +773,9 @@ namespace IXVOTIA.SCM.Unit
                 LoginGit,
             };
 
-            // All four probes run in parallel on the same option object, and each probe writes
-            // option.URL, option.Username, option.Password and option.TryToLogin. Which probe
-            // writes last decides what the option holds afterwards. The loop below chooses
-            // serverType only from the returned repos.
+            // All four probes run in parallel on the same option object; only a probe that
+            // recognizes the server writes option.URL, option.Username, option.Password and
+            // option.TryToLogin. The loop below chooses serverType only from the returned repos.
             var loginRuslts = loginCallbacks
                               .AsParallel()
                               .Select(c =>
@@ -1217,8 +1215,6 @@ namespace IXVOTIA.SCM.Unit
                                       out IRepo repo)
         {
             repo = null;
-
-            UnrealizedLogin(option);
         }
 
         /// <summary>

@@ -428,7 +428,7 @@ namespace IXVOTIA.Git2Sharp.Accessor
             return true;
         }
 
-        /// <summary>Commits the index (identity from git config, else OnQreryUserIdentity).</summary>
+        /// <summary>Commits the index (identity from OnQreryUserIdentity, else git config).</summary>
         public bool Commit(CommitCreateHandler h)
         {
             var signature = Git2Core.Signature(Repo, h.IdentityQuery, h, true);
@@ -1139,14 +1139,11 @@ namespace IXVOTIA.Git2Sharp.Accessor
             return true;
         }
 
-        /// <summary>The signature for a commit: git config first, then the identity query; an unknown identity
+        /// <summary>The signature for a commit: the identity query's answer first, then git config; an unknown identity
         /// throws OperationCanceledException when required, otherwise a placeholder is used.</summary>
         internal static Signature Signature(Repository repo, EventHandler<UserIdentityEventArgs> query, object sender, bool required)
         {
             var now = DateTimeOffset.Now;
-            var configured = repo.Config.BuildSignature(now);
-            if (configured != null)
-                return configured;
             if (query != null)
             {
                 var args = new UserIdentityEventArgs();
@@ -1159,6 +1156,9 @@ namespace IXVOTIA.Git2Sharp.Accessor
                     return new Signature(id.UserName, email, now);
                 }
             }
+            var configured = repo.Config.BuildSignature(now);
+            if (configured != null)
+                return configured;
             if (required)
                 throw new OperationCanceledException("No git user identity: set user.name/user.email or answer the identity query.");
             return new Signature("unknown", "unknown@localhost", now);

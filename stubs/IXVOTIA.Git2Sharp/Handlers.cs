@@ -270,7 +270,7 @@ namespace IXVOTIA.Git2Sharp.Unit.GitStruct.Handler
         public string CommitMessage { get; set; }
         /// <summary>Accepted for compatibility; LibGit2Sharp's commit has no force mode.</summary>
         public bool IsForce { get; set; }
-        /// <summary>Raised when git config holds no user.name/user.email.</summary>
+        /// <summary>Asks for the commit identity; git config's user.name/user.email is used when it is left empty.</summary>
         public event EventHandler<UserIdentityEventArgs> OnQreryUserIdentity;
 
         internal EventHandler<UserIdentityEventArgs> IdentityQuery => OnQreryUserIdentity;
@@ -353,7 +353,7 @@ namespace IXVOTIA.Git2Sharp.Unit.GitStruct.Handler
         public bool CommitOnSuccess { get; set; }
         /// <summary>How conflicting files are written.</summary>
         public eCheckoutFileConflictStrategy FileConflictStrategy { get; set; }
-        /// <summary>Raised when git config holds no identity and a commit is made.</summary>
+        /// <summary>Asks for the identity of a merge commit; git config's is used when it is left empty.</summary>
         public event EventHandler<UserIdentityEventArgs> OnQreryUserIdentity;
 
         internal EventHandler<UserIdentityEventArgs> IdentityQuery => OnQreryUserIdentity;
@@ -366,7 +366,7 @@ namespace IXVOTIA.Git2Sharp.Unit.GitStruct.Handler
         public string RevisionOrBranchName { get; set; }
         /// <summary>How conflicting files are written.</summary>
         public eCheckoutFileConflictStrategy FileConflictStrategy { get; set; }
-        /// <summary>Raised when git config holds no identity.</summary>
+        /// <summary>Asks for the identity; git config's is used when it is left empty.</summary>
         public event EventHandler<UserIdentityEventArgs> OnQreryUserIdentity;
         /// <summary>Per path touched.</summary>
         public event EventHandler<CheckoutPathEventArgs> OnCheckoutPath;
@@ -387,7 +387,7 @@ namespace IXVOTIA.Git2Sharp.Unit.GitStruct.Handler
         public eStashMode StashMode { get; set; }
         /// <summary>Message.</summary>
         public string Message { get; set; }
-        /// <summary>Raised when git config holds no identity.</summary>
+        /// <summary>Asks for the identity; git config's is used when it is left empty.</summary>
         public event EventHandler<UserIdentityEventArgs> OnQreryUserIdentity;
 
         internal EventHandler<UserIdentityEventArgs> IdentityQuery => OnQreryUserIdentity;

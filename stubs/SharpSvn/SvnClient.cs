@@ -414,7 +414,9 @@ namespace SharpSvn
         static Uri DirUri(string url, SvnNodeKind kind) =>
             string.IsNullOrEmpty(url) ? null : new Uri(kind == SvnNodeKind.Directory && !url.EndsWith("/", StringComparison.Ordinal) ? url + "/" : url);
 
-        static long Long(XAttribute a) => a == null ? -1 : long.Parse(a.Value, CultureInfo.InvariantCulture);
+        /// <summary>The number, or -1 (no revision) when absent or not a number: `svn info` of an added node
+        /// prints revision="Resource is not under version control.".</summary>
+        static long Long(XAttribute a) => a != null && long.TryParse(a.Value, NumberStyles.None, CultureInfo.InvariantCulture, out long n) ? n : -1;
         static bool? Bool(XAttribute a) => a == null ? (bool?)null : a.Value == "true";
         static DateTime Date(string s) => string.IsNullOrEmpty(s) ? DateTime.MinValue
             : DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);

@@ -542,6 +542,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     {
                         switch (option.Identity.Type)
                         {
+                            case eSCMIdentityType.None:
                             case eSCMIdentityType.UnKnow:
                             case eSCMIdentityType.Branch:
                             case eSCMIdentityType.Revision:

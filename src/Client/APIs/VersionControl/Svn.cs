@@ -145,9 +145,66 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             return true;
         }
 
+        /// <summary>
+        /// Schedules option.Paths for addition (svn add), with their unversioned parents and
+        /// children. Paths are taken relative to option.Workspace, and paths outside it are
+        /// skipped. Once the add is done, TotalPathActions gets the number of entries added and
+        /// PathAction is raised for each, which can stop the reporting.
+        /// </summary>
         public bool AddToIndex(ISCMPathOption option)
         {
-            throw new NotImplementedException();
+            //parse path if path is not presented.
+            if (string.IsNullOrWhiteSpace(option.Workspace))
+                option.Workspace = Center.Environment.Workspace;
+
+            using (ExtendSvnClient Client = NewClient())
+            {
+                try
+                {
+                    List<IFileSystemEntry> added = new List<IFileSystemEntry>();
+                    // Each "A" line svn prints names one entry it scheduled.
+                    Client.Notify += (object s, SvnNotifyEventArgs e) =>
+                    {
+                        if (string.IsNullOrEmpty(e.Path))
+                            return;
+                        added.Add(FileSystemEntry.CreateAddedEntry(option.Workspace, e.FullPath, e.NodeKind == SvnNodeKind.Directory, eTreeEntryTargetMode.NonExecutableFile));
+                    };
+
+                    foreach (string path in option.Paths.Select(p => FileBrowserUtility.GetFullPath(option.Workspace, p)).Where(p => FileBrowserUtility.IsUnderDirectory(option.Workspace, p)))
+                    {
+                        // Force lets a path that is already versioned pass and adds the unversioned
+                        // items under it; IsForce also adds items that the ignore lists would skip.
+                        if (Client.Add(path, new SvnAddArgs()
+                        {
+                            Depth = SvnDepth.Infinity,
+                            Force = true,
+                            NoIgnore = option.IsForce,
+                            AddParents = true,
+                        }) == false)
+                            throw new CanceledException.SvnAddIndexFailException();
+                    }
+
+                    EventDelegate.NotifyEventHander(option.TotalPathActionsDelegate, this.Client, added.Count);
+                    foreach (IFileSystemEntry entry in added)
+                    {
+                        if (NotifyEventHander(eSCMAction.AddIndex, option.PathActionDelegate, option.UserCanceledDelegate, new SCMPathActionEventArgs()
+                        {
+                            Action = eSCMAction.AddIndex,
+                            Workspace = option.Workspace,
+                            Entry = entry
+                        }) == false)
+                            return false;//system Cancel
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (ex is SvnOperationCanceledException)
+                        return false;
+                    NotifyFail(option, -599, ex);
+                    return false;
+                }
+            }
+            return true;
         }
 
         public bool AddRemote(ISCMRemoteOption option)
@@ -413,9 +470,46 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             return true;
         }
 
+        /// <summary>
+        /// Commits the local changes under option.Paths, or under the whole workspace when no path
+        /// is given, with option.CommitMessage, using the working copy's account. BeginCommit is
+        /// raised before the commit and EndCommit after it. A commit that finds nothing to send
+        /// fails with -599, like any other error.
+        /// </summary>
         public bool CreateNewCommit(ISCMCommitOption option)
         {
-            throw new NotImplementedException();
+            //parse path if path is not presented.
+            if (string.IsNullOrWhiteSpace(option.Workspace))
+                option.Workspace = Center.Environment.Workspace;
+
+            using (ExtendSvnClient Client = NewClient())
+            {
+                try
+                {
+                    List<string> targets = (option.Paths ?? new List<string>()).Select(p => FileBrowserUtility.GetFullPath(option.Workspace, p)).Where(p => FileBrowserUtility.IsUnderDirectory(option.Workspace, p)).ToList();
+                    if (targets.Count == 0)
+                        targets.Add(option.Workspace);
+
+                    Client.SetUserPassword(Center.Environment.LocalRepo.UserName, Center.Environment.LocalRepo.Password);
+                    NotifyEventHander(option.BeginCommitDelegate, this.Client, new System.EventArgs());
+                    // A null result means svn found nothing to commit under the targets.
+                    if (Client.Commit(targets, new SvnCommitArgs()
+                    {
+                        LogMessage = option.CommitMessage,
+                        Depth = SvnDepth.Infinity,
+                    }, out SvnCommitResult commitResult) == false || commitResult == null)
+                        throw new CanceledException.SvnCommitFailException();
+                    NotifyEventHander(option.EndCommitDelegate, this.Client, new System.EventArgs());
+                }
+                catch (Exception ex)
+                {
+                    if (ex is SvnOperationCanceledException)
+                        return false;
+                    NotifyFail(option, -599, ex);
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>
@@ -1120,14 +1214,298 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             return GetDiff2WithRange(option, out sr);
         }
 
+        /// <summary>
+        /// Lists the entries that differ between StartIdentity and EndIdentity, with the same
+        /// pairs of identities as CreatePatch and the same rewriting of base-like and previous
+        /// identities into None|Zero|SVN revisions. Identities resolve against the working copy's
+        /// URL, or against ReferenceName when one is given. Each entry goes to ListChangesDelegate
+        /// as it is added, and a cancel returns false with the list built so far.
+        /// </summary>
         public bool GetDiffChanges(ISCMDiffOption option, out IReadOnlyCollection<IFileSystemEntry> entries)
         {
-            throw new NotImplementedException();
+            //parse path if path is not presented.
+            if (string.IsNullOrWhiteSpace(option.Workspace))
+                option.Workspace = Center.Environment.Workspace;
+
+            List<IFileSystemEntry> _Entries = new List<IFileSystemEntry>();
+            entries = _Entries;
+
+            using (ExtendSvnClient Client = NewClient())
+            {
+                try
+                {
+                    #region Login
+                    if (Client.GetInfo(option.Workspace, out SvnInfoEventArgs info) == false)
+                        throw new CanceledException.SvnGetInfoFailException();
+                    option.URL = info.Uri.AbsoluteUri;
+
+                    if (Center.Login(option) == false)
+                        return false;//system Cancel
+
+                    Client.SetUserPassword(option.Username, option.Password);
+                    Client.CheckEntryPermissions(info.Uri, eEntryPermission.List);
+                    #endregion
+
+                    IRepo repo = new Settings.Repo(info.Uri.AbsoluteUri, eRepositoryType.Svn, option.Username, option.Password);
+                    if (option.ReferenceName.Type != eSCMIdentityType.None)
+                    {
+                        if (GetCheckoutIdentity(option, option.ReferenceName, repo, Client, out SvnIdentity referenceIdentity) == false)
+                            return false;
+                        repo = new Settings.Repo(referenceIdentity.Uri.AbsoluteUri, eRepositoryType.Svn, "", "");
+                    }
+
+                    // The working copy's last changed revision stands for every base-like keyword.
+                    SvnIdentity baseIdentity = new SvnIdentity()
+                    {
+                        Uri = info.Uri,
+                        Revision = info.LastChangeRevision
+                    };
+                    SvnIdentity startIdentity;
+                    SvnIdentity endIdentity;
+
+                    switch (option.EndIdentity.Type)
+                    {
+                        case eSCMIdentityType.None:
+                            switch (option.StartIdentity.Type)
+                            {
+                                case eSCMIdentityType.None:
+                                    // Nothing is named on either side, so nothing differs.
+                                    return true;
+
+                                case eSCMIdentityType.Working:
+                                    option.StartIdentity.Identity = null;
+                                    return GetWorkingCopyChanges(option, Client, _Entries);
+
+                                case eSCMIdentityType.Base:
+                                case eSCMIdentityType.Committed:
+                                case eSCMIdentityType.Head:
+                                case eSCMIdentityType.Head | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Base | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Base | eSCMIdentityType.Head | eSCMIdentityType.SVN:
+                                    // The change made in the working copy's last changed revision.
+                                    option.StartIdentity.Identity = info.LastChangeRevision.ToString();
+                                    option.StartIdentity.Type = eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN;
+                                    if (GetPreviousRevision(Client, baseIdentity, out startIdentity) == false)
+                                        return false;
+                                    return GetRevisionsChanges(option, Client, startIdentity, baseIdentity, _Entries);
+
+                                case eSCMIdentityType.Revision:
+                                case eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.None | eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Branch:
+                                case eSCMIdentityType.Tag:
+                                    // The change made at the named revision, branch or tag.
+                                    if (GetCheckoutIdentity(option, option.StartIdentity, repo, Client, out endIdentity) == false)
+                                        return false;
+                                    if (GetPreviousRevision(Client, endIdentity, out startIdentity) == false)
+                                        return false;
+                                    return GetRevisionsChanges(option, Client, startIdentity, endIdentity, _Entries);
+
+                                default:
+                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    return false;
+                            }
+
+                        // End Working: the after side is the working copy on disk.
+                        case eSCMIdentityType.Working:
+                            switch (option.StartIdentity.Type)
+                            {
+                                case eSCMIdentityType.None:
+                                case eSCMIdentityType.Revision:
+                                case eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.None | eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Branch:
+                                case eSCMIdentityType.Tag:
+                                    if (GetCheckoutIdentity(option, option.StartIdentity, repo, Client, out startIdentity) == false)
+                                        return false;
+                                    return GetDiffSummaryChanges(option, Client, startIdentity.SvnUriTarget, option.Workspace, _Entries);
+
+                                case eSCMIdentityType.Working:
+                                    return true;
+
+                                case eSCMIdentityType.Base:
+                                case eSCMIdentityType.Committed:
+                                case eSCMIdentityType.Head:
+                                case eSCMIdentityType.Head | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Base | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Base | eSCMIdentityType.Head | eSCMIdentityType.SVN:
+                                    option.StartIdentity.Identity = null;
+                                    return GetWorkingCopyChanges(option, Client, _Entries);
+
+                                case eSCMIdentityType.Previous:
+                                case eSCMIdentityType.None | eSCMIdentityType.Base | eSCMIdentityType.SVN:
+                                    if (GetPreviousRevision(Client, baseIdentity, out startIdentity) == false)
+                                        return false;
+                                    // With no earlier change, the before side is the last change
+                                    // itself.
+                                    startIdentity = startIdentity ?? baseIdentity;
+                                    option.StartIdentity.Identity = startIdentity.Revision.ToString();
+                                    option.StartIdentity.Type = eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN;
+                                    return GetDiffSummaryChanges(option, Client, startIdentity.SvnUriTarget, option.Workspace, _Entries);
+
+                                default:
+                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    return false;
+                            }
+
+                        // A base-like end is pinned to the working copy's last changed revision;
+                        // an explicit end is resolved once. Both then take the same starts.
+                        case eSCMIdentityType.Base:
+                        case eSCMIdentityType.Committed:
+                        case eSCMIdentityType.Head:
+                        case eSCMIdentityType.Head | eSCMIdentityType.SVN:
+                        case eSCMIdentityType.Base | eSCMIdentityType.SVN:
+                        case eSCMIdentityType.Base | eSCMIdentityType.Head | eSCMIdentityType.SVN:
+                        case eSCMIdentityType.UnKnow:
+                        case eSCMIdentityType.Revision:
+                        case eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                        case eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                        case eSCMIdentityType.None | eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                        case eSCMIdentityType.Branch:
+                        case eSCMIdentityType.Tag:
+                            bool baseEnd = option.EndIdentity.Type is eSCMIdentityType.Base or eSCMIdentityType.Committed or eSCMIdentityType.Head
+                                or (eSCMIdentityType.Head | eSCMIdentityType.SVN) or (eSCMIdentityType.Base | eSCMIdentityType.SVN) or (eSCMIdentityType.Base | eSCMIdentityType.Head | eSCMIdentityType.SVN);
+                            if (baseEnd)
+                            {
+                                option.EndIdentity.Identity = info.LastChangeRevision.ToString();
+                                option.EndIdentity.Type = eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN;
+                                endIdentity = baseIdentity;
+                            }
+                            else if (GetCheckoutIdentity(option, option.EndIdentity, repo, Client, out endIdentity) == false)
+                                return false;
+
+                            switch (option.StartIdentity.Type)
+                            {
+                                case eSCMIdentityType.Working:
+                                    option.StartIdentity.Identity = null;
+                                    return GetDiffSummaryChanges(option, Client, option.Workspace, endIdentity.SvnUriTarget, _Entries);
+
+                                case eSCMIdentityType.Base:
+                                case eSCMIdentityType.Committed:
+                                case eSCMIdentityType.Head:
+                                case eSCMIdentityType.Head | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Base | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Base | eSCMIdentityType.Head | eSCMIdentityType.SVN:
+                                    option.StartIdentity.Identity = info.LastChangeRevision.ToString();
+                                    option.StartIdentity.Type = eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN;
+                                    return baseEnd || GetRevisionsChanges(option, Client, baseIdentity, endIdentity, _Entries);
+
+                                case eSCMIdentityType.Previous:
+                                case eSCMIdentityType.None | eSCMIdentityType.Base | eSCMIdentityType.SVN:
+                                    if (GetPreviousRevision(Client, endIdentity, out startIdentity) == false)
+                                        return false;
+                                    if (startIdentity != null)
+                                    {
+                                        option.StartIdentity.Identity = startIdentity.Revision.ToString();
+                                        option.StartIdentity.Type = eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN;
+                                    }
+                                    return GetRevisionsChanges(option, Client, startIdentity, endIdentity, _Entries);
+
+                                case eSCMIdentityType.None:
+                                    // No start: the entries the end revision added.
+                                    option.StartIdentity.Identity = null;
+                                    return GetRevisionsChanges(option, Client, null, endIdentity, _Entries);
+
+                                case eSCMIdentityType.UnKnow:
+                                case eSCMIdentityType.Revision:
+                                case eSCMIdentityType.None | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.None | eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.SVN:
+                                case eSCMIdentityType.Branch:
+                                case eSCMIdentityType.Tag:
+                                    if (GetCheckoutIdentity(option, option.StartIdentity, repo, Client, out startIdentity) == false)
+                                        return false;
+                                    return GetRevisionsChanges(option, Client, startIdentity, endIdentity, _Entries);
+
+                                default:
+                                    NotifyFail(option, -500, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                                    return false;
+                            }
+
+                        default:
+                            NotifyFail(option, -500, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                            return false;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (ex is SvnOperationCanceledException)
+                        return false;
+                    NotifyFail(option, -599, ex);
+                    return false;
+                }
+            }
         }
 
+        /// <summary>
+        /// Lists the local status of the workspace, or of each of option.Paths inside it, down to
+        /// option.Depth (Infinity when unset). Without RetrieveAllEntries only changed entries are
+        /// listed; ignored entries come only with RetrieveIgnoredEntries, and unversioned ones
+        /// unless RetrieveUnTrackedEntries is false. Each entry goes to ListStatusDelegate as it is
+        /// added, and a cancel returns false with the list built so far.
+        /// </summary>
         public bool GetLocalStatus(ISCMStatusOption option, out IReadOnlyCollection<IFileSystemEntry> entries)
         {
-            throw new NotImplementedException();
+            //parse path if path is not presented.
+            if (string.IsNullOrWhiteSpace(option.Workspace))
+                option.Workspace = Center.Environment.Workspace;
+
+            List<IFileSystemEntry> _Entries = new List<IFileSystemEntry>();
+            entries = _Entries;
+
+            using (ExtendSvnClient Client = NewClient())
+            {
+                try
+                {
+                    List<string> targets = (option.Paths ?? new List<string>()).Select(p => FileBrowserUtility.GetFullPath(option.Workspace, p)).Where(p => FileBrowserUtility.IsUnderDirectory(option.Workspace, p)).ToList();
+                    if (targets.Count == 0)
+                        targets.Add(option.Workspace);
+
+                    SvnStatusArgs statusArgs = new SvnStatusArgs()
+                    {
+                        Depth = (option.Depth ?? eFileEntryDepth.Infinity) == eFileEntryDepth.None ? SvnDepth.Empty
+                            : option.Depth == eFileEntryDepth.Files ? SvnDepth.Files
+                            : option.Depth == eFileEntryDepth.Immediates ? SvnDepth.Children : SvnDepth.Infinity,
+                        RetrieveAllEntries = option.RetrieveAllEntries ?? false,
+                        RetrieveIgnoredEntries = option.RetrieveIgnoredEntries ?? false,
+                        RetrieveRemoteStatus = false,
+                        IgnoreExternals = option.IgnoreExternals ?? false,
+                    };
+                    foreach (string target in targets)
+                    {
+                        if (Client.GetStatus(target, statusArgs, out Collection<SvnStatusEventArgs> results) == false)
+                            throw new CanceledException.SvnGetStatusFailException();
+
+                        foreach (SvnStatusEventArgs args in results.Where(s => !s.LocalNodeStatus.HasFlag(SvnStatus.External)))
+                        {
+                            if (args.LocalNodeStatus == SvnStatus.NotVersioned && (option.RetrieveUnTrackedEntries ?? true) == false)
+                                continue;
+                            // A path listed under an earlier target is not listed twice.
+                            if (_Entries.Any(e => FileBrowserUtility.IsSamePath(e.FullPath, args.FullPath)))
+                                continue;
+
+                            FileSystemEntry entry = FileSystemEntry.CreateFileSystemEntry(args, option.Workspace);
+                            _Entries.Add(entry);
+                            if (NotifyEventHander(eSCMAction.ListLoclStatus, option.ListStatusDelegate, option.UserCanceledDelegate, new SCMFileSystenEntryEventArgs()
+                            {
+                                Entry = entry,
+                                Workspace = option.Workspace
+                            }) == false)
+                                return false;//system Cancel
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (ex is SvnOperationCanceledException)
+                        return false;
+                    NotifyFail(option, -599, ex);
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>
@@ -1412,9 +1790,83 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// Reverts the local changes under option.Paths (svn revert, full depth); paths are taken
+        /// relative to option.Workspace, and paths outside it are skipped. TotalPathActions first
+        /// gets the number of changed versioned entries found there, then PathAction is raised for
+        /// each entry as svn reverts it, with its status set to Normal. A cancel from PathAction
+        /// stops the revert, and the entries not reached yet keep their changes.
+        /// </summary>
         public bool RevertLocalChanges(ISCMPathOption option)
         {
-            throw new NotImplementedException();
+            //parse path if path is not presented.
+            if (string.IsNullOrWhiteSpace(option.Workspace))
+                option.Workspace = Center.Environment.Workspace;
+
+            using (ExtendSvnClient Client = NewClient())
+            {
+                try
+                {
+                    List<string> targets = option.Paths.Select(p => FileBrowserUtility.GetFullPath(option.Workspace, p)).Where(p => FileBrowserUtility.IsUnderDirectory(option.Workspace, p)).ToList();
+                    if (targets.Count == 0)
+                        return true;//nothing to revert
+
+                    // Unversioned and ignored items have nothing to revert, so they are not
+                    // counted.
+                    List<SvnStatusEventArgs> changes = new List<SvnStatusEventArgs>();
+                    foreach (string target in targets)
+                    {
+                        if (Client.GetStatus(target, new SvnStatusArgs()
+                        {
+                            Depth = SvnDepth.Infinity,
+                            IgnoreExternals = true,
+                        }, out Collection<SvnStatusEventArgs> results) == false)
+                            throw new CanceledException.SvnGetStatusFailException();
+                        changes.AddRange(results.Where(s => s.LocalNodeStatus != SvnStatus.NotVersioned && s.LocalNodeStatus != SvnStatus.Ignored && !s.LocalNodeStatus.HasFlag(SvnStatus.External)));
+                    }
+                    EventDelegate.NotifyEventHander(option.TotalPathActionsDelegate, this.Client, changes.Count);
+
+                    // cancelRevert is shared by the Notify and Cancel handlers, as in
+                    // CloneToWorkspace: once PathAction reports a cancel, svn is stopped.
+                    bool cancelRevert = false;
+                    Client.Notify += (object s, SvnNotifyEventArgs e) =>
+                    {
+                        if (cancelRevert)
+                            return;
+                        if (string.IsNullOrEmpty(e.Path))
+                            return;
+                        SvnStatusEventArgs status = changes.FirstOrDefault(c => FileBrowserUtility.IsSamePath(c.FullPath, e.FullPath));
+                        FileSystemEntry entry = status != null ? FileSystemEntry.CreateFileSystemEntry(status, option.Workspace)
+                            : FileSystemEntry.CreateNormalEntry(option.Workspace, e.FullPath, e.NodeKind == SvnNodeKind.Directory, eTreeEntryTargetMode.NonExecutableFile);
+                        entry.Status = eFileEntryStatus.Normal;
+                        cancelRevert = NotifyEventHander(eSCMAction.RevertChanges, option.PathActionDelegate, option.UserCanceledDelegate, new SCMPathActionEventArgs()
+                        {
+                            Action = eSCMAction.RevertChanges,
+                            Workspace = option.Workspace,
+                            Entry = entry
+                        }) == false;
+                    };
+                    Client.Cancel += (object s, SvnCancelEventArgs e) =>
+                    {
+                        if (cancelRevert)
+                            e.Cancel = true;
+                    };
+
+                    if (Client.Revert(targets, new SvnRevertArgs()
+                    {
+                        Depth = SvnDepth.Infinity
+                    }) == false)
+                        throw new CanceledException.SvnRevertFailException();
+                }
+                catch (Exception ex)
+                {
+                    if (ex is SvnOperationCanceledException)
+                        return false;
+                    NotifyFail(option, -599, ex);
+                    return false;
+                }
+            }
+            return true;
         }
 
         public bool RunGC()
@@ -1610,9 +2062,89 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             return true;
         }
 
+        /// <summary>
+        /// Works like SwitchToSpecifiedPath, but resolves the identity against the working copy's
+        /// own URL, so a revision switches the working copy to that revision of the branch it is
+        /// on. It fills option.URL from the working copy when that is blank, and checks the List
+        /// permission.
+        /// </summary>
         public bool SwitchToSpecifiedRevision(ISCMSwitchOption option)
         {
-            throw new NotImplementedException();
+            //parse path if path is not presented.
+            if (string.IsNullOrWhiteSpace(option.Workspace))
+                option.Workspace = Center.Environment.Workspace;
+
+            using (ExtendSvnClient Client = NewClient())
+            {
+                try
+                {
+                    ISCMIdentity checkoutIdentity = option.SvnSwitchOption.SpecifiedPath.Type == eSCMIdentityType.None ? option.Identity : option.SvnSwitchOption.SpecifiedPath;
+
+                    #region Login
+                    if (Client.GetInfo(option.Workspace, out SvnInfoEventArgs info) == false)
+                        throw new CanceledException.SvnGetInfoFailException();
+                    Settings.Repo repo = new Settings.Repo(info.Uri.AbsoluteUri, eRepositoryType.Svn, option.Username, option.Password);
+
+                    if (string.IsNullOrWhiteSpace(option.URL))
+                        option.URL = info.Uri.AbsoluteUri;
+
+                    if (Center.Login(option) == false)
+                        return false;//system Cancel
+
+                    Client.SetUserPassword(option.Username, option.Password);
+                    Client.CheckEntryPermissions(info.Uri, eEntryPermission.List);
+                    #endregion
+
+                    if (GetCheckoutIdentity(option, checkoutIdentity, repo, Client, out SvnIdentity checkoutId) == false)
+                        return false;
+
+                    #region Clone Repo
+                    if (NotifyEventHander(eSCMAction.CheckoutBranch, option.BeginCheckoutDelegate, option.UserCanceledDelegate, new SCMRepoCheckoutEventArgs()
+                    {
+                        Workspace = option.Workspace,
+                        Repo = repo,
+                        Origin = checkoutIdentity,
+                        Revision = checkoutIdentity
+                    }) == false)
+                        return false;//system Cancel
+
+                    SvnSwitchArgs switchArgs = new SvnSwitchArgs()
+                    {
+                        IgnoreExternals = option.IgnoreExternals ?? false,
+                        AllowObstructions = true
+                    };
+
+                    #region Check Out Revision
+                    Client.Notify += (object s, SvnNotifyEventArgs e) =>
+                    {
+                        if (string.IsNullOrEmpty(e.Path))
+                            return;
+                        NotifyEventHander(eSCMAction.CheckoutBranch, option.CheckoutEntryDelegate, option.UserCanceledDelegate, new SCMRepoCheckoutEntryEventArgs()
+                        {
+                            Revision = checkoutIdentity,
+                            Workspace = option.Workspace,
+                            Repo = new Settings.Repo(checkoutId.Uri.AbsoluteUri, eRepositoryType.Svn, option.Username, option.Password),
+                            Entry = FileSystemEntry.CreateAddedEntry(option.Workspace, e.FullPath, e.NodeKind == SvnNodeKind.Directory, eTreeEntryTargetMode.NonExecutableFile)
+                        });
+                    };
+                    // The switch to the identity's URL pegged at its revision is an update when
+                    // the URL is the working copy's own.
+                    if (Client.Switch(option.Workspace, checkoutId.SvnUriTarget, switchArgs, out SvnUpdateResult switchResult) == false)
+                        throw new CanceledException.SvnCheckoutToBranchFailException();
+                    #endregion
+
+                    NotifyEventHander(option.EndCheckoutDelegate, this.Client, new System.EventArgs());
+                    #endregion
+                }
+                catch (Exception ex)
+                {
+                    if (ex is SvnOperationCanceledException)
+                        return false;
+                    NotifyFail(option, -599, ex);
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>
@@ -2191,12 +2723,21 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     throw new CanceledException.SvnGetLogFailException();
                 if (logs.First().ChangedPaths != null)
                 {
-                    foreach (SvnChangeItem args in logs.First().ChangedPaths.Where(c => c.NodeKind == SvnNodeKind.File && c.Action == SvnChangeAction.Add).Where(c => IsNeedToPatch(option, FileBrowserUtility.GetFullPath(Center.Environment.Workspace, c.Path))))
+                    // Changed paths are repository paths: each is exported by its URL under the
+                    // repository root and placed at its path relative to the end's URL; changes
+                    // outside that URL are left out.
+                    if (client.GetInfo(endIdentity.SvnUriTarget, out SvnInfoEventArgs endInfo) == false)
+                        throw new CanceledException.SvnGetInfoFailException();
+                    foreach (SvnChangeItem args in logs.First().ChangedPaths.Where(c => c.NodeKind == SvnNodeKind.File && c.Action == SvnChangeAction.Add))
                     {
-                        string NewFullPath = FileBrowserUtility.PathCombine(folderB, args.Path);
+                        Uri changeUri = new Uri(endInfo.RepositoryRoot, args.RepositoryPath);
+                        string relPath = UrlUtility.IsUnder(endIdentity.Uri, changeUri) ? UrlUtility.GetRelative(endIdentity.Uri, changeUri) : null;
+                        if (relPath == null || !IsNeedToPatch(option, FileBrowserUtility.GetFullPath(Center.Environment.Workspace, relPath)))
+                            continue;
+                        string NewFullPath = FileBrowserUtility.PathCombine(folderB, relPath);
                         FileBrowserUtility.CreateDirectory(FileBrowserUtility.GetDirectoryPath(NewFullPath), FileAttributes.Directory);
 
-                        if (client.Export(args.RepositoryPath, NewFullPath, new SvnExportArgs()
+                        if (client.Export(changeUri, NewFullPath, new SvnExportArgs()
                         {
                             Overwrite = true,
                             Revision = endIdentity.Revision,
@@ -2463,6 +3004,99 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 CopyDiffSummariesToToComparisonFolder(option, client, startIdentity, endIdentity, folderA, folderB);
                 return CreatePatchFile(option, tempFolder.Folder, folderA, folderB, patchPath);
             }
+        }
+        #endregion
+
+        #region GetDiffChanges
+        /// <summary>
+        /// Adds one changed entry and offers it to ListChangesDelegate; false when that cancels.
+        /// </summary>
+        private bool AddDiffChange(ISCMDiffOption option, FileSystemEntry entry, ICollection<IFileSystemEntry> changes)
+        {
+            if (entry == null)
+                return true;
+            changes.Add(entry);
+            return NotifyEventHander(eSCMAction.ListDiffChanges, option.ListChangesDelegate, option.UserCanceledDelegate, new SCMFileSystenEntryEventArgs()
+            {
+                Entry = entry,
+                Workspace = option.Workspace
+            });
+        }
+
+        /// <summary>
+        /// The uncommitted changes: every versioned entry with a local change, externals left out.
+        /// </summary>
+        private bool GetWorkingCopyChanges(ISCMDiffOption option, SvnClient client, ICollection<IFileSystemEntry> changes)
+        {
+            if (client.GetStatus(option.Workspace, new SvnStatusArgs()
+            {
+                Depth = SvnDepth.Infinity,
+                IgnoreExternals = true,
+            }, out Collection<SvnStatusEventArgs> results) == false)
+                throw new CanceledException.SvnGetStatusFailException();
+
+            foreach (SvnStatusEventArgs args in results.Where(s => s.LocalNodeStatus != SvnStatus.NotVersioned && s.LocalNodeStatus != SvnStatus.Ignored && !s.LocalNodeStatus.HasFlag(SvnStatus.External)))
+            {
+                if (AddDiffChange(option, FileSystemEntry.CreateFileSystemEntry(args, option.Workspace), changes) == false)
+                    return false;//system Cancel
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The entries the server's diff summary lists between two targets, either of which may be
+        /// the working copy. Paths are taken relative to the from target and placed under the
+        /// workspace; entries whose only change is in their properties are left out.
+        /// </summary>
+        private bool GetDiffSummaryChanges(ISCMDiffOption option, SvnClient client, SvnTarget from, SvnTarget to, ICollection<IFileSystemEntry> changes)
+        {
+            if (client.GetDiffSummary(from, to, out Collection<SvnDiffSummaryEventArgs> results) == false)
+                throw new CanceledException.SvnGetDiffFailException();
+
+            foreach (SvnDiffSummaryEventArgs args in results.Where(s => s.DiffKind != SvnDiffKind.Normal))
+            {
+                eFileEntryStatus status = args.DiffKind == SvnDiffKind.Added ? eFileEntryStatus.Added : args.DiffKind == SvnDiffKind.Deleted ? eFileEntryStatus.Deleted : eFileEntryStatus.Staged;
+                string fullpath = FileBrowserUtility.GetFullPath(option.Workspace, args.Path);
+                if (AddDiffChange(option, FileSystemEntry.CreateEntry(option.Workspace, fullpath, args.NodeKind == SvnNodeKind.Directory, status,
+                    args.NodeKind == SvnNodeKind.Directory ? eTreeEntryTargetMode.Directory : eTreeEntryTargetMode.NonExecutableFile), changes) == false)
+                    return false;//system Cancel
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The change between two repository identities. A null start, from a None start or a
+        /// node with no earlier change, gives the entries changed in the end revision's own commit
+        /// below the end's URL.
+        /// </summary>
+        private bool GetRevisionsChanges(ISCMDiffOption option, SvnClient client, SvnIdentity startIdentity, SvnIdentity endIdentity, ICollection<IFileSystemEntry> changes)
+        {
+            if (startIdentity != null)
+                return GetDiffSummaryChanges(option, client, startIdentity.SvnUriTarget, endIdentity.SvnUriTarget, changes);
+
+            if (client.GetInfo(endIdentity.SvnUriTarget, out SvnInfoEventArgs endInfo) == false)
+                throw new CanceledException.SvnGetInfoFailException();
+            if (client.GetLog(endIdentity.Uri, new SvnLogArgs()
+            {
+                Limit = 1,
+                StrictNodeHistory = true,
+                RetrieveChangedPaths = true,
+                Start = endIdentity.Revision ?? SvnRevision.None
+            }, out Collection<SvnLogEventArgs> logs) == false || logs.Count != 1)
+                throw new CanceledException.SvnGetLogFailException();
+            if (logs.First().ChangedPaths == null)
+                return true;
+
+            // Changes outside the end's URL give no entry, and neither does the end's own folder.
+            foreach (SvnChangeItem change in logs.First().ChangedPaths)
+            {
+                FileSystemEntry entry = FileSystemEntry.CreateFileSystemEntry(change, endInfo, endInfo.RepositoryRoot.AbsoluteUri, option.Workspace);
+                if (entry == null || FileBrowserUtility.IsSamePath(entry.FullPath, option.Workspace))
+                    continue;
+                if (AddDiffChange(option, entry, changes) == false)
+                    return false;//system Cancel
+            }
+            return true;
         }
         #endregion
 
