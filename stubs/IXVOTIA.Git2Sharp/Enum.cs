@@ -29,8 +29,6 @@ namespace IXVOTIA.Git2Sharp.Enum
     /// <summary>Reset kinds (LibGit2Sharp.ResetMode numbers).</summary>
     public enum eResetMode
     {
-        /// <summary>Move HEAD only.</summary>
-        Soft = 1,
         /// <summary>Move HEAD and reset the index.</summary>
         Mixed = 2,
         /// <summary>Move HEAD, reset index and working tree.</summary>
@@ -150,8 +148,6 @@ namespace IXVOTIA.Git2Sharp.Enum
     [Flags]
     public enum eCheckoutFileConflictStrategy
     {
-        /// <summary>Write conflict markers.</summary>
-        Normal = 0,
         /// <summary>Write "theirs" content for conflicting files.</summary>
         Theirs = 0x1,
         /// <summary>Accepted for compatibility; LibGit2Sharp has no counterpart, conflicts stay in the index.</summary>

@@ -77,15 +77,6 @@ namespace SharpSvn
         public bool AllowObstructions { get; set; }
     }
 
-    /// <summary>svn update: -r, --depth (Unknown: keep the working copy's), --ignore-externals, --force.</summary>
-    public class SvnUpdateArgs
-    {
-        public SvnRevision Revision { get; set; } = SvnRevision.None;
-        public SvnDepth Depth { get; set; } = SvnDepth.Unknown;
-        public bool IgnoreExternals { get; set; }
-        public bool AllowObstructions { get; set; }
-    }
-
     /// <summary>svn add: --depth (default Infinity), --force, --no-ignore, --parents.</summary>
     public class SvnAddArgs
     {
@@ -95,12 +86,11 @@ namespace SharpSvn
         public bool AddParents { get; set; }
     }
 
-    /// <summary>svn commit: -m, --depth (default Infinity), --no-unlock.</summary>
+    /// <summary>svn commit: -m, --depth (default Infinity).</summary>
     public class SvnCommitArgs
     {
         public string LogMessage { get; set; }
         public SvnDepth Depth { get; set; } = SvnDepth.Infinity;
-        public bool KeepLocks { get; set; }
     }
 
     /// <summary>svn revert: --depth (default Empty).</summary>

@@ -1,6 +1,6 @@
 // Stand-in for SharpSvn (Windows-only): SvnClient. It hands every command on to Debian's `svn`
 // command-line client (see SvnClient.Run.cs) and parses its --xml output (info, status, log,
-// proplist, diff --summarize) or its progress lines (checkout, switch, update, export, add, commit,
+// proplist, diff --summarize) or its progress lines (checkout, switch, export, add, commit,
 // revert). Every command returns true or throws an SvnException, as SharpSvn does by default.
 using System;
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ namespace SharpSvn
         /// <summary>Credentials, passed as --username/--password-from-stdin.</summary>
         public SvnAuthentication Authentication { get; } = new SvnAuthentication();
 
-        /// <summary>Raised for each progress line of checkout, switch, update, export, add, commit and revert, and once when done.</summary>
+        /// <summary>Raised for each progress line of checkout, switch, export, add, commit and revert, and once when done.</summary>
         public event EventHandler<SvnNotifyEventArgs> Notify;
         /// <summary>Raised about every 100 ms and on each output line while a command runs.</summary>
         public event EventHandler<SvnCancelEventArgs> Cancel;
@@ -226,7 +226,7 @@ namespace SharpSvn
         }
         #endregion
 
-        #region export, checkout, switch, update
+        #region export, checkout, switch
         /// <summary>`svn export [--force] [-r REV] [--ignore-externals] [--native-eol EOL] FROM[@PEG] TO`; each "A    path" raises Notify.</summary>
         public bool Export(SvnTarget from, string toPath, SvnExportArgs args)
         {
@@ -236,8 +236,7 @@ namespace SharpSvn
             if (args.Overwrite) a.Add("--force");
             Rev(a, args.Revision);
             if (args.IgnoreExternals) a.Add("--ignore-externals");
-            string eol = args.LineStyle == SvnLineStyle.CarriageReturnLinefeed ? "CRLF" : args.LineStyle == SvnLineStyle.Linefeed ? "LF" : args.LineStyle == SvnLineStyle.CarriageReturn ? "CR" : null;
-            if (eol != null) { a.Add("--native-eol"); a.Add(eol); }
+            if (args.LineStyle == SvnLineStyle.CarriageReturnLinefeed) { a.Add("--native-eol"); a.Add("CRLF"); }
             a.Add(from.Cli);
             a.Add(to.Cli);
             Run("export", a, l => UpdateLine(l, to.FullPath, new SvnUpdateResult()));
@@ -275,52 +274,22 @@ namespace SharpSvn
             return true;
         }
 
-        /// <summary>`svn update [-r REV] [--depth D] [--ignore-externals] [--force] PATH`.</summary>
-        public bool Update(string path, SvnUpdateArgs args, out SvnUpdateResult result) => Update(new[] { path }, args, out result);
-
-        /// <summary>`svn update [-r REV] [--depth D] [--ignore-externals] [--force] PATH…`; result holds the last revision reported.</summary>
-        public bool Update(ICollection<string> paths, SvnUpdateArgs args, out SvnUpdateResult result)
-        {
-            var a = new List<string>();
-            Rev(a, args.Revision);
-            if (args.Depth != SvnDepth.Unknown) { a.Add("--depth"); a.Add(Depth(args.Depth)); }
-            if (args.IgnoreExternals) a.Add("--ignore-externals");
-            if (args.AllowObstructions) a.Add("--force");
-            List<SvnPathTarget> targets = paths.Select(p => new SvnPathTarget(p)).ToList();
-            a.AddRange(targets.Select(t => t.Cli));
-            var r = new SvnUpdateResult();
-            string current = targets.FirstOrDefault()?.FullPath;
-            Run("update", a, l =>
-            {
-                Match m = Updating.Match(l);
-                if (m.Success) current = Full(m.Groups[1].Value);
-                else UpdateLine(l, current, r);
-            });
-            result = r;
-            return true;
-        }
-
         static readonly Regex Completed = new Regex(@"^(?:Updated to|At|Checked out|Exported) revision (\d+)\.$");
-        static readonly Regex Updating = new Regex(@"^Updating '(.+)':$");
         static readonly Regex StatusLine = new Regex(@"^([ADUCGER ][UCG ][B ][C ]) (.+)$");
 
-        /// <summary>Parses a progress line of checkout/switch/update/export ("A    path", "Updated to revision N.").</summary>
+        /// <summary>Parses a progress line of checkout/switch/export ("A    path", "Updated to revision N.").</summary>
         void UpdateLine(string line, string target, SvnUpdateResult result)
         {
             Match m = Completed.Match(line);
             if (m.Success || line == "Export complete.")
             {
                 if (m.Success) result.Revision = long.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture);
-                Raise(SvnNotifyAction.UpdateCompleted, target);
+                Raise(target);
                 return;
             }
             m = StatusLine.Match(line);
             if (!m.Success || m.Groups[1].Value.Trim().Length == 0) return;
-            string s = m.Groups[1].Value;
-            SvnNotifyAction action = s[3] == 'C' ? SvnNotifyAction.TreeConflict
-                : s[0] == 'A' ? SvnNotifyAction.UpdateAdd : s[0] == 'D' ? SvnNotifyAction.UpdateDelete
-                : s[0] == 'E' ? SvnNotifyAction.Exists : s[0] == 'R' ? SvnNotifyAction.UpdateReplace : SvnNotifyAction.UpdateUpdate;
-            Raise(action, m.Groups[2].Value);
+            Raise(m.Groups[2].Value);
         }
         #endregion
 
@@ -339,16 +308,15 @@ namespace SharpSvn
             if (args.NoIgnore) a.Add("--no-ignore");
             if (args.AddParents) a.Add("--parents");
             a.Add(new SvnPathTarget(path).Cli);
-            Run("add", a, l => { Match m = AddLine.Match(l); if (m.Success) Raise(SvnNotifyAction.Add, m.Groups[1].Value); });
+            Run("add", a, l => { Match m = AddLine.Match(l); if (m.Success) Raise(m.Groups[1].Value); });
             return true;
         }
 
-        /// <summary>`svn commit -m MSG [--depth D] [--no-unlock] PATH…`; result is null when nothing was committed.</summary>
+        /// <summary>`svn commit -m MSG [--depth D] PATH…`; result is null when nothing was committed.</summary>
         public bool Commit(ICollection<string> paths, SvnCommitArgs args, out SvnCommitResult result)
         {
             var a = new List<string> { "-m", args.LogMessage ?? "", "--force-log" };
             if (args.Depth != SvnDepth.Infinity) { a.Add("--depth"); a.Add(Depth(args.Depth)); }
-            if (args.KeepLocks) a.Add("--no-unlock");
             List<SvnPathTarget> targets = paths.Select(p => new SvnPathTarget(p)).ToList();
             a.AddRange(targets.Select(t => t.Cli));
             long revision = -1;
@@ -358,9 +326,7 @@ namespace SharpSvn
                 if (m.Success) { revision = long.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture); return; }
                 m = CommitLine.Match(l);
                 if (!m.Success) return;
-                string w = m.Groups[1].Value;
-                Raise(w == "Adding" ? SvnNotifyAction.CommitAdded : w == "Deleting" ? SvnNotifyAction.CommitDeleted
-                    : w == "Replacing" ? SvnNotifyAction.CommitReplaced : SvnNotifyAction.CommitModified, m.Groups[2].Value);
+                Raise(m.Groups[2].Value);
             });
             result = null;
             if (revision < 0) return true;
@@ -376,19 +342,19 @@ namespace SharpSvn
             var a = new List<string>();
             if (args.Depth != SvnDepth.Empty) { a.Add("--depth"); a.Add(Depth(args.Depth)); }
             a.AddRange(paths.Select(p => new SvnPathTarget(p).Cli));
-            Run("revert", a, l => { Match m = RevertLine.Match(l); if (m.Success) Raise(SvnNotifyAction.Revert, m.Groups[1].Value); });
+            Run("revert", a, l => { Match m = RevertLine.Match(l); if (m.Success) Raise(m.Groups[1].Value); });
             return true;
         }
         #endregion
 
         #region helpers
         /// <summary>Raises Notify for a path svn printed (relative to the runner's cwd "/").</summary>
-        void Raise(SvnNotifyAction action, string printed)
+        void Raise(string printed)
         {
             if (string.IsNullOrEmpty(printed)) return;
             string full = Full(printed);
             SvnNodeKind kind = Directory.Exists(full) ? SvnNodeKind.Directory : File.Exists(full) ? SvnNodeKind.File : SvnNodeKind.None;
-            OnNotify(new SvnNotifyEventArgs { Action = action, Path = full, FullPath = full, NodeKind = kind });
+            OnNotify(new SvnNotifyEventArgs { Path = full, FullPath = full, NodeKind = kind });
         }
 
         /// <summary>A path svn printed, made absolute against "/".</summary>
@@ -398,7 +364,7 @@ namespace SharpSvn
 
         static string Depth(SvnDepth d) => d switch
         {
-            SvnDepth.Empty => "empty", SvnDepth.Files => "files", SvnDepth.Children => "immediates", SvnDepth.Exclude => "exclude", _ => "infinity",
+            SvnDepth.Empty => "empty", SvnDepth.Files => "files", SvnDepth.Children => "immediates", _ => "infinity",
         };
 
         static SvnNodeKind Kind(string k) => k switch { "dir" => SvnNodeKind.Directory, "file" => SvnNodeKind.File, "none" => SvnNodeKind.None, null => SvnNodeKind.None, _ => SvnNodeKind.Unknown };

@@ -8,7 +8,7 @@ namespace SharpSvn
     /// <summary>Working-copy status, numbered like libsvn's svn_wc_status_kind (callers test it with HasFlag).</summary>
     public enum SvnStatus
     {
-        Zero = 0, None = 1, NotVersioned = 2, Normal = 3, Added = 4, Missing = 5, Deleted = 6, Replaced = 7,
+        None = 1, NotVersioned = 2, Normal = 3, Added = 4, Missing = 5, Deleted = 6, Replaced = 7,
         Modified = 8, Merged = 9, Conflicted = 10, Ignored = 11, Obstructed = 12, External = 13, Incomplete = 14,
     }
 
@@ -19,17 +19,10 @@ namespace SharpSvn
     public enum SvnDiffKind { Normal = 0, Added = 1, Modified = 2, Deleted = 3 }
 
     /// <summary>Depth of an operation (--depth).</summary>
-    public enum SvnDepth { Unknown = -2, Exclude = -1, Empty = 0, Files = 1, Children = 2, Infinity = 3 }
+    public enum SvnDepth { Empty = 0, Files = 1, Children = 2, Infinity = 3 }
 
     /// <summary>End-of-line style of exported files (--native-eol).</summary>
-    public enum SvnLineStyle { Default = 0, Native, CarriageReturnLinefeed, Linefeed, CarriageReturn }
-
-    /// <summary>What a notification reports (from the action letters/words the svn client prints).</summary>
-    public enum SvnNotifyAction
-    {
-        Add, Revert, Skip, UpdateDelete, UpdateAdd, UpdateUpdate, UpdateCompleted, UpdateReplace, Exists,
-        TreeConflict, CommitModified, CommitAdded, CommitDeleted, CommitReplaced,
-    }
+    public enum SvnLineStyle { Default = 0, Native, CarriageReturnLinefeed }
 
     /// <summary>Kind of an SvnRevision.</summary>
     public enum SvnRevisionType { None = 0, Number, Date, Committed, Previous, Base, Working, Head }
@@ -37,7 +30,6 @@ namespace SharpSvn
     /// <summary>Subversion error number (svn: E######); any number fits, only the used ones are named.</summary>
     public enum SvnErrorCode
     {
-        SVN_NO_ERROR = 0,
         SVN_ERR_WC_UPGRADE_REQUIRED = 155036,
         SVN_ERR_CANCELLED = 200015,
     }

@@ -111,10 +111,9 @@ namespace SharpSvn
         public SvnPropertyCollection Properties { get; internal set; }
     }
 
-    /// <summary>A progress line of checkout, switch, update, export, add, commit or revert.</summary>
+    /// <summary>A progress line of checkout, switch, export, add, commit or revert.</summary>
     public class SvnNotifyEventArgs : EventArgs
     {
-        public SvnNotifyAction Action { get; internal set; }
         /// <summary>The full local path (as svn printed it, made absolute).</summary>
         public string Path { get; internal set; }
         public string FullPath { get; internal set; }
@@ -128,11 +127,10 @@ namespace SharpSvn
         public bool Cancel { get; set; }
     }
 
-    /// <summary>Result of checkout, switch and update.</summary>
+    /// <summary>Result of switch (checkout and export fill one internally).</summary>
     public class SvnUpdateResult
     {
         public long Revision { get; internal set; } = -1;
-        public bool HasRevision => Revision >= 0;
     }
 
     /// <summary>Result of a commit that committed something.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for SharpSvn (Windows-only): its exception types. The client hands the work on to
 // Debian's `svn` command-line client and turns the `svn: E######: message` lines on its stderr
-// into these, chosen by the error code's category as SharpSvn does.
+// into these, chosen by the error code's category as SharpSvn does (only the categories
+// IXVOTIA.SCM catches get their own type).
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -10,8 +11,7 @@ namespace SharpSvn
     /// <summary>Base of every Subversion error; carries the svn error number.</summary>
     public class SvnException : Exception
     {
-        public SvnException(string message) : this(message, null) { }
-        public SvnException(string message, Exception inner) : this(message, inner, 0) { }
+        public SvnException(string message) : this(message, null, 0) { }
         internal SvnException(string message, Exception inner, int code) : base(message, inner) { SvnErrorCode = (SvnErrorCode)code; }
 
         /// <summary>The svn error number, e.g. 170000 for "E170000".</summary>
@@ -40,17 +40,15 @@ namespace SharpSvn
             return inner;
         }
 
-        /// <summary>Picks the SharpSvn exception type for an svn error number (categories of 5000).</summary>
+        /// <summary>Picks the SharpSvn exception type for an svn error number (categories of 5000). Only the
+        /// types IXVOTIA.SCM tells apart are kept; any other category stays a plain SvnException.</summary>
         internal static SvnException Create(int code, string msg, Exception inner)
         {
             if (code == (int)SvnErrorCode.SVN_ERR_CANCELLED) return new SvnOperationCanceledException(msg, inner, code);
             switch (code / 5000 * 5000)
             {
                 case 155000: return new SvnWorkingCopyException(msg, inner, code);
-                case 160000: return new SvnFileSystemException(msg, inner, code);
                 case 170000: case 175000: case 180000: case 210000: case 230000: return new SvnRepositoryIOException(msg, inner, code);
-                case 215000: return new SvnAuthenticationException(msg, inner, code);
-                case 220000: return new SvnAuthorizationException(msg, inner, code);
                 default: return new SvnException(msg, inner, code);
             }
         }
@@ -59,36 +57,13 @@ namespace SharpSvn
     /// <summary>Working-copy errors (E155xxx).</summary>
     public class SvnWorkingCopyException : SvnException
     {
-        public SvnWorkingCopyException(string message) : base(message) { }
         internal SvnWorkingCopyException(string message, Exception inner, int code) : base(message, inner, code) { }
-    }
-
-    /// <summary>Repository filesystem errors (E160xxx), e.g. a path not found at a revision.</summary>
-    public class SvnFileSystemException : SvnException
-    {
-        public SvnFileSystemException(string message) : base(message) { }
-        internal SvnFileSystemException(string message, Exception inner, int code) : base(message, inner, code) { }
     }
 
     /// <summary>Repository access errors (E170xxx, E175xxx, E180xxx, E210xxx, E230xxx), e.g. "URL doesn't exist".</summary>
     public class SvnRepositoryIOException : SvnException
     {
-        public SvnRepositoryIOException(string message) : base(message) { }
         internal SvnRepositoryIOException(string message, Exception inner, int code) : base(message, inner, code) { }
-    }
-
-    /// <summary>Authentication errors (E215xxx).</summary>
-    public class SvnAuthenticationException : SvnException
-    {
-        public SvnAuthenticationException(string message) : base(message) { }
-        internal SvnAuthenticationException(string message, Exception inner, int code) : base(message, inner, code) { }
-    }
-
-    /// <summary>Authorization errors (E220xxx).</summary>
-    public class SvnAuthorizationException : SvnException
-    {
-        public SvnAuthorizationException(string message) : base(message) { }
-        internal SvnAuthorizationException(string message, Exception inner, int code) : base(message, inner, code) { }
     }
 
     /// <summary>The operation was canceled through the Cancel event (E200015).</summary>

@@ -101,14 +101,11 @@ namespace SharpSvn
     /// <summary>A local path target; made absolute against the current directory.</summary>
     public class SvnPathTarget : SvnTarget
     {
-        public SvnPathTarget(string path) : this(path, SvnRevision.None) { }
-        public SvnPathTarget(string path, SvnRevision revision) : base(revision)
+        public SvnPathTarget(string path) : base(SvnRevision.None)
         {
             if (string.IsNullOrEmpty(path)) throw new ArgumentNullException(nameof(path));
-            TargetPath = path;
             FullPath = System.IO.Path.TrimEndingDirectorySeparator(System.IO.Path.GetFullPath(path));
         }
-        public string TargetPath { get; }
         public string FullPath { get; }
         public override string TargetName => FullPath;
     }
