@@ -204,9 +204,9 @@ namespace IXVOTIA.Git2Sharp.Accessor
             var opts = new PushOptions
             {
                 CredentialsProvider = Git2Core.Credentials(h.UserName, h.Password),
-                OnPushStatusError = e => { refused = true; guard.Run(() => h.RaiseError(e.Reference, e.Message)); },
-                OnPushTransferProgress = (c, t, b) => guard.Run(() => { h.RaiseTransfer(c, t, b); return true; }),
-                OnPackBuilderProgress = (s, c, t) => guard.Run(() => { h.RaisePack(c, t); return true; }),
+                OnPushStatusError = e => { refused = true; guard.Run(() => h.RaiseError(e.Message)); },
+                OnPushTransferProgress = (c, t, b) => guard.Run(() => { h.RaiseTransfer(); return true; }),
+                OnPackBuilderProgress = (s, c, t) => guard.Run(() => { h.RaisePack(); return true; }),
                 OnNegotiationCompletedBeforePush = u => guard.Run(() => { h.RaiseNegotiation(OutgoingCommits(u, remote.Name)); return true; }),
             };
             guard.Cancellable(() => Repo.Network.Push(remote, (h.IsForce ? "+" : "") + src + ":" + dst, opts), ex => new GitOperationCanceledException("The push was cancelled.", ex));
@@ -879,7 +879,7 @@ namespace IXVOTIA.Git2Sharp.Accessor
         /// <summary>The stashes, newest first.</summary>
         public bool List(out List<Git2StashInfo> stashes)
         {
-            stashes = Repo.Stashes.Select((s, i) => new Git2StashInfo { Index = i, Message = s.Message, Sha = s.WorkTree?.Sha }).ToList();
+            stashes = Repo.Stashes.Select(s => new Git2StashInfo { Message = s.Message }).ToList();
             return true;
         }
 
@@ -895,12 +895,8 @@ namespace IXVOTIA.Git2Sharp.Accessor
     /// <summary>A stash entry.</summary>
     public sealed class Git2StashInfo
     {
-        /// <summary>Position (0 = newest).</summary>
-        public int Index { get; internal set; }
         /// <summary>Message ("On branch: text").</summary>
         public string Message { get; internal set; }
-        /// <summary>Id of the stash commit.</summary>
-        public string Sha { get; internal set; }
     }
 
     #endregion
@@ -913,7 +909,6 @@ namespace IXVOTIA.Git2Sharp.Accessor
         public string TargetPath { get; set; }
         public eFileStatus Status { get; set; }
         public eTreeEntryMode EntryMode { get; set; }
-        public override string ToString() => $"{Status} {SourcePath}" + (TargetPath != null ? " -> " + TargetPath : string.Empty);
     }
 
     internal sealed class Git2StatusCollection : IGit2StatusCollection

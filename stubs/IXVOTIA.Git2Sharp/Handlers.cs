@@ -97,22 +97,14 @@ namespace IXVOTIA.Git2Sharp.Unit.GitStruct.Handler
         public PushCommitCollection Commits { get; internal set; }
     }
 
-    /// <summary>Push or pack-building progress.</summary>
+    /// <summary>Push or pack-building progress (no counters).</summary>
     public class PushProgressEventArgs : System.EventArgs
     {
-        /// <summary>Current count.</summary>
-        public int Current { get; internal set; }
-        /// <summary>Total count.</summary>
-        public int Total { get; internal set; }
-        /// <summary>Bytes sent (push transfer only).</summary>
-        public long Bytes { get; internal set; }
     }
 
     /// <summary>A reference the remote refused to update.</summary>
     public class PushStatusErrorInfo
     {
-        /// <summary>The reference.</summary>
-        public string Reference { get; internal set; }
         /// <summary>The server's message.</summary>
         public string Message { get; internal set; }
     }
@@ -418,9 +410,9 @@ namespace IXVOTIA.Git2Sharp.Unit.GitStruct.Handler
         public event EventHandler<PushStatusErrorEventArgs> OnPushStatusError;
 
         internal void RaiseNegotiation(PushCommitCollection commits) => OnNegotiationCompletedBeforePush?.Invoke(this, new PushNegotiationEventArgs { Commits = commits });
-        internal void RaiseTransfer(int current, int total, long bytes) => OnPushTransferProgress?.Invoke(this, new PushProgressEventArgs { Current = current, Total = total, Bytes = bytes });
-        internal void RaisePack(int current, int total) => OnPackBuilderProgress?.Invoke(this, new PushProgressEventArgs { Current = current, Total = total });
-        internal void RaiseError(string reference, string message) => OnPushStatusError?.Invoke(this, new PushStatusErrorEventArgs { Error = new PushStatusErrorInfo { Reference = reference, Message = message } });
+        internal void RaiseTransfer() => OnPushTransferProgress?.Invoke(this, new PushProgressEventArgs());
+        internal void RaisePack() => OnPackBuilderProgress?.Invoke(this, new PushProgressEventArgs());
+        internal void RaiseError(string message) => OnPushStatusError?.Invoke(this, new PushStatusErrorEventArgs { Error = new PushStatusErrorInfo { Message = message } });
     }
 
     /// <summary>Diff arguments: {TargetMode} HEAD vs working tree, {Start} commit vs parent, {Start, End} tree vs tree, {TargetMode, Start} revision vs working tree.</summary>
