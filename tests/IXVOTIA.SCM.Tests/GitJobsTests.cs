@@ -571,7 +571,15 @@ namespace IXVOTIA.SCM.Tests
             // Jobs that need a working copy refuse a folder that is none.
             string plain = repos.NewFolder("plain");
             using (var client = new SCMClient(plain))
+            {
                 Assert.Throws<IXVOTIA.SCM.Client.Exceptions.LocalRepoNotFoundException>(() => client.GetBranches(Opt<SCMBranchListOption>(plain), out _));
+
+                // An export with no URL needs a working copy to export from.
+                var export = new SCMExportOption { Workspace = plain, OutputDir = Path.Combine(repos.Root, "out") };
+                var exportFails = Fails(export);
+                Assert.False(client.ExportRepository(export));
+                Assert.StartsWith("-300:", Assert.Single(exportFails));
+            }
         }
 
         private static SCMMergeOption ConflictingMerge(string ws, out List<IFileSystemEntry> conflicts)

@@ -368,6 +368,8 @@ namespace IXVOTIA.SCM.Tests
             using (var client = new SCMClient(ws))
                 Assert.False(client.Commit(Watch(new SCMCommitOption { Workspace = ws, CommitMessage = "nothing" })));
             Assert.Equal(-599, fails.Single().ErrorCode);
+            // The message comes from the embedded language resource, not the bare token id.
+            Assert.StartsWith("Failed to commit to Subversion.", fails.Single().Message);
             Assert.Contains("r5 |", Svn(repos.Root, "log", "-l", "1", url));
         }
 
