@@ -238,6 +238,12 @@ namespace IXVOTIA.SCM.Tests
                 Assert.True(client.RevertLocalChanges(revert));
                 Assert.Equal("one\ntwo\nthree\n", Text(ws, "a.txt"));
                 Assert.Equal("", Git(ws, "status", "--porcelain", "a.txt"));
+
+                // A change in the index only is reverted too.
+                File.WriteAllText(Path.Combine(ws, "a.txt"), "staged\n");
+                Git(ws, "add", "a.txt");
+                Assert.True(client.RevertLocalChanges(revert));
+                Assert.Equal("", Git(ws, "status", "--porcelain", "a.txt"));
             }
         }
 

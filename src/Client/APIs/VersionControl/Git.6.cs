@@ -84,6 +84,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     EventDelegate.NotifyEventHander(option.TotalPathActionsDelegate, Client, statuses.Infos.Count);
 
                     foreach (IGit2StatusInfo info in statuses.Infos.Where(s => s.Status.HasFlag(eFileStatus.Modified)
+                                                                                || s.Status.HasFlag(eFileStatus.Staged)
                                                                                 || s.Status.HasFlag(eFileStatus.Added)
                                                                                 || s.Status.HasFlag(eFileStatus.Removed)
                                                                                 || s.Status.HasFlag(eFileStatus.DeleteInWorkSpace)
