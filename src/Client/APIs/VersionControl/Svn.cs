@@ -1090,11 +1090,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 Zip.UseZip64WhenSaving = Zip64Option.AsNecessary;
                                 // With no paths, the whole exported folder is added. Otherwise
                                 // only the listed paths are added, each resolved under the temp
-                                // folder where ExportToSpecificPath placed it.
+                                // folder where ExportToSpecificPath placed it and stored under
+                                // its own folder in the archive.
                                 if (option.Paths.Count == 0)
                                     Zip.AddItem(tempFolder.Folder);
                                 else
-                                    Zip.AddFiles(option.Paths.Select(p => FileBrowserUtility.GetFullPath(tempFolder.Folder, p)));
+                                    foreach (string p in option.Paths)
+                                        Zip.AddFile(FileBrowserUtility.GetFullPath(tempFolder.Folder, p), Path.GetDirectoryName(p));
 
                                 Zip.Save(ZipPath);
                             }
