@@ -66,7 +66,10 @@ namespace IXVOTIA.SCM.Tests
             {
                 Assert.Equal(ws, client.GetVersionControlRoot(Path.Combine(ws, "dir", "b.txt")));
                 Assert.IsType<SvnAbility>(client.GetVersionControlAbility());
-                Assert.IsType<SvnAbility>(client.GetVersionControlAbility(Path.Combine(ws, "dir", "b.txt")));
+                IPathAbility file = client.GetVersionControlAbility(Path.Combine(ws, "dir", "b.txt")).Path;
+                Assert.True(file.AddToIndex && file.CreateNewCommit && file.GetDiffChanges && file.GetLocalStatus && file.RevertLocalChanges);
+                Assert.False(file.SwitchToSpecifiedRevision);
+                Assert.True(client.GetVersionControlAbility(ws).Path.SwitchToSpecifiedRevision);
             }
         }
 
@@ -126,6 +129,13 @@ namespace IXVOTIA.SCM.Tests
                 Ok(client.ExportRepository(zip));
                 using (var archive = System.IO.Compression.ZipFile.OpenRead(Path.Combine(outDir, "trunk.zip")))
                     Assert.Contains(archive.Entries, e => e.FullName.EndsWith("dir/b.txt", StringComparison.Ordinal));
+
+                var listed = Watch(new SCMExportOption { Workspace = ws, URL = url, OutputDir = outDir, Paths = new List<string> { "a.txt", "dir/b.txt" } });
+                listed.Zip.Zip = true;
+                listed.Zip.Filename = "listed.zip";
+                Ok(client.ExportRepository(listed));
+                using (var archive = System.IO.Compression.ZipFile.OpenRead(Path.Combine(outDir, "listed.zip")))
+                    Assert.Equal(new[] { "a.txt", "dir/b.txt" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal));
             }
         }
 

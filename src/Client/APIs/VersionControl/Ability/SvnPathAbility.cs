@@ -1,10 +1,10 @@
 /*
  * Answers, for one path inside a Subversion working copy, which version-control actions are
  * available, and overrides the all-false defaults inherited from NonePathAbility. It asks svn
- * nothing: an action is offered when Svn implements it. Actions on a path (patch, diff, log,
- * export) are offered for any path; repository-wide actions (branches, tags, remotes and the
- * switches) only for the working-copy root itself. Everything Svn leaves unimplemented stays
- * false.
+ * nothing: an action is offered when Svn implements it. Actions on a path (add, revert, status,
+ * commit, patch, diff, changes, log, export) are offered for any path; repository-wide actions
+ * (branches, tags, remotes and the switches, to a revision too) only for the working-copy root
+ * itself. Everything Svn leaves unimplemented stays false.
  */
 using IXVOTIA.Common.Utility;
 
@@ -38,7 +38,25 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
         }
 
 
+        public override bool AddToIndex
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+
         public override bool ApplyPatch
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+
+        public override bool CreateNewCommit
         {
             get
             {
@@ -86,6 +104,24 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
         }
 
 
+        public override bool GetDiffChanges
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+
+        public override bool GetLocalStatus
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+
         public override bool GetLogs
         {
             get
@@ -105,6 +141,24 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
 
 
         public override bool GetTags
+        {
+            get
+            {
+                return IsWorkingCopy();
+            }
+        }
+
+
+        public override bool RevertLocalChanges
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+
+        public override bool SwitchToSpecifiedRevision
         {
             get
             {
