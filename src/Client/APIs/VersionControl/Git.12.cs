@@ -1,6 +1,17 @@
 using System;
+using IXVOTIA.Common.Utility;
+using IXVOTIA.Git2Sharp.Exceptions;
+using IXVOTIA.Git2Sharp.Interface;
+using IXVOTIA.Git2Sharp.Unit;
+using IXVOTIA.Git2Sharp.Unit.GitStruct.Handler;
+using IXVOTIA.SCM.Client.APIs.EventArgs;
+using IXVOTIA.SCM.Client.CanceledException;
+using IXVOTIA.SCM.Enum;
 using IXVOTIA.SCM.Interface;
+using IXVOTIA.Environment.Extension.Struct;
 using IXVOTIA.SCM.Interface.Option;
+using System.Linq.Expressions;
+using Exceptions = IXVOTIA.Git2Sharp.Exceptions;
 
 namespace IXVOTIA.SCM.Client.APIs.VersionControl
 {
