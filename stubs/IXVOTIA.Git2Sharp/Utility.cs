@@ -49,9 +49,14 @@ namespace IXVOTIA.Git2Sharp.Utility
                     OnTransferProgress = p => guard.Run(() => handler.RaiseTransfer(p)),
                 };
                 var options = new CloneOptions(fetch) { IsBare = handler.IsBare, Checkout = false };
+                // libgit2 copies a plain local path without reporting progress, so nothing could
+                // cancel it; its file:// URL goes through a transport that reports progress.
+                string url = !handler.Url.Contains("://") && Directory.Exists(handler.Url) ? new Uri(Path.GetFullPath(handler.Url)).AbsoluteUri : handler.Url;
                 string path = null;
-                guard.Cancellable(() => path = Repository.Clone(handler.Url, dir, options), ex => new GitCancelCloneException("The clone was cancelled.", ex));
+                guard.Cancellable(() => path = Repository.Clone(url, dir, options), ex => new GitCancelCloneException("The clone was cancelled.", ex));
                 repo = new Repository(path);
+                if (url != handler.Url)
+                    repo.Network.Remotes.Update("origin", r => r.Url = handler.Url);
                 if (!handler.IsBare && repo.Head.Tip != null)
                 {
                     var checkout = new CheckoutOptions
