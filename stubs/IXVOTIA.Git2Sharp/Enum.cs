@@ -58,10 +58,6 @@ namespace IXVOTIA.Git2Sharp.Enum
     [Flags]
     public enum eFileStatus
     {
-        /// <summary>The file does not exist.</summary>
-        Nonexistent = unchecked((int)0x80000000),
-        /// <summary>Unchanged.</summary>
-        Unaltered = 0,
         /// <summary>New in the index.</summary>
         Added = 0x1,
         /// <summary>Modified in the index.</summary>
@@ -84,10 +80,6 @@ namespace IXVOTIA.Git2Sharp.Enum
         DeleteInWorkSpace = 0x200,
         /// <summary>Same as <see cref="DeleteInWorkSpace"/>.</summary>
         Deleted_In_Workdir = DeleteInWorkSpace,
-        /// <summary>Type changed in the working tree.</summary>
-        TypeChangeInWorkdir = 0x400,
-        /// <summary>Renamed in the working tree.</summary>
-        RenamedInWorkdir = 0x800,
         /// <summary>Unreadable.</summary>
         Unreadable = 0x1000,
         /// <summary>Ignored.</summary>
@@ -105,14 +97,6 @@ namespace IXVOTIA.Git2Sharp.Enum
         Directory = 0x4000,
         /// <summary>Regular file.</summary>
         NonExecutableFile = 0x81A4,
-        /// <summary>Regular group-writable file.</summary>
-        NonExecutableGroupWritableFile = 0x81B4,
-        /// <summary>Executable file.</summary>
-        ExecutableFile = 0x81ED,
-        /// <summary>Symbolic link.</summary>
-        SymbolicLink = 0xA000,
-        /// <summary>Submodule.</summary>
-        GitLink = 0xE000,
     }
 
     /// <summary>Operation in progress (LibGit2Sharp.CurrentOperation numbers).</summary>
@@ -124,24 +108,10 @@ namespace IXVOTIA.Git2Sharp.Enum
         Merge = 1,
         /// <summary>Revert.</summary>
         Revert = 2,
-        /// <summary>Revert sequence.</summary>
-        RevertSequence = 3,
-        /// <summary>Cherry-pick.</summary>
-        CherryPick = 4,
-        /// <summary>Cherry-pick sequence.</summary>
-        CherryPickSequence = 5,
-        /// <summary>Bisect.</summary>
-        Bisect = 6,
-        /// <summary>Rebase (rebase-apply).</summary>
-        Rebase = 7,
         /// <summary>Interactive rebase.</summary>
         RebaseInteractive = 8,
         /// <summary>Merge-based rebase (the kind LibGit2Sharp starts).</summary>
         RebaseMerge = 9,
-        /// <summary>git am.</summary>
-        ApplyMailbox = 10,
-        /// <summary>git am or rebase.</summary>
-        ApplyMailboxOrRebase = 11,
     }
 
     /// <summary>How conflicting files are written during merge, rebase and checkout.</summary>
@@ -160,8 +130,6 @@ namespace IXVOTIA.Git2Sharp.Enum
     [Flags]
     public enum eCheckoutNotifyFlags
     {
-        /// <summary>None.</summary>
-        None = 0,
         /// <summary>A conflicting file.</summary>
         Conflict = 1,
         /// <summary>A file with local changes.</summary>

@@ -9,16 +9,12 @@ namespace IXVOTIA.Git2Sharp.Exceptions
     public class GitCancelCloneException : OperationCanceledException
     {
         /// <summary>Creates the exception.</summary>
-        public GitCancelCloneException() : base("The clone was cancelled.") { }
-        /// <summary>Creates the exception.</summary>
         public GitCancelCloneException(string message, Exception inner = null) : base(message, inner) { }
     }
 
     /// <summary>A diff, log or status walk was cancelled by a handler event.</summary>
     public class GitOperationCanceledException : OperationCanceledException
     {
-        /// <summary>Creates the exception.</summary>
-        public GitOperationCanceledException() : base("The git operation was cancelled.") { }
         /// <summary>Creates the exception.</summary>
         public GitOperationCanceledException(string message, Exception inner = null) : base(message, inner) { }
     }
@@ -27,8 +23,6 @@ namespace IXVOTIA.Git2Sharp.Exceptions
     public class TreeEntryNotFoundException : Exception
     {
         /// <summary>Creates the exception.</summary>
-        public TreeEntryNotFoundException() : base("The path does not exist in the tree.") { }
-        /// <summary>Creates the exception.</summary>
         public TreeEntryNotFoundException(string message, Exception inner = null) : base(message, inner) { }
     }
 
@@ -36,16 +30,12 @@ namespace IXVOTIA.Git2Sharp.Exceptions
     public class GitIdentifierNotFoundException : Exception
     {
         /// <summary>Creates the exception.</summary>
-        public GitIdentifierNotFoundException() : base("The git identifier cannot be resolved.") { }
-        /// <summary>Creates the exception.</summary>
         public GitIdentifierNotFoundException(string message, Exception inner = null) : base(message, inner) { }
     }
 
     /// <summary>A path lies outside the repository's working directory.</summary>
     public class PathOutofWorkspaceException : Exception
     {
-        /// <summary>Creates the exception.</summary>
-        public PathOutofWorkspaceException() : base("The path is outside the workspace.") { }
         /// <summary>Creates the exception.</summary>
         public PathOutofWorkspaceException(string message, Exception inner = null) : base(message, inner) { }
     }

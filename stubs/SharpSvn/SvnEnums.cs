@@ -22,10 +22,10 @@ namespace SharpSvn
     public enum SvnDepth { Empty = 0, Files = 1, Children = 2, Infinity = 3 }
 
     /// <summary>End-of-line style of exported files (--native-eol).</summary>
-    public enum SvnLineStyle { Default = 0, Native, CarriageReturnLinefeed }
+    public enum SvnLineStyle { Native = 0, CarriageReturnLinefeed }
 
     /// <summary>Kind of an SvnRevision.</summary>
-    public enum SvnRevisionType { None = 0, Number, Date, Committed, Previous, Base, Working, Head }
+    public enum SvnRevisionType { None = 0, Number, Date, Committed, Working, Head }
 
     /// <summary>Subversion error number (svn: E######); any number fits, only the used ones are named.</summary>
     public enum SvnErrorCode

@@ -1,7 +1,6 @@
 // Stand-in for SharpSvn (Windows-only): the credentials of a client. The client hands the work on
 // to Debian's `svn` command-line client with --username and --password-from-stdin; nothing is cached
 // (--no-auth-cache and a private --config-dir on every run).
-using System;
 using System.Net;
 
 namespace SharpSvn.Security
@@ -11,14 +10,13 @@ namespace SharpSvn.Security
     {
         internal SvnAuthentication() { }
 
-        /// <summary>Used for every run when set (a NetworkCredential or any ICredentials answering "Basic").</summary>
+        /// <summary>Used for every run when set to a NetworkCredential.</summary>
         public ICredentials DefaultCredentials { get; set; }
 
         /// <summary>Nothing is cached between runs, so there is nothing to clear.</summary>
         public void ClearAuthenticationCache() { }
 
         /// <summary>The user name and password to pass, or null.</summary>
-        internal NetworkCredential Credential =>
-            DefaultCredentials as NetworkCredential ?? DefaultCredentials?.GetCredential(new Uri("http://localhost/"), "Basic");
+        internal NetworkCredential Credential => DefaultCredentials as NetworkCredential;
     }
 }
