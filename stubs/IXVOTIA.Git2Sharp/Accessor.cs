@@ -1214,11 +1214,11 @@ namespace IXVOTIA.Git2Sharp.Accessor
                     case ChangeKind.Deleted: status = reverse ? eFileStatus.Added : eFileStatus.Removed; break;
                     case ChangeKind.Renamed: status = eFileStatus.Renamed; break;
                     case ChangeKind.Copied: status = eFileStatus.Copied; break;
-                    case ChangeKind.TypeChanged: status = eFileStatus.TypeChangeInIndex; break;
+                    case ChangeKind.TypeChanged: status = (eFileStatus)(int)FileStatus.TypeChangeInIndex; break;
                     case ChangeKind.Untracked: status = reverse ? eFileStatus.Removed : eFileStatus.NewInWorkspace; break;
                     case ChangeKind.Ignored: status = eFileStatus.Ignored; break;
-                    case ChangeKind.Conflicted: status = eFileStatus.Conflicted; break;
-                    case ChangeKind.Unreadable: status = eFileStatus.Unreadable; break;
+                    case ChangeKind.Conflicted: status = (eFileStatus)(int)FileStatus.Conflicted; break;
+                    case ChangeKind.Unreadable: status = (eFileStatus)(int)FileStatus.Unreadable; break;
                     default: status = eFileStatus.Staged; break;
                 }
                 bool paired = ch.Status == ChangeKind.Renamed || ch.Status == ChangeKind.Copied;
@@ -1237,7 +1237,7 @@ namespace IXVOTIA.Git2Sharp.Accessor
         internal static eTreeEntryMode Mode(Repository repo, string workDir, Tree headTree, string rel)
         {
             if (rel.EndsWith("/", StringComparison.Ordinal))
-                return eTreeEntryMode.Directory;
+                return (eTreeEntryMode)(int)LibGit2Sharp.Mode.Directory;
             var indexEntry = repo.Index[rel];
             if (indexEntry != null)
                 return (eTreeEntryMode)(int)indexEntry.Mode;
@@ -1245,7 +1245,7 @@ namespace IXVOTIA.Git2Sharp.Accessor
             if (treeEntry != null)
                 return (eTreeEntryMode)(int)treeEntry.Mode;
             var full = FullPath(workDir, rel);
-            return Directory.Exists(full) ? eTreeEntryMode.Directory : System.IO.File.Exists(full) ? eTreeEntryMode.NonExecutableFile : eTreeEntryMode.Nonexistent;
+            return (eTreeEntryMode)(int)(Directory.Exists(full) ? LibGit2Sharp.Mode.Directory : System.IO.File.Exists(full) ? LibGit2Sharp.Mode.NonExecutableFile : LibGit2Sharp.Mode.Nonexistent);
         }
 
         internal static Regex Glob(string pattern) =>

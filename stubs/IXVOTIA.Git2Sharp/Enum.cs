@@ -68,9 +68,7 @@ namespace IXVOTIA.Git2Sharp.Enum
         Deleted_In_Index = Removed,
         /// <summary>Renamed in the index.</summary>
         Renamed = 0x8,
-        /// <summary>Type changed in the index.</summary>
-        TypeChangeInIndex = 0x10,
-        /// <summary>Copied (diffs only).</summary>
+        /// <summary>Copied (diffs only; LibGit2Sharp.FileStatus has no such bit).</summary>
         Copied = 0x20,
         /// <summary>Untracked.</summary>
         NewInWorkspace = 0x80,
@@ -80,23 +78,13 @@ namespace IXVOTIA.Git2Sharp.Enum
         DeleteInWorkSpace = 0x200,
         /// <summary>Same as <see cref="DeleteInWorkSpace"/>.</summary>
         Deleted_In_Workdir = DeleteInWorkSpace,
-        /// <summary>Unreadable.</summary>
-        Unreadable = 0x1000,
         /// <summary>Ignored.</summary>
         Ignored = 0x4000,
-        /// <summary>Unmerged.</summary>
-        Conflicted = 0x8000,
     }
 
     /// <summary>Tree entry modes (LibGit2Sharp.Mode numbers = SCM eTreeEntryTargetMode).</summary>
     public enum eTreeEntryMode
     {
-        /// <summary>Absent.</summary>
-        Nonexistent = 0,
-        /// <summary>Folder.</summary>
-        Directory = 0x4000,
-        /// <summary>Regular file.</summary>
-        NonExecutableFile = 0x81A4,
     }
 
     /// <summary>Operation in progress (LibGit2Sharp.CurrentOperation numbers).</summary>
