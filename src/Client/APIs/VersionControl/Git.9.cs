@@ -544,21 +544,22 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         {
                             case eSCMIdentityType.None:
                             case eSCMIdentityType.UnKnow:
-                            case eSCMIdentityType.Branch:
-                            case eSCMIdentityType.Revision:
-                            case eSCMIdentityType.Tag:
-                            case (eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.GIT):
                             case (eSCMIdentityType.Zero | eSCMIdentityType.GIT):
                                 {
                                     option.Identity.Identity = null;
                                 }
                                 break;
+                            // A branch, revision or tag keeps its Identity, so the caller can
+                            // check it out once the remotes are fetched.
+                            case eSCMIdentityType.Branch:
+                            case eSCMIdentityType.Revision:
+                            case eSCMIdentityType.Tag:
+                            case (eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.GIT):
+                                break;
                             default:
                                 {
-                                    // Only identity types not in the list above are resolved and
-                                    // checked out here. The listed types, which include plain
-                                    // Branch, Revision and Tag, get their Identity cleared and no
-                                    // switch happens during the clone.
+                                    // Only identity types not in the lists above are resolved and
+                                    // checked out here.
                                     if (false == CheckoutToIdentity(git2accessor, option.Identity))
                                     {
                                         // Reported as code -200, unlike the -299 used for
