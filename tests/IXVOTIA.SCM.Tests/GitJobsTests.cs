@@ -275,6 +275,12 @@ namespace IXVOTIA.SCM.Tests
                 Git(ws, "add", "a.txt");
                 Assert.True(client.RevertLocalChanges(revert));
                 Assert.Equal("", Git(ws, "status", "--porcelain", "a.txt"));
+
+                // A path outside the workspace is dropped, and reverts nothing else.
+                File.WriteAllText(Path.Combine(ws, "a.txt"), "kept\n");
+                revert.Paths = new[] { Path.Combine(repos.Root, "elsewhere.txt") };
+                Assert.True(client.RevertLocalChanges(revert));
+                Assert.Equal("kept\n", Text(ws, "a.txt"));
             }
         }
 
@@ -503,6 +509,46 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job12_Remotes_PushHeadToNestedBranch()
+        {
+            // HEAD pushed to "topic/x" lands there on the remote, whole name kept.
+            string ws = Clone("ws");
+            File.WriteAllText(Path.Combine(ws, "a.txt"), "mine\n");
+            Git(ws, "commit", "-q", "-am", "from ws");
+            using (var client = new SCMClient(ws))
+            {
+                var push = Opt<SCMPushOption>(ws);
+                push.GitPushOption.RemoteName = "origin";
+                push.GitPushOption.Source.Type = eSCMIdentityType.Head;
+                push.GitPushOption.Destination.Type = eSCMIdentityType.Branch;
+                push.GitPushOption.Destination.Identity = "topic/x";
+                var pushFails = Fails(push);
+                Assert.True(client.PushCommitsToRemote(push), string.Join(" | ", pushFails));
+                Assert.Empty(pushFails);
+            }
+            Assert.Equal(Git(ws, "rev-parse", "HEAD"), Git(remote, "rev-parse", "refs/heads/topic/x"));
+        }
+
+        [Fact]
+        public void Job12_Remotes_PullCancelKeepsEdits()
+        {
+            // A pull cancelled at BeginCheckout leaves the local edit in place.
+            string ws = Clone("ws"), other = Clone("other");
+            File.WriteAllText(Path.Combine(other, "a.txt"), "pushed\n");
+            Git(other, "commit", "-q", "-am", "from other");
+            Git(other, "push", "-q", "origin", "master");
+            File.WriteAllText(Path.Combine(ws, "dir", "b.txt"), "local edit\n");
+            using (var client = new SCMClient(ws))
+            {
+                var pull = AsTester(Opt<SCMBranchPullOption>(ws));
+                pull.BeginCheckout += (s, e) => e.Cancel = true;
+                pull.UserCanceled += (s, e) => { };
+                Assert.False(client.PullBranch(pull));
+            }
+            Assert.Equal("local edit\n", Text(ws, "dir/b.txt"));
+        }
+
+        [Fact]
         public void Job13_Merge()
         {
             string ws = Clone("ws");
@@ -557,6 +603,24 @@ namespace IXVOTIA.SCM.Tests
                 Assert.Equal(2, Git(ws, "log", "-1", "--format=%P").Split(' ').Length);
                 Assert.False(client.IsMerging(Opt<SCMStatusOption>(ws)));
             }
+        }
+
+        [Fact]
+        public void Job13_Merge_CancelKeepsEdits()
+        {
+            // A rebase merge cancelled at BeginMergeBranches leaves the local edit in place.
+            string ws = Clone("ws");
+            File.WriteAllText(Path.Combine(ws, "dir", "b.txt"), "local edit\n");
+            using (var client = new SCMClient(ws))
+            {
+                var merge = AsTester(Opt<SCMMergeOption>(ws));
+                merge.Branch.Type = eSCMIdentityType.Branch;
+                merge.Branch.Identity = "origin/feature";
+                merge.BeginMergeBranches += (s, e) => e.Cancel = true;
+                merge.UserCanceled += (s, e) => { };
+                Assert.False(client.MergeBranch(merge));
+            }
+            Assert.Equal("local edit\n", Text(ws, "dir/b.txt"));
         }
 
         [Fact]

@@ -280,8 +280,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         }
         /// <summary>
         /// Merges or rebases the current branch with option.Branch. For a rebase, local changes are
-        /// stashed first and popped only after the rebase succeeds. On conflicts, the stash is left
-        /// in place and its name is handed to MergeConflictionOccurDelegate as AutoStashGuid.
+        /// stashed first and popped again unless the rebase stops in conflict. On conflicts, the
+        /// stash is left in place and its name is handed to MergeConflictionOccurDelegate as
+        /// AutoStashGuid.
         /// </summary>
         public Boolean MergeBranch(ISCMMergeOption option)
         {
@@ -339,7 +340,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     RepoBranch ontoBranch = RepoBranch.CreateGitBranch(Center.Environment.LocalRepo, branchInfo);
 
                     // A handler returning false cancels before any merge work starts. For a
-                    // rebase, the stash taken above stays unpopped.
+                    // rebase, the stash taken above is popped again.
                     if (!NotifyEventHander(eSCMAction.RebaseMergeBranch, option.BeginMergeBranchesDelegate, option.UserCanceledDelegate, new SCMMergeBranchEventArgs()
                     {
                         Workspace = accessor.GitWorkspace,
@@ -349,6 +350,10 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         OntoBranch = ontoBranch,
                     }))
                     {
+                        if (strategy == eGitMergeStrategy.RebaseMerge)
+                        {
+                            this.StashPopChanges(accessor, guid.ToString("X"));
+                        }
                         return false;
                     }
 
@@ -450,6 +455,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         {
                             if (strategy == eGitMergeStrategy.RebaseMerge)
                             {
+                                // The local edits stashed for the rebase are restored first.
+                                this.StashPopChanges(accessor, guid.ToString("X"));
                                 throw new GitRebaseMergeFailException();
                             }
                             else if (strategy == eGitMergeStrategy.Merge)
@@ -461,8 +468,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                     if (strategy == eGitMergeStrategy.RebaseMerge)
                     {
-                        // The stash is restored only after a successful rebase, so the user's
-                        // local edits reappear on top of the rebased branch.
+                        // After a successful rebase, the user's local edits reappear on top of
+                        // the rebased branch.
                         this.StashPopChanges(accessor, guid.ToString("X"));
                     }
 

@@ -61,6 +61,12 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     validatedPathSpec.Add(path);
                 }
+                // When every given path was dropped there is nothing to revert: an empty filter
+                // would match the whole workspace.
+                if (validatedPathSpec.Count == 0 && pathSpec.Count > 0)
+                {
+                    return true;
+                }
 
                 try
                 {

@@ -439,13 +439,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 string branchNameFormat = "refs/heads/";
                                 destination.Identity = option.GitPushOption.Destination.Identity;
                                 destination.Type = eSCMIdentityType.Branch;
-                                // A name that lacks "refs/heads/" is cut down to its last path
-                                // segment. For example, "origin/feature/x" becomes "refs/heads/x",
-                                // so nested names lose their prefix.
+                                // A name that lacks "refs/heads/" gets it, after any leading
+                                // remote name is removed. For example, "origin/feature/x" and
+                                // "feature/x" both become "refs/heads/feature/x".
                                 if (!destination.Identity.StartsWith(branchNameFormat))
                                 {
                                     destination.Identity =
-                                        branchNameFormat + destination.Identity.Split(true, "/").Last();
+                                        branchNameFormat + (destination.Identity.StartsWith(remote.Name + "/") ? destination.Identity.Substring(remote.Name.Length + 1) : destination.Identity);
                                 }
                                 break;
                             }
@@ -454,12 +454,12 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 string tagNameFormat = "refs/tags/";
                                 destination.Identity = option.GitPushOption.Destination.Identity;
                                 destination.Type = eSCMIdentityType.Tag;
-                                // The same cut-down applies to tags: "release/v1" becomes
-                                // "refs/tags/v1".
+                                // A tag name keeps its whole path: "release/v1" becomes
+                                // "refs/tags/release/v1".
                                 if (!destination.Identity.StartsWith(tagNameFormat))
                                 {
                                     destination.Identity =
-                                        tagNameFormat + destination.Identity.Split(true, "/").Last();
+                                        tagNameFormat + destination.Identity;
                                 }
                                 break;
                             }
@@ -585,10 +585,11 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 new SCMFailEventArgs(SCMEventCode.GitPushCommitsFail, e.Error.Message)
                             );
                     };
-                    // A Head source matches neither case below, so nothing is pushed, yet the end
-                    // event still fires and true is returned.
+                    // A Head source is pushed like a branch; its upstream request was switched
+                    // off above.
                     switch (source.Type)
                     {
+                        case eSCMIdentityType.Head:
                         case eSCMIdentityType.Branch:
                             {
                                 if (!accessor.Remote.Push(handler))

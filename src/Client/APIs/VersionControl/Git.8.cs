@@ -89,10 +89,11 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                     // This is reached both when no pair was given and when the given pair matched
                     // no listed branch. In the second case remoteName is overwritten with the
-                    // tracked branch's remote, so the fetch targets that remote.
+                    // tracked branch's remote, so the fetch targets that remote; with no tracked
+                    // branch either, the branch lookup fails.
                     if (git2RemoteBranch == null)
                     {
-                        git2RemoteBranch = git2Accessor.Reference.Head.BranchInfo.TrackedBranchInfo;
+                        git2RemoteBranch = git2Accessor.Reference.Head.BranchInfo.TrackedBranchInfo ?? throw new GitGetBranchInfoFailException();
                         remoteName = git2RemoteBranch.RemoteName;
                     }
 
@@ -213,9 +214,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // A fresh GUID names the stash so that the pop after the rebase finds the same
                     // entry. The "X" format renders it as a braced hex group string.
                     var stashName = Guid.NewGuid();
-                    // Local edits are stashed before the rebase. If BeginCheckout then cancels and
-                    // returns false, or the rebase throws, the stash is not popped here, and the
-                    // edits stay stashed under this name.
+                    // Local edits are stashed before the rebase. If BeginCheckout then cancels, the
+                    // stash is popped before returning false. If the rebase throws, it is not
+                    // popped here, and the edits stay stashed under this name.
                     StashChanges(option, git2Accessor, stashName.ToString("X"));
 
                     if (!NotifyEventHander(
@@ -238,6 +239,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             }
                         }))
                     {
+                        StashPopChanges(git2Accessor, stashName.ToString("X"));
                         return false;
                     }
 
@@ -288,8 +290,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     };
 
                     git2Accessor.Rebase.RebaseBranch(rebaseOption);
-                    // The stash is popped only after a rebase that did not throw. The same name
-                    // used to stash is passed here.
+                    // After a rebase that did not throw, the stash is popped. The same name used
+                    // to stash is passed here.
                     StashPopChanges(git2Accessor, stashName.ToString("X"));
 
                     EventDelegate.NotifyEventHander(option.EndCheckoutDelegate, Client, new System.EventArgs());
@@ -429,8 +431,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     }
 
                     var stashName = Guid.NewGuid();
-                    // The stash is left unpopped when the checkout callback cancels or the rebase
-                    // throws.
+                    // The stash is popped again when the checkout callback cancels, and left
+                    // unpopped when the rebase throws.
                     StashChanges(option, git2Accessor, stashName.ToString("X"));
 
                     if (!NotifyEventHander(
@@ -453,6 +455,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             }
                         }))
                     {
+                        StashPopChanges(git2Accessor, stashName.ToString("X"));
                         return false;
                     }
 
