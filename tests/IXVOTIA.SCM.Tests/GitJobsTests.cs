@@ -549,6 +549,25 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job12_Remotes_PullConflictFails()
+        {
+            // A pull whose rebase stops in conflict is reported as a failure.
+            string ws = Clone("ws"), other = Clone("other");
+            File.WriteAllText(Path.Combine(other, "a.txt"), "pushed\n");
+            Git(other, "commit", "-q", "-am", "from other");
+            Git(other, "push", "-q", "origin", "master");
+            File.WriteAllText(Path.Combine(ws, "a.txt"), "mine\n");
+            Git(ws, "commit", "-q", "-am", "from ws");
+            using (var client = new SCMClient(ws))
+            {
+                var pull = AsTester(Opt<SCMBranchPullOption>(ws));
+                var pullFails = Fails(pull);
+                Assert.False(client.PullBranch(pull));
+                Assert.StartsWith("-299:", Assert.Single(pullFails));
+            }
+        }
+
+        [Fact]
         public void Job13_Merge()
         {
             string ws = Clone("ws");

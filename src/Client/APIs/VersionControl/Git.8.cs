@@ -215,8 +215,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // entry. The "X" format renders it as a braced hex group string.
                     var stashName = Guid.NewGuid();
                     // Local edits are stashed before the rebase. If BeginCheckout then cancels, the
-                    // stash is popped before returning false. If the rebase throws, it is not
-                    // popped here, and the edits stay stashed under this name.
+                    // stash is popped before returning false. If the rebase throws or stops in
+                    // conflict, it is not popped here, and the edits stay stashed under this name.
                     StashChanges(option, git2Accessor, stashName.ToString("X"));
 
                     if (!NotifyEventHander(
@@ -289,9 +289,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         });
                     };
 
-                    git2Accessor.Rebase.RebaseBranch(rebaseOption);
-                    // After a rebase that did not throw, the stash is popped. The same name used
-                    // to stash is passed here.
+                    // A rebase that stops in conflict throws, so it is reported as -299.
+                    if (!git2Accessor.Rebase.RebaseBranch(rebaseOption))
+                    {
+                        throw new GitRebaseMergeFailException();
+                    }
+                    // After a rebase that completed, the stash is popped. The same name used to
+                    // stash is passed here.
                     StashPopChanges(git2Accessor, stashName.ToString("X"));
 
                     EventDelegate.NotifyEventHander(option.EndCheckoutDelegate, Client, new System.EventArgs());
@@ -432,7 +436,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                     var stashName = Guid.NewGuid();
                     // The stash is popped again when the checkout callback cancels, and left
-                    // unpopped when the rebase throws.
+                    // unpopped when the rebase throws or stops in conflict.
                     StashChanges(option, git2Accessor, stashName.ToString("X"));
 
                     if (!NotifyEventHander(
@@ -498,7 +502,10 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         });
                     };
 
-                    git2Accessor.Rebase.RebaseBranch(rebaseOption);
+                    if (!git2Accessor.Rebase.RebaseBranch(rebaseOption))
+                    {
+                        throw new GitRebaseMergeFailException();
+                    }
                     StashPopChanges(git2Accessor, stashName.ToString("X"));
 
                     EventDelegate.NotifyEventHander(option.EndCheckoutDelegate, Client, new System.EventArgs());
