@@ -346,6 +346,26 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job09_Patch_FailedSection()
+        {
+            // One section applies, the other does not: the call reports it and returns false.
+            string ws = Clone("ws");
+            string patch = Path.Combine(repos.Root, "mixed.patch");
+            File.WriteAllText(patch,
+                "diff --git a/dir/b.txt b/dir/b.txt\n--- a/dir/b.txt\n+++ b/dir/b.txt\n@@ -1 +1 @@\n-bee\n+BEE\n" +
+                "diff --git a/a.txt b/a.txt\n--- a/a.txt\n+++ b/a.txt\n@@ -1 +1 @@\n-nothing like this\n+x\n");
+            using (var client = new SCMClient(ws))
+            {
+                var option = new SCMApplyPatchOption { Workspace = ws, PatchPath = patch };
+                var fails = Fails(option);
+                Assert.False(client.ApplyPatch(option));
+                Assert.StartsWith("500:", Assert.Single(fails));
+            }
+            Assert.Equal("BEE\n", Text(ws, "dir/b.txt"));
+            Assert.Equal("one\ntwo\nthree\n", Text(ws, "a.txt"));
+        }
+
+        [Fact]
         public void Job10_Branches()
         {
             string ws = Clone("ws");

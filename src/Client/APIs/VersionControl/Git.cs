@@ -45,6 +45,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         {
             // Every per-section patch file goes into this temporary folder, which is disposed when
             // the using block ends.
+            bool applied = true;
             using (var temp = new Common.Utility.Random.RandomTempFolder(""))
             {
                 IXVOTIA.Common.Utility.FileBrowserUtility.CreateDirectory(temp.Folder, System.IO.FileAttributes.Directory);
@@ -80,9 +81,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         f.Flush();
                         f.Close();
                     }
-                    bool? isBinary = null;
+                    bool? isBinary = option.Binary;
                     // When the caller does not force binary mode, the flag is taken from the
-                    // content of this one section. Otherwise it stays null and the patch decides.
+                    // content of this one section. Otherwise it stays true and binary mode is forced.
                     if (!(option.Binary == true))
                         isBinary = IXVOTIA.Common.Utility.FileBrowserUtility.IsBinaryFile(tempPath);
                     using (var patch = new IXVOTIA.Git2Sharp.Unit.Patch())
@@ -107,14 +108,15 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         {
                             this.NotifyFail(option, 500, ex);
                             // A section that fails to apply is reported and skipped, so the
-                            // remaining sections are still tried. The method still returns true at
+                            // remaining sections are still tried. The method then returns false at
                             // the end.
+                            applied = false;
                             continue;
                         }
                     }
                 }
             }
-            return true;
+            return applied;
         }
 
         /// <summary>Adds the index.</summary>
@@ -151,9 +153,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (!ret)
                         throw new Client.CanceledException.GitGetStatusFailException();
 
-                    // Staging uses the original paths, not the filtered path specs, so rooted
-                    // paths are passed to Add as given.
-                    foreach (var p in paths)
+                    // Staging uses the filtered path specs, so rooted paths are staged by their
+                    // relative path and those outside the workspace are dropped.
+                    foreach (var p in pspec)
                     {
                         var addOpt = new IXVOTIA.Git2Sharp.Unit.GitStruct.Handler.FileHandler
                         {
