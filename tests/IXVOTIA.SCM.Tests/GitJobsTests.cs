@@ -183,6 +183,28 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job04_Export_NamedPaths()
+        {
+            // The checked-out event names the exported file in the export folder.
+            string plain = repos.NewFolder("plain");
+            string outDir = Path.Combine(repos.Root, "out");
+            using (var client = new SCMClient(plain))
+            {
+                var option = new SCMExportOption { Workspace = plain, URL = remote, OutputDir = outDir };
+                option.Paths.Add("dir/b.txt");
+                var landed = new List<IFileSystemEntry>();
+                option.CheckedOutEntry += (s, e) => landed.Add(e.Entry);
+                var fails = Fails(option);
+                Assert.True(client.ExportRepository(option));
+                Assert.Empty(fails);
+                IFileSystemEntry entry = Assert.Single(landed);
+                Assert.Equal("dir/b.txt", entry.RelPath.Replace('\\', '/'));
+                Assert.Equal(Path.Combine(outDir, "dir", "b.txt"), entry.FullPath);
+            }
+            Assert.Equal("bee\n", Text(outDir, "dir/b.txt"));
+        }
+
+        [Fact]
         public void Job05_LocalStatus()
         {
             string ws = Clone("ws");

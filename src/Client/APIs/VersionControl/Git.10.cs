@@ -54,8 +54,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                         FileBrowserUtility.GetRelativePath(git2Accessor.GitWorkspace, path) : path);
 
                 var fullPath = FileBrowserUtility.GetFullPath(git2Accessor.GitWorkspace, relativePath);
-                // This is the path the entry will have inside the export folder. It is used only
-                // to decide whether the exported entry is a directory.
+                // This is the path the entry will have inside the export folder. The checked-out
+                // event reports it, and it decides whether the exported entry is a directory.
                 var exportedFullPath = FileBrowserUtility.GetFullPath(distTempFolder, relativePath);
 
                 // The checking-out notification is raised before each path's export. A false
@@ -95,7 +95,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             Repo = repo,
                             Revision = option.Identity,
                             Workspace = distTempFolder,
-                            Entry = FileSystemEntry.CreateNormalEntry(distTempFolder, fullPath, Directory.Exists(exportedFullPath),
+                            Entry = FileSystemEntry.CreateNormalEntry(distTempFolder, exportedFullPath, Directory.Exists(exportedFullPath),
                                                                             eTreeEntryTargetMode.NonExecutableFile)
                         });
                     }
@@ -103,14 +103,15 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception ex)
                 {
                     // A path missing at the revision, or lying outside the workspace, is reported
-                    // through FailDelegate with code 301. The loop then moves on to the next path,
-                    // so one bad path does not abort the rest.
+                    // through FailDelegate with code 301, and any other failure with -299. The
+                    // loop then moves on to the next path, so one bad path does not abort the rest.
                     if (ex is TreeEntryNotFoundException ||
                         ex is PathOutofWorkspaceException)
                     {
                         EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(301,$"Path '{path}' not exist in the working tree (on revision '{option.Identity.Identity}')"));
                         continue;
                     }
+                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-299, ex.Message));
                 }
             }
 
@@ -125,10 +126,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // still removed.
                     if (exportedPaths.Count > 0)
                         if (!ZipExportedFilesToOutputDir(option, srcGitWorkspace, distTempFolder, exportedPaths))
+                        {
+                            FileBrowserUtility.DeleteDirectory(distTempFolder, true);
                             return false;
+                        }
 
-                    // The temp folder is deleted only after a successful zip. A cancelled zip
-                    // returns early and leaves the temp folder behind.
+                    // The temp folder is deleted after the zip, and also when a cancelled zip
+                    // returns early.
                     FileBrowserUtility.DeleteDirectory(distTempFolder, true);
                 }
             }
@@ -151,7 +155,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 FileBrowserUtility.DeleteFile(zipFullFilename, false);
 
             // The zipping event fires before compression, so the user can still cancel. A cancel
-            // returns false, and the caller then skips deleting the temp folder.
+            // returns false, and the caller then deletes the temp folder and returns false.
             if (!NotifyEventHander(eSCMAction.Zip, option.Zip.ZippingDelegate, option.UserCanceledDelegate, 
                                             new SCMZippingEventArgs()
                                             {

@@ -479,10 +479,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (zipedEntries.Count > 0)
                     {
                         if (!this.ZipExportedFilesToOutputDir(option, workspace, outDir, zipedEntries))
+                        {
+                            FileBrowserUtility.DeleteDirectory(outDir, true);
                             return false;
+                        }
                     }
                     // The temp folder is always deleted in zip mode, even when nothing was
-                    // exported.
+                    // exported or the zip was cancelled.
                     FileBrowserUtility.DeleteDirectory(outDir, true);
                 }
             }

@@ -63,8 +63,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                 IRepo repo = null;
                 IGit2Accessor libGit2 = null;
 
-                // A remote repository wins over a local one. If neither is set, libGit2 stays null
-                // and the HEAD check below dereferences it.
+                // A remote repository wins over a local one. If neither is set, there is nothing
+                // to export from, and the export fails with -300.
                 if (Center.Environment.RemoteRepo != null) {
                     // En: This is a downloading process. This is NOT a checkout process when using Git client -- in order to distinguish with BMC client flows.
                     // To download the Git version control sources from the specified paths. to the sandbox.
@@ -174,6 +174,10 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     // A local repository is opened in place from the workspace's .git folder
                     // instead of being cloned.
                     libGit2 = LibGit2.GetLibGit2(Center.Environment.Workspace, Center.Environment.Workspace.PathCombine(".git"));
+                } else {
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(-300, "No URL specified to export."), null);
+
+                    return false;               // Error!
                 }
 
                 bool result = true;
