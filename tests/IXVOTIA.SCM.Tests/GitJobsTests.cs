@@ -234,6 +234,22 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job05_LocalStatus_NamedPaths()
+        {
+            string ws = Clone("ws");
+            File.AppendAllText(Path.Combine(ws, "a.txt"), "four\n");
+            File.WriteAllText(Path.Combine(ws, "new.txt"), "new\n");
+            using (var client = new SCMClient(ws))
+            {
+                var option = Opt<SCMStatusOption>(ws);
+                option.Paths = new List<string> { "a.txt" };
+                Assert.True(client.GetLocalStatus(option, out var entries));
+                Assert.Equal(eFileEntryStatus.Modified, Assert.Single(entries).Status);
+                Assert.Equal("a.txt", entries.Single().RelPath);
+            }
+        }
+
+        [Fact]
         public void Job06_Index()
         {
             string ws = Clone("ws");

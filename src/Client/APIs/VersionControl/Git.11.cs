@@ -570,9 +570,10 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             }
 
             // Untracked files are recursed into only at Infinity depth; shallower depths list
-            // untracked directories without their contents.
+            // untracked directories without their contents. Given paths limit the status to them.
             var status = new StatusHandler()
             {
+                PathSpec = option.Paths?.ToArray(),
                 IncludeUnaltered = false,
                 IncludeIgnored = option.RetrieveIgnoredEntries.GetValueOrDefault(false),
                 UnTrackedFilesMode = option.RetrieveUnTrackedEntries.GetValueOrDefault(true)
@@ -608,8 +609,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             var info = FileSystemEntry.CreateFileSystemEntry(e.Info, git2Accessor.GitWorkspace);
                             entries.Add(info);
                             // A false result from the listener cancels the status walk;
-                            // ShortStatus presumably reports that as a failure, which surfaces as
-                            // GitGetStatusFailException.
+                            // ShortStatus stops with GitOperationCanceledException, which
+                            // becomes a false return below.
                             e.Cancel = !NotifyEventHander(eSCMAction.ListLoclStatus,
                                                           option.ListStatusDelegate,
                                                           option.UserCanceledDelegate,
@@ -623,10 +624,17 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 }
             };
 
-            IGit2StatusCollection res;
-            if (!git2Accessor.Status.ShortStatus(status, out res))
+            try
             {
-                throw new CanceledException.GitGetStatusFailException();
+                IGit2StatusCollection res;
+                if (!git2Accessor.Status.ShortStatus(status, out res))
+                {
+                    throw new CanceledException.GitGetStatusFailException();
+                }
+            }
+            catch (Git2Sharp.Exceptions.GitOperationCanceledException)
+            {
+                return false;
             }
             return true;
         }

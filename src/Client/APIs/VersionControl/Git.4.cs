@@ -330,9 +330,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // A null RetrieveAllEntries counts as false.
                     if ((option.RetrieveAllEntries ?? false))
                     {
-                        // Status is gathered only when no paths are given. When paths are given,
-                        // neither branch collects anything, and the method returns true with an
-                        // empty list.
+                        // The whole-workspace status is gathered only when no paths are given.
+                        // When paths are given, it collects nothing, and the method returns true
+                        // with an empty list.
                         if (null == option.Paths || 0 == option.Paths.Count)
                         {
                             if (!this.GetAllEntriesStatus(option, accessor, temp))
@@ -343,12 +343,10 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     }
                     else
                     {
-                        if (null == option.Paths || 0 == option.Paths.Count)
+                        // Given paths limit the status to them; none means the whole workspace.
+                        if (!GetEntriesStatus(option, accessor, temp))
                         {
-                            if (!GetEntriesStatus(option, accessor, temp))
-                            {
-                                return false;
-                            }
+                            return false;
                         }
                     }
                 }
