@@ -286,6 +286,24 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job06_Index_RootedPaths()
+        {
+            // A rooted path outside the workspace is dropped; the one inside is removed.
+            string ws = Clone("ws");
+            string outside = Path.Combine(repos.NewFolder("elsewhere"), "x.txt");
+            File.WriteAllText(outside, "x\n");
+            using (var client = new SCMClient(ws))
+            {
+                var delete = Opt<SCMPathOption>(ws);
+                delete.Paths = new[] { Path.Combine(ws, "dir", "b.txt"), outside };
+                var fails = Fails(delete);
+                Assert.True(client.DeleteFromIndex(delete), string.Join(" | ", fails));
+                Assert.Equal("D  dir/b.txt", Git(ws, "status", "--porcelain", "dir/b.txt"));
+                Assert.True(File.Exists(outside));
+            }
+        }
+
+        [Fact]
         public void Job07_Commit()
         {
             string ws = Clone("ws");

@@ -307,7 +307,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Relative paths are kept as given. Rooted paths are made relative to the
                     // workspace, and rooted paths outside the workspace are dropped, so they never
-                    // reach the status path spec.
+                    // reach the status path spec or the removal.
                     if (!System.IO.Path.IsPathRooted(p))
                         return p;
                     else if (!FileBrowserUtility.IsInside(accessor.GitWorkspace, p))
@@ -333,7 +333,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     IGit2StatusCollection oldStatus;
                     if (!accessor.Status.ShortStatus(handle, out oldStatus))
                         throw new GitGetStatusFailException();
-                    foreach (var path in paths)
+                    foreach (var path in temppaths)
                     {
                         // KeepLocal only untracks the path and leaves the file on disk; otherwise
                         // the file is removed from both the index and the working tree.
