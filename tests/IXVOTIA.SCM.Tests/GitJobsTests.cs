@@ -83,6 +83,25 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job01_RootAndAbility_UntrackedFileAndFolder()
+        {
+            string ws = Clone("ws");
+            File.WriteAllText(Path.Combine(ws, "new.txt"), "new\n");
+            using (var client = new SCMClient(ws))
+            {
+                // An untracked file can be staged.
+                IPathAbility file = client.GetVersionControlAbility(Path.Combine(ws, "new.txt")).Path;
+                Assert.True(file.AddToIndex);
+                Assert.Equal(eFileEntryStatus.Untracked, file.Entry.Status);
+
+                // A folder holding one tracked file is the folder, not that file.
+                IPathAbility dir = client.GetVersionControlAbility(Path.Combine(ws, "dir")).Path;
+                Assert.Equal("dir", dir.Entry.RelPath.Replace('\\', '/'));
+                Assert.True(dir.Entry.IsDirectory);
+            }
+        }
+
+        [Fact]
         public void Job02_ServerTypeAndLogin()
         {
             string plain = repos.NewFolder("plain");

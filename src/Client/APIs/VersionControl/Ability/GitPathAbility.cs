@@ -671,6 +671,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
 
                 entry = null;
                 gitTags = null;
+                gitBranches = null;
                 gitStatus = null;
                 unpushedCommits = null;
             }
@@ -772,15 +773,15 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
                         else
                         {
                             // Non-root case: a second query limited to this path's relative path
-                            // includes unmodified and ignored records but no untracked ones. A
-                            // clean tracked file therefore still yields a record, and an ignored
+                            // includes unmodified, ignored and untracked records. A clean tracked
+                            // file therefore still yields a record, and an ignored or untracked
                             // one is reported as such.
                             var currentEntryStatus = new IXVOTIA.Git2Sharp.Unit.GitStruct.Handler.StatusHandler()
                             {
                                 PathSpec = new[] { FileBrowserUtility.GetRelativePath(Workspace, fullpath) }
                                 , IncludeUnaltered = true
                                 , IncludeIgnored = true
-                                , UnTrackedFilesMode = eUnTrackedFilesMode.NoUnTrackedFiles
+                                , UnTrackedFilesMode = eUnTrackedFilesMode.AllUnTrackedFiles
                             };
 
                             if (!git2Accessor.Status.ShortStatus(currentEntryStatus, out var status))
@@ -788,13 +789,15 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
                                 throw new GitGetStatusFailException();
                             }
 
-                            // More than one record means the path spec matched several files, so
-                            // the path is treated as a directory. It is marked Missing if it no
-                            // longer exists on disk, or Untracked if every record is untracked,
-                            // and its children's statuses are OR-combined into ChildStatus. The
-                            // casts compare library status values with eFileEntryStatus
-                            // numerically, which relies on both enums sharing bit values.
-                            if (status.Count > 1)
+                            // More than one record, or one record for another path, means the path
+                            // spec matched files below it, so the path is treated as a directory.
+                            // It is marked Missing if it no longer exists on disk, or Untracked if
+                            // every record is untracked, and its children's statuses are
+                            // OR-combined into ChildStatus. The casts compare library status
+                            // values with eFileEntryStatus numerically, which relies on both enums
+                            // sharing bit values.
+                            if (status.Count > 1
+                                || (status.Count == 1 && !FileBrowserUtility.IsSamePath(FileBrowserUtility.PathCombine(git2Accessor.GitWorkspace, status.Infos.First().SourcePath), fullpath)))
                             {
                                 var de = FileSystemEntry.CreateNormalEntry(git2Accessor.GitWorkspace, fullpath);
                                 entry = de;
@@ -819,8 +822,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
                             }
                             else if (status.Count == 1)
                             {
-                                // Exactly one record is used directly as this path's entry. With
-                                // zero records, entry stays null and every entry-based ability
+                                // Exactly one record for this path is used directly as its entry.
+                                // With zero records, entry stays null and every entry-based ability
                                 // reports false.
                                 entry = FileSystemEntry.CreateFileSystemEntry(status.Infos.First(), git2Accessor.GitWorkspace);
                             }
