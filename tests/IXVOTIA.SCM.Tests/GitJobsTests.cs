@@ -83,6 +83,25 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job01_RootAndAbility_UntrackedFileAndFolder()
+        {
+            string ws = Clone("ws");
+            File.WriteAllText(Path.Combine(ws, "new.txt"), "new\n");
+            using (var client = new SCMClient(ws))
+            {
+                // An untracked file can be staged.
+                IPathAbility file = client.GetVersionControlAbility(Path.Combine(ws, "new.txt")).Path;
+                Assert.True(file.AddToIndex);
+                Assert.Equal(eFileEntryStatus.Untracked, file.Entry.Status);
+
+                // A folder holding one tracked file is the folder, not that file.
+                IPathAbility dir = client.GetVersionControlAbility(Path.Combine(ws, "dir")).Path;
+                Assert.Equal("dir", dir.Entry.RelPath.Replace('\\', '/'));
+                Assert.True(dir.Entry.IsDirectory);
+            }
+        }
+
+        [Fact]
         public void Job02_ServerTypeAndLogin()
         {
             string plain = repos.NewFolder("plain");
@@ -214,6 +233,28 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
+        public void Job04_Export_NamedPaths()
+        {
+            // The checked-out event names the exported file in the export folder.
+            string plain = repos.NewFolder("plain");
+            string outDir = Path.Combine(repos.Root, "out");
+            using (var client = new SCMClient(plain))
+            {
+                var option = new SCMExportOption { Workspace = plain, URL = remote, OutputDir = outDir };
+                option.Paths.Add("dir/b.txt");
+                var landed = new List<IFileSystemEntry>();
+                option.CheckedOutEntry += (s, e) => landed.Add(e.Entry);
+                var fails = Fails(option);
+                Assert.True(client.ExportRepository(option));
+                Assert.Empty(fails);
+                IFileSystemEntry entry = Assert.Single(landed);
+                Assert.Equal("dir/b.txt", entry.RelPath.Replace('\\', '/'));
+                Assert.Equal(Path.Combine(outDir, "dir", "b.txt"), entry.FullPath);
+            }
+            Assert.Equal("bee\n", Text(outDir, "dir/b.txt"));
+        }
+
+        [Fact]
         public void Job05_LocalStatus()
         {
             string ws = Clone("ws");
@@ -239,6 +280,22 @@ namespace IXVOTIA.SCM.Tests
             {
                 Assert.True(client.GetLocalStatus(Opt<SCMStatusOption>(plain), out var entries));
                 Assert.Equal(eFileEntryStatus.Normal, Entry(entries, "x.txt").Status);
+            }
+        }
+
+        [Fact]
+        public void Job05_LocalStatus_NamedPaths()
+        {
+            string ws = Clone("ws");
+            File.AppendAllText(Path.Combine(ws, "a.txt"), "four\n");
+            File.WriteAllText(Path.Combine(ws, "new.txt"), "new\n");
+            using (var client = new SCMClient(ws))
+            {
+                var option = Opt<SCMStatusOption>(ws);
+                option.Paths = new List<string> { "a.txt" };
+                Assert.True(client.GetLocalStatus(option, out var entries));
+                Assert.Equal(eFileEntryStatus.Modified, Assert.Single(entries).Status);
+                Assert.Equal("a.txt", entries.Single().RelPath);
             }
         }
 
@@ -281,6 +338,24 @@ namespace IXVOTIA.SCM.Tests
                 revert.Paths = new[] { Path.Combine(repos.Root, "elsewhere.txt") };
                 Assert.True(client.RevertLocalChanges(revert));
                 Assert.Equal("kept\n", Text(ws, "a.txt"));
+            }
+        }
+
+        [Fact]
+        public void Job06_Index_RootedPaths()
+        {
+            // A rooted path outside the workspace is dropped; the one inside is removed.
+            string ws = Clone("ws");
+            string outside = Path.Combine(repos.NewFolder("elsewhere"), "x.txt");
+            File.WriteAllText(outside, "x\n");
+            using (var client = new SCMClient(ws))
+            {
+                var delete = Opt<SCMPathOption>(ws);
+                delete.Paths = new[] { Path.Combine(ws, "dir", "b.txt"), outside };
+                var fails = Fails(delete);
+                Assert.True(client.DeleteFromIndex(delete), string.Join(" | ", fails));
+                Assert.Equal("D  dir/b.txt", Git(ws, "status", "--porcelain", "dir/b.txt"));
+                Assert.True(File.Exists(outside));
             }
         }
 
@@ -380,6 +455,26 @@ namespace IXVOTIA.SCM.Tests
                 Assert.Empty(fails);
             }
             Assert.Equal("one\ntwo\nthree\n", Text(other, "a.txt"));
+        }
+
+        [Fact]
+        public void Job09_Patch_FailedSection()
+        {
+            // One section applies, the other does not: the call reports it and returns false.
+            string ws = Clone("ws");
+            string patch = Path.Combine(repos.Root, "mixed.patch");
+            File.WriteAllText(patch,
+                "diff --git a/dir/b.txt b/dir/b.txt\n--- a/dir/b.txt\n+++ b/dir/b.txt\n@@ -1 +1 @@\n-bee\n+BEE\n" +
+                "diff --git a/a.txt b/a.txt\n--- a/a.txt\n+++ b/a.txt\n@@ -1 +1 @@\n-nothing like this\n+x\n");
+            using (var client = new SCMClient(ws))
+            {
+                var option = new SCMApplyPatchOption { Workspace = ws, PatchPath = patch };
+                var fails = Fails(option);
+                Assert.False(client.ApplyPatch(option));
+                Assert.StartsWith("500:", Assert.Single(fails));
+            }
+            Assert.Equal("BEE\n", Text(ws, "dir/b.txt"));
+            Assert.Equal("one\ntwo\nthree\n", Text(ws, "a.txt"));
         }
 
         [Fact]
