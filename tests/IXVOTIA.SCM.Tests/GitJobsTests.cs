@@ -166,19 +166,20 @@ namespace IXVOTIA.SCM.Tests
         [Fact]
         public void Job03_Clone_Identity()
         {
-            // Through the cache, the requested branch or tag, or the target the user picks, is
-            // what gets checked out.
+            // The requested branch or tag, or the target the user picks, is what gets checked out,
+            // through the cache or not.
             string previous = System.Environment.GetEnvironmentVariable("IXVOTIA_SCM_CACHE_ROOT");
             System.Environment.SetEnvironmentVariable("IXVOTIA_SCM_CACHE_ROOT", repos.NewFolder("cache"));
             try
             {
-                foreach (var (name, type, id, file, text) in new[] {
-                    ("branch", eSCMIdentityType.Branch, "origin/feature", "feature.txt", "feature\n"),
-                    ("tag", eSCMIdentityType.Tag, "v1.0", "a.txt", "one\ntwo\n"),
-                    ("picked", eSCMIdentityType.None, null, "a.txt", "one\ntwo\nthree\n") })
+                foreach (var (name, type, id, file, text, cache) in new[] {
+                    ("branch", eSCMIdentityType.Branch, "origin/feature", "feature.txt", "feature\n", true),
+                    ("tag", eSCMIdentityType.Tag, "v1.0", "a.txt", "one\ntwo\n", true),
+                    ("picked", eSCMIdentityType.None, null, "a.txt", "one\ntwo\nthree\n", true),
+                    ("plain", eSCMIdentityType.Branch, "origin/feature", "feature.txt", "feature\n", false) })
                 {
                     string ws = Path.Combine(repos.Root, name);
-                    var option = new SCMCloneOption { Workspace = ws, URL = remote, UseCache = true, ListAvailableCheckoutTargets = id == null };
+                    var option = new SCMCloneOption { Workspace = ws, URL = remote, UseCache = cache, ListAvailableCheckoutTargets = id == null };
                     option.Identity.Type = type;
                     option.Identity.Identity = id;
                     option.ChooseCheckoutTarget += (s, e) => e.CheckoutTarget = e.RepoTargets.Single(t => t.Name == "master");

@@ -317,11 +317,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     switch (option.Identity.Type)
                     {
                         case SCM.Enum.eSCMIdentityType.None:
-                        case SCM.Enum.eSCMIdentityType.Branch:
                         case SCM.Enum.eSCMIdentityType.BranchDate:
                         case SCM.Enum.eSCMIdentityType.BranchVersion:
                         case SCM.Enum.eSCMIdentityType.Head:
-                        case SCM.Enum.eSCMIdentityType.Tag:
                         case SCM.Enum.eSCMIdentityType.Head | SCM.Enum.eSCMIdentityType.GIT:
                         case SCM.Enum.eSCMIdentityType.Revision | SCM.Enum.eSCMIdentityType.GIT:
                         case SCM.Enum.eSCMIdentityType.RevisionPrefix | SCM.Enum.eSCMIdentityType.GIT:
@@ -329,8 +327,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             option.Identity.Identity = null;
                             break;
 
-                        // Any other identity type needs an explicit checkout after the clone. When
-                        // that checkout fails, the clone stays on disk and false is returned.
+                        // Any other identity type, a branch or a tag among them, needs an
+                        // explicit checkout after the clone. When that checkout fails, the clone
+                        // stays on disk and false is returned.
                         default:
                             if (!this.CheckoutToIdentity(accessor, option.Identity))
                             {
