@@ -1118,8 +1118,7 @@ namespace IXVOTIA.SCM.Client
 
         /// <summary>
         /// Compiled out unless DEBUG is defined, so a release build never records a stopwatch; a
-        /// Debug call that finds no registered stopwatch would throw KeyNotFoundException from the
-        /// dictionary indexer.
+        /// Debug call that finds no registered stopwatch sends its message without elapsed time.
         /// </summary>
         [Conditional("DEBUG")]
         private void RegisterDebugStopWatch(ISCMOption option)
@@ -1142,9 +1141,9 @@ namespace IXVOTIA.SCM.Client
         }
         
         /// <summary>
-        /// Reads the stopwatch registered for this exact option instance, so RegisterDebugStopWatch
-        /// must run with the same option object first when ShowDebugMsg is true; otherwise the
-        /// indexer throws. The whole call vanishes outside DEBUG builds, arguments included.
+        /// Reads the stopwatch registered for this exact option instance by RegisterDebugStopWatch;
+        /// when none is registered the message goes out without elapsed time. The whole call
+        /// vanishes outside DEBUG builds, arguments included.
         /// </summary>
         [Conditional("DEBUG")]
         internal void Debug(ISCMOption option, string message)
@@ -1156,7 +1155,7 @@ namespace IXVOTIA.SCM.Client
                 // a slow debug listener never blocks other threads that register or remove
                 // watches.
                 lock (this.stopwatchLock)
-                    sw = this.debugWatches[option];
+                    this.debugWatches.TryGetValue(option, out sw);
                 EventDelegate.NotifyEventHander(option.DebugDelegate, this, new SCMDebugEventArgs(StopWatchUtility.GetTimeSpanString(sw) + " " + message));
             }
         }
@@ -1172,7 +1171,7 @@ namespace IXVOTIA.SCM.Client
             {
                 Stopwatch sw = null;
                 lock (this.stopwatchLock)
-                    sw = this.debugWatches[option];
+                    this.debugWatches.TryGetValue(option, out sw);
                 EventDelegate.NotifyEventHander(
                     option.DebugDelegate,
                     this, 
@@ -1191,7 +1190,7 @@ namespace IXVOTIA.SCM.Client
             {
                 Stopwatch sw = null;
                 lock(this.stopwatchLock)
-                    sw = this.debugWatches[option];
+                    this.debugWatches.TryGetValue(option, out sw);
                 EventDelegate.NotifyEventHander(
                     option.DebugDelegate,
                     this, 

@@ -121,11 +121,9 @@ namespace IXVOTIA.SCM.Unit
                     option.LoginType = (eServerType)(featureServer.ServerType ?? 0);
                     if (Login(option) == false)
                     {
-                        // The "last server" test uses IndexOf on the full list, but inactive
-                        // servers are filtered out by the Where below. If the last entry is
-                        // inactive, this branch is never reached, and a failed login just
-                        // continues on to the next server.
-                        if (featureServers.IndexOf(featureServer) == featureServers.Count - 1)
+                        // The "last server" test looks at the last active server, the last one
+                        // that the Where above lets through.
+                        if (featureServer == featureServers.Last(s => s.Active.GetValueOrDefault(true)))
                         {
                             if (loggingFeatureRepositories.Count == 0)
                             {
@@ -144,14 +142,15 @@ namespace IXVOTIA.SCM.Unit
                                 EventDelegate.NotifyEventHander(option.UserCanceledDelegate, this.client, new SCMUserCanceledEventArgs() { Action = eSCMAction.CloneRepo, Workspace = option.Workspace });
                                 return false;
                             }
+                            // The failed server's features are skipped; the loop goes on to the
+                            // next server.
+                            continue;
                         }
                     }
 
                     foreach (IXVOTIA.Environment.Extension.Struct.FeatureListCache.FeatureRepository repo in featureServer.Features.Where(f => f.Active.GetValueOrDefault(true)))
                     {
-                        // This reads RemoteRepo as set by the latest successful Login. When this
-                        // server's login failed and the loop moved on, RemoteRepo is the one from
-                        // an earlier login, or null.
+                        // This reads RemoteRepo as set by this server's successful Login.
                         if (this.Environment.RemoteRepo.RepoType != eRepositoryType.Svn)
                         {
                             RepoBase repoBase = new RepoBase(repo.URL, this.Environment.RemoteRepo.RepoType) { ServerType = this.Environment.RemoteRepo.ServerType };
@@ -773,16 +772,21 @@ namespace IXVOTIA.SCM.Unit
                 LoginGit,
             };
 
-            // All four probes run in parallel on the same option object; only a probe that
-            // recognizes the server writes option.URL, option.Username, option.Password and
-            // option.TryToLogin. The loop below chooses serverType only from the returned repos.
+            // The four probes are scheduled in parallel but share the option object, so each
+            // runs under probeLock; only a probe that recognizes the server writes option.URL,
+            // option.Username, option.Password and option.TryToLogin, and no two probes read or
+            // write them at once. The loop below chooses serverType only from the returned repos.
+            object probeLock = new object();
             var loginRuslts = loginCallbacks
                               .AsParallel()
                               .Select(c =>
                                       {
                                           IRepo repo = null;
-                                          if (c(option, username, password, out repo) == false)
-                                          { return null; }
+                                          lock (probeLock)
+                                          {
+                                              if (c(option, username, password, out repo) == false)
+                                              { return null; }
+                                          }
 
                                           return repo;
                                       })

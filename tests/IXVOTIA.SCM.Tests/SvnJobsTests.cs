@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using IXVOTIA.Environment.Extension.Struct;
 using IXVOTIA.SCM.Client;
 using IXVOTIA.SCM.Client.APIs.Options;
 using IXVOTIA.SCM.Client.APIs.VersionControl.Ability;
@@ -110,6 +111,56 @@ namespace IXVOTIA.SCM.Tests
             Assert.Contains(url + "/Trunk", Svn(ws, "info", "--show-item", "url"));
             using (var client = new SCMClient(ws))
                 Assert.IsType<SvnAbility>(client.GetVersionControlAbility());
+
+            // A listener's Cancel stops the checkout though nothing listens to UserCanceled.
+            string stopped = Path.Combine(repos.Root, "stopped");
+            var cancel = Watch(new SCMCloneOption { Workspace = stopped, URL = url });
+            cancel.BeginClone += (s, e) => e.Cancel = true;
+            using (var client = new SCMClient(stopped))
+                Assert.False(client.CloneRepository(cancel));
+            Assert.False(File.Exists(Path.Combine(stopped, "a.txt")));
+
+            // A revision that is not on the target is reported and nothing is checked out.
+            string pinned = Path.Combine(repos.Root, "pinned");
+            var byRevision = Watch(new SCMCloneOption { Workspace = pinned, URL = url });
+            byRevision.SvnCloneOption.CheckoutByRevision = true;
+            byRevision.SvnCloneOption.CheckoutRevision = 99;
+            using (var client = new SCMClient(pinned))
+                Assert.False(client.CloneRepository(byRevision));
+            Assert.Equal(-500, fails.Single().ErrorCode);
+            Assert.False(File.Exists(Path.Combine(pinned, "a.txt")));
+        }
+
+        [Fact]
+        public void Job03_CheckoutFromFeatureServers()
+        {
+            string none = new Uri(repos.NewFolder("no-repo")).AbsoluteUri;
+            FeatureListCache.FeatureServer Server(string serverUrl, int priority, bool active) => new FeatureListCache.FeatureServer
+            {
+                URL = serverUrl, Priority = priority, Active = active,
+                Features = new[] { new FeatureListCache.FeatureRepository { Name = "f", URL = serverUrl } }
+            };
+            int begun = 0;
+            bool Clone(params FeatureListCache.FeatureServer[] servers)
+            {
+                string ws = repos.NewFolder("features");
+                var option = Watch(new SCMCloneOption { Workspace = ws, URL = url });
+                option.QueryFeatureListCache += (s, e) => e.FeatureListCache = new FeatureListCache { Servers = servers };
+                option.BeginLoginServer += (s, e) => e.Cancel = ++begun == 2;
+                using (var client = new SCMClient(ws))
+                    return client.CloneRepository(option);
+            }
+
+            // The last server is inactive and the only active one cannot log in.
+            Assert.False(Clone(Server(none, 1, true), Server(url, 2, false)));
+            Assert.Equal(new[] { -101, -103 }, fails.Select(f => f.ErrorCode));
+
+            // The first server cannot log in: its features are skipped and the next server is
+            // offered, where the user stops.
+            begun = 0;
+            Assert.False(Clone(Server(none, 1, true), Server(url, 2, true)));
+            Assert.Equal(2, begun);
+            Assert.Equal(new[] { -101, -103, -101 }, fails.Select(f => f.ErrorCode));
         }
 
         [Fact]
@@ -136,6 +187,15 @@ namespace IXVOTIA.SCM.Tests
                 Ok(client.ExportRepository(listed));
                 using (var archive = System.IO.Compression.ZipFile.OpenRead(Path.Combine(outDir, "listed.zip")))
                     Assert.Equal(new[] { "a.txt", "dir/b.txt" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal));
+
+                // A revision that is not on the target is reported and nothing is exported.
+                string pinnedDir = repos.NewFolder("pinned");
+                var byRevision = Watch(new SCMExportOption { Workspace = ws, URL = url, OutputDir = pinnedDir });
+                byRevision.SvnCloneOption.CheckoutByRevision = true;
+                byRevision.SvnCloneOption.CheckoutRevision = 99;
+                Assert.False(client.ExportRepository(byRevision));
+                Assert.Equal(-500, fails.Single().ErrorCode);
+                Assert.Empty(Directory.EnumerateFileSystemEntries(pinnedDir));
             }
         }
 
@@ -232,6 +292,7 @@ namespace IXVOTIA.SCM.Tests
                 Assert.True(client.GetLogs(Watch(new SCMLogOption { Workspace = ws, Path = "a.txt", GetChanges = true }), out IReadOnlyCollection<ICommitLog> logs));
                 Assert.Equal(new[] { "3", "2" }, logs.Select(l => l.Revision));
                 Assert.Equal(new[] { "second", "first" }, logs.Select(l => l.Message));
+                Assert.Null(logs.First().Git.ParentsHash);
 
                 var diff = Watch(new SCMDiffOption { Workspace = ws });
                 diff.StartIdentity.Type = diff.EndIdentity.Type = eSCMIdentityType.Revision;
@@ -264,8 +325,22 @@ namespace IXVOTIA.SCM.Tests
                 working.StartIdentity.Type = eSCMIdentityType.Working;
                 Ok(client.GetDiffChanges(working, out entries));
                 Assert.True(entries.Single().RelPath == "dir/b.txt" && entries.Single().IsModified);
+
+                var content = Watch(new SCMDiffOption { Workspace = ws });
+                string listedDiff = null;
+                content.Content.ListDiffContents += (s, e) => listedDiff = e.DiffContent.ReadToEnd();
+                Ok(client.GetDiff(content, out sr));
+                Assert.Contains("+more", listedDiff);
+                Assert.Contains("+more", sr.ReadToEnd());
+
+                // A working copy diff whose workspace is no working copy, and a range without an end.
+                Assert.False(client.GetDiff(Watch(new SCMDiffOption { Workspace = repos.NewFolder("plain") }), out sr));
+                var noEnd = Watch(new SCMDiffOption { Workspace = ws });
+                noEnd.StartIdentity.Type = noEnd.EndIdentity.Type = eSCMIdentityType.Revision;
+                noEnd.StartIdentity.Identity = "2";
+                Assert.False(client.GetDiff(noEnd, out sr));
+                Assert.Equal(new[] { 598, 598 }, fails.Select(f => f.ErrorCode));
             }
-            Assert.Empty(fails);
         }
 
         [Fact]

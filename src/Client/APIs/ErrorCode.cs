@@ -98,7 +98,7 @@ namespace IXVOTIA.SCM.Client.APIs
         /// <summary>
         /// 無法辨識的版控類型
         /// </summary>
-        public const int UNRECOGNIZABLE_REPOSITORY_TYPE = 401;
+        public const int UNRECOGNIZABLE_REPOSITORY_TYPE = -401;
 
         /// <summary>
         /// SVN 未知的物件辨識

@@ -409,10 +409,9 @@ namespace IXVOTIA.SCM.Client.APIs
             FileSystemEntry entry = new FileSystemEntry(root, FileBrowserUtility.PathCombine(root, relativePath), change.NodeKind == SvnNodeKind.Directory);
             if (copyFromUri != null)
             {
-                // This writes the field directly and skips the setter's slash conversion. Here the
-                // copy source is a full path under root, unlike the relative path the Git and
-                // replace cases store.
-                entry.copyFromPath = FileBrowserUtility.PathCombine(root, UrlUtility.GetRelative(rootInfo.Uri, copyFromUri));
+                // The copy source is stored relative to the root, through the setter's slash
+                // conversion, like the relative path the Git and replace cases store.
+                entry.CopyFromRelPath = UrlUtility.GetRelative(rootInfo.Uri, copyFromUri);
             }
 
             //node mode...

@@ -63,9 +63,9 @@ namespace IXVOTIA.SCM.Client.APIs
             // Listeners run first and may set Cancel on the shared args. The cancel event is
             // raised only after they have all returned.
             eventDelegate.NotifyEventHander(this.Client, args);
-            // If Cancel is set but no cancel delegate is supplied, the method returns true, so the
-            // operation goes ahead despite the request.
-            if (args.Cancel && cancelEventDelegate != null)
+            // A Cancel set by a listener stops the operation even when no cancel delegate is
+            // supplied; the null delegate is then simply not raised.
+            if (args.Cancel)
             {
                 // The user-canceled args carry the action and the current workspace so that
                 // listeners can tell which operation was stopped.

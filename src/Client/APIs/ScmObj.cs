@@ -395,10 +395,11 @@ namespace IXVOTIA.SCM.Client.APIs
         }
 
         /// <summary>
-        /// Unlike the Git constructor, this one does not chain to this(). Git therefore stays null
+        /// Like the Git constructor, this one chains to this(), so Git keeps its empty placeholder
         /// for Svn entries, while Svn is set below.
         /// </summary>
         internal CommitLog(SvnLogEventArgs logArgs, IEnumerable<IFileSystemEntry> changes)
+            : this()
         {
             if (logArgs == null)
             {

@@ -106,10 +106,10 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     }
                     #endregion
 
-                    bool? BinaryFile = null;
-                    // The lifted ! on a null Binary gives null, which ?? turns into true, so
-                    // binary detection on the piece's own bytes runs when Binary is unset or
-                    // false.
+                    // A Binary of true is passed on as it is. The lifted ! on a null Binary gives
+                    // null, which ?? turns into true, so binary detection on the piece's own bytes
+                    // runs when Binary is unset or false.
+                    bool? BinaryFile = option.Binary;
                     if (!option.Binary ?? true)
                         BinaryFile = FileBrowserUtility.IsBinaryFile(TempPatchPath);
 
@@ -380,11 +380,15 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                     // With CheckoutByRevision, IsRevisionBelongTarget checks that the revision
                     // lies on the target and may replace checkoutId by reference with the identity
-                    // at that revision. A failed check is reported with code -500.
+                    // at that revision. A failed check is reported with code -500 and ends the
+                    // checkout.
                     if (option.SvnCloneOption.CheckoutByRevision ?? false)
                     {
                         if (Client.IsRevisionBelongTarget(checkoutId.SvnUriTarget, option.SvnCloneOption.CheckoutRevision, ref checkoutId) == false)
+                        {
                             NotifyFail(option, -500, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
+                            return false;
+                        }
                     }
                     #endregion
 
@@ -1015,7 +1019,10 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (option.SvnCloneOption.CheckoutByRevision ?? false)
                     {
                         if (Client.IsRevisionBelongTarget(checkoutId.SvnUriTarget, option.SvnCloneOption.CheckoutRevision, ref checkoutId) == false)
+                        {
                             NotifyFail(option, -500, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
+                            return false;
+                        }
                     }
                     #endregion
 
@@ -3296,10 +3303,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // a content change produces several diff blocks, properties first.
                     DiffHelper.Compare(diffWorkspace, t.Item1, t.Item2, new DiffArgs(), out StreamReader tempSr);
 
-                    tempSr.BaseStream.CopyTo(TempMS);
+                    using (tempSr)
+                        tempSr.BaseStream.CopyTo(TempMS);
                 }
                 TempMS.Position = 0;
                 TempMS.CopyTo(ms);
+                // The delegate's reader starts at the beginning of this entry's diff.
+                TempMS.Position = 0;
 
                 if (NotifyEventHander(eSCMAction.ListDiff, option.Content.ListDiffContentsDelegate, option.UserCanceledDelegate, new SCMFileSystenEntryDiffEventArgs()
                 {
@@ -3491,6 +3501,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception ex)
                 {
                     NotifyFail(option, 598, ex);
+                    return false;
                 }
             }
             return true;
@@ -3565,17 +3576,16 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         foreach (string path in option.Content.Paths)
                         {
                             string fullpath = option.Workspace;
+                            // A blank path stands for the whole target; a non-blank path outside
+                            // the workspace is skipped for both sides.
+                            if (!string.IsNullOrWhiteSpace(path))
+                            {
+                                fullpath = FileBrowserUtility.GetFullPath(option.Workspace, path);
+                                if (!FileBrowserUtility.IsInside(option.Workspace, fullpath))
+                                    continue;//ignore path
+                            }
                             if (StartRevision != SvnRevision.None)
                             {
-                                // A blank path stands for the whole target; a non-blank path
-                                // outside the workspace is skipped for both sides.
-                                if (!string.IsNullOrWhiteSpace(path))
-                                {
-                                    fullpath = FileBrowserUtility.GetFullPath(option.Workspace, path);
-                                    if (!FileBrowserUtility.IsInside(option.Workspace, fullpath))
-                                        continue;//ignore start
-                                }
-
                                 // The folder is chosen separately for each identity text, so start
                                 // and end may come from different folders; with a blank start
                                 // identity, GetSvnCheckoutUri returns trunk.
@@ -3625,11 +3635,12 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     catch (Exception ex)
                     {
                         NotifyFail(option, 598, ex);
+                        return false;
                     }
                 }
 
-                // The compare runs after the client has been disposed, over whatever the two
-                // folders hold at that point.
+                // The compare runs after the client has been disposed, over what the two folders
+                // hold once every export has succeeded.
                 using (Diff DiffHelper = new Diff())
                 {
                     DiffHelper.Compare(tempFolder.Folder, folderA, folderB, new DiffArgs(), out sr);
@@ -4025,8 +4036,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         #region IsMatchedLog
         /// <summary>
         /// Drops entries dated before SinceUTC or after UntilUTC, and entries whose author or
-        /// message does not match the given pattern, compared case-insensitively. Filters that are
-        /// not set let every entry pass.
+        /// message does not match the given pattern, compared case-insensitively; a missing author
+        /// or message is matched as empty text. Filters that are not set let every entry pass.
         /// </summary>
         private bool IsMatchedLog(ISCMLogOption option, SvnLogEventArgs args)
         {
@@ -4042,12 +4053,12 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             }
             if (!string.IsNullOrWhiteSpace(option.GrepAuthor))
             {
-                if (!Regex.IsMatch(args.Author, option.GrepAuthor, RegexOptions.IgnoreCase))
+                if (!Regex.IsMatch(args.Author ?? string.Empty, option.GrepAuthor, RegexOptions.IgnoreCase))
                     return false;
             }
             if (!string.IsNullOrWhiteSpace(option.GrepMessage))
             {
-                if (!Regex.IsMatch(args.LogMessage, option.GrepMessage, RegexOptions.IgnoreCase))
+                if (!Regex.IsMatch(args.LogMessage ?? string.Empty, option.GrepMessage, RegexOptions.IgnoreCase))
                     return false;
             }
             return true;
