@@ -68,7 +68,7 @@ namespace IXVOTIA.SCM.MultiLang
             // The base name must match the embedded resource name; a mismatch makes every lookup
             // throw MissingManifestResourceException, which Get turns into an empty string or the
             // token id.
-            this.resourceManager = new ResourceManager("IXVOTIA.SCM.MultiLang.MultiLang.Lang", Assembly.GetExecutingAssembly());
+            this.resourceManager = new ResourceManager("IXVOTIA.SCM.MultiLang.Lang", Assembly.GetExecutingAssembly());
         }
 
         /// <summary>
