@@ -41,7 +41,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     EventDelegate.NotifyEventHander(
                         option.FailDelegate,
                         this.Client,
-                        new SCMFailEventArgs(-200, $"Ambiguous argument '{option.ReferenceName.GetIdentifier()}': unknown revision or path not in the working tree."));
+                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.ReferenceName.GetIdentifier()}': unknown revision or path not in the working tree."));
                     return false;
                 }
                 // An empty head revision means the repository has no commits yet. Several routes
@@ -100,7 +100,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                         EventDelegate.NotifyEventHander(
                                             option.FailDelegate,
                                             this.Client,
-                                            new SCMFailEventArgs(-200, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
+                                            new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
                                         return false;
                                     }
                                     return this.GetRevisionChanges(option, accessor, temp);
@@ -108,7 +108,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     EventDelegate.NotifyEventHander(
                                         option.FailDelegate,
                                         this.Client,
-                                        new SCMFailEventArgs(-303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()})."));
+                                        new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()})."));
                                     return false;
                             }
                             return true;
@@ -127,7 +127,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                         EventDelegate.NotifyEventHander(
                                             option.FailDelegate,
                                             this.Client,
-                                            new SCMFailEventArgs(-200, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
+                                            new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
                                         return false;
                                     }
                                     return this.GetChangesBetweenRevisionAndWorkingCopy(option, accessor, temp);
@@ -164,7 +164,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     EventDelegate.NotifyEventHander(
                                         option.FailDelegate,
                                         this.Client,
-                                        new SCMFailEventArgs(-303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()})."));
+                                        new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()})."));
                                     return false;
                             }
                         case eSCMIdentityType.Base:
@@ -219,7 +219,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                         EventDelegate.NotifyEventHander(
                                             option.FailDelegate,
                                             this.Client,
-                                            new SCMFailEventArgs(-200, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
+                                            new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
                                         return false;
                                     }
                                     return this.GetRevisionsChanges(option, accessor, temp);
@@ -227,7 +227,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     EventDelegate.NotifyEventHander(
                                         option.FailDelegate,
                                         this.Client,
-                                        new SCMFailEventArgs(-200, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
+                                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
                                     return false;
                             }
                         case eSCMIdentityType.Branch:
@@ -243,7 +243,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 EventDelegate.NotifyEventHander(
                                         option.FailDelegate,
                                         this.Client,
-                                        new SCMFailEventArgs(-200, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
+                                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
                                 return false;
                             }
                             switch (option.StartIdentity.Type)
@@ -284,7 +284,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                         EventDelegate.NotifyEventHander(
                                             option.FailDelegate,
                                             this.Client,
-                                            new SCMFailEventArgs(-200, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
+                                            new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
                                         return false;
                                     }
                                     return this.GetRevisionsChanges(option, accessor, temp);
@@ -292,7 +292,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     EventDelegate.NotifyEventHander(
                                         option.FailDelegate,
                                         this.Client,
-                                        new SCMFailEventArgs(-200, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
+                                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
                                     return false;
                             }
                         // Any end type not listed above is rejected. The message names the start
@@ -301,7 +301,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             EventDelegate.NotifyEventHander(
                                     option.FailDelegate,
                                     this.Client,
-                                    new SCMFailEventArgs(-200, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
+                                    new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree."));
                             return false;
                     }
                 }
@@ -310,7 +310,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     EventDelegate.NotifyEventHander(
                         option.FailDelegate,
                         this.Client,
-                        new SCMFailEventArgs(-299, ex.Message));
+                        new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                     return false;
                 }
             }
@@ -363,7 +363,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         EventDelegate.NotifyEventHander(
                            option.FailDelegate,
                            this.Client,
-                           new SCMFailEventArgs(-299, ex.Message));
+                           new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                         return false;
                 }
             }
@@ -389,7 +389,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     EventDelegate.NotifyEventHander(
                         option.FailDelegate,
                         this.Client,
-                        new SCMFailEventArgs(-200, $"Ambiguous argument '{option.ReferenceName.GetIdentifier()}': unknown revision or path not in the working tree."));
+                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.ReferenceName.GetIdentifier()}': unknown revision or path not in the working tree."));
                     return false;
                 }
                 if (!this.CheckIdentityType(accessor, option.StartRevision))
@@ -397,7 +397,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     EventDelegate.NotifyEventHander(
                         option.FailDelegate,
                         this.Client,
-                        new SCMFailEventArgs(-200, $"Ambiguous argument '{option.StartRevision.GetIdentifier()}': unknown revision or path not in the working tree."));
+                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartRevision.GetIdentifier()}': unknown revision or path not in the working tree."));
                     return false;
                 }
                 if (!this.CheckIdentityType(accessor, option.EndRevision))
@@ -405,7 +405,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     EventDelegate.NotifyEventHander(
                         option.FailDelegate,
                         this.Client,
-                        new SCMFailEventArgs(-200, $"Ambiguous argument '{option.EndRevision.GetIdentifier()}': unknown revision or path not in the working tree."));
+                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.EndRevision.GetIdentifier()}': unknown revision or path not in the working tree."));
                     return false;
                 }
                 // An unset GetChanges means no per-commit file changes. An unset
@@ -445,7 +445,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         EventDelegate.NotifyEventHander(
                         option.FailDelegate,
                         this.Client,
-                        new SCMFailEventArgs(-200, $"Ambiguous argument '{option.EndRevision.GetIdentifier()}': unknown revision or path not in the working tree."));
+                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.EndRevision.GetIdentifier()}': unknown revision or path not in the working tree."));
                         return false;
                     }
                 }
@@ -492,7 +492,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             EventDelegate.NotifyEventHander(
                                option.FailDelegate,
                                this.Client,
-                               new SCMFailEventArgs(-299, ex.Message));
+                               new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                             return false;
                     }
                 }
@@ -568,7 +568,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     EventDelegate.NotifyEventHander(
                         option.FailDelegate,
                         this.Client,
-                        new SCMFailEventArgs(-299, ex.Message));
+                        new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                     return false;
                 }
                 return true;

@@ -30,7 +30,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     // Code -200 means an identity that cannot be recognised. It is used for both
                     // the reference name and the start and end identities.
                     EventDelegate.NotifyEventHander(option.FailDelegate,
-                        this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.ReferenceName.GetIdentifier())), null);
+                        this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.ReferenceName.GetIdentifier())), null);
 
                     return false;
                 }
@@ -96,7 +96,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                                     if (this.CheckIdentityType(current_accessor, option.StartIdentity) == false)
                                     {
                                         EventDelegate.NotifyEventHander(option.FailDelegate,
-                                            this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
+                                            this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
 
                                         return false;
                                     }
@@ -106,7 +106,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                                     // -303 marks a start and end pairing that this method does not
                                     // support when the end is None.
                                     EventDelegate.NotifyEventHander(option.FailDelegate,
-                                        this.Client, new SCMFailEventArgs(-303, string.Format("Specify an invalid identifiers for start identity ({0}) and end identity ({1}).",
+                                        this.Client, new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE, string.Format("Specify an invalid identifiers for start identity ({0}) and end identity ({1}).",
                                         option.StartIdentity.GetIdentifier(), option.EndIdentity.GetIdentifier())), null);
 
                                     return false;
@@ -159,7 +159,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                                     if (this.CheckIdentityType(current_accessor, option.StartIdentity) == false)
                                     {
                                         EventDelegate.NotifyEventHander(option.FailDelegate,
-                                            this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
+                                            this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
 
                                         return false;
                                     }
@@ -167,7 +167,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                                     return this.GetDiffBetweenRevisionAndWorkingCopy(option, current_accessor, out sr);
                                 default:
                                     EventDelegate.NotifyEventHander(option.FailDelegate,
-                                        this.Client, new SCMFailEventArgs(-303, string.Format("Specify an invalid identifiers for start identity ({0}) and end identity ({1}).",
+                                        this.Client, new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE, string.Format("Specify an invalid identifiers for start identity ({0}) and end identity ({1}).",
                                         option.StartIdentity.GetIdentifier(), option.EndIdentity.GetIdentifier())), null);
 
                                     return false;
@@ -231,7 +231,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                                     if (this.CheckIdentityType(current_accessor, option.StartIdentity) == false)
                                     {
                                         EventDelegate.NotifyEventHander(option.FailDelegate,
-                                            this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
+                                            this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
 
                                         return false;
                                     }
@@ -242,7 +242,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                                 // Working. The same holds at the next default.
                                 default:
                                     EventDelegate.NotifyEventHander(option.FailDelegate,
-                                        this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                        this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                         option.StartIdentity.GetIdentifier())), null);
 
                                     return false;
@@ -261,7 +261,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                             if (this.CheckIdentityType(current_accessor, option.EndIdentity) == false)
                             {
                                 EventDelegate.NotifyEventHander(option.FailDelegate,
-                                    this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.EndIdentity.GetIdentifier())), null);
+                                    this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.EndIdentity.GetIdentifier())), null);
 
                                 return false;
                             }
@@ -310,7 +310,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                                     if (this.CheckIdentityType(current_accessor, option.StartIdentity) == false)
                                     {
                                         EventDelegate.NotifyEventHander(option.FailDelegate,
-                                            this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
+                                            this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
 
                                         return false;
                                     }
@@ -318,7 +318,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                                     return this.GetRevisionsDiff(option, current_accessor, out sr);
                                 default:
                                     EventDelegate.NotifyEventHander(option.FailDelegate,
-                                        this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                        this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                         option.StartIdentity.GetIdentifier())), null);
 
                                     return false;
@@ -327,7 +327,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                             // An unrecognised end type reports the start identity's identifier in
                             // the message, not the end's.
                             EventDelegate.NotifyEventHander(option.FailDelegate,
-                                this.Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
+                                this.Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.StartIdentity.GetIdentifier())), null);
 
                             return false;
                     }
@@ -338,7 +338,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     // failure carrying only the exception message. The method then returns false
                     // instead of throwing.
                     EventDelegate.NotifyEventHander(option.FailDelegate,
-                        this.Client, new SCMFailEventArgs(-299, e.Message), null);
+                        this.Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, e.Message), null);
 
                     return false;
                 }

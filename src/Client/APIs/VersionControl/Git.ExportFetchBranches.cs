@@ -42,7 +42,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
             // skips the check.
             if (option.Zip.Zip == true) if (String.IsNullOrWhiteSpace(option.Zip.Filename) || option.Zip.Filename.HasInvalidPathChars()) {
                     // !! EVENT !! [Begin]
-                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(-301, "Must specify the valid filename for the zip file."), null);
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(ErrorCode.INVALID_FILE_NAME_FOR_EXPORT_ZIP_FILE, "Must specify the valid filename for the zip file."), null);
                     // !! EVENT !! [End]
 
                     return false;               // Error!
@@ -151,7 +151,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                         if (ex is GitCancelCloneException)
                             return false;
 
-                        EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(-299, ex.Message), null);
+                        EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message), null);
 
                         return false;
                     }
@@ -175,7 +175,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     // instead of being cloned.
                     libGit2 = LibGit2.GetLibGit2(Center.Environment.Workspace, Center.Environment.Workspace.PathCombine(".git"));
                 } else {
-                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(-300, "No URL specified to export."), null);
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(ErrorCode.NO_URL_SPECIFIED_TO_EXPORT, "No URL specified to export."), null);
 
                     return false;               // Error!
                 }
@@ -188,7 +188,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     // nothing to export (-201).
                     if (String.IsNullOrEmpty(libGit2.Reference.Head.Revision)) {
                         // !! EVENT !! [Begin]
-                        EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(-201, "No commits in the GIT working tree."), null);
+                        EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(ErrorCode.GIT_COMMITS_IS_EMPTY, "No commits in the GIT working tree."), null);
                         // !! EVENT !! [End]
 
                         return false;               // Error!
@@ -199,7 +199,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                         // !! EVENT !! [Begin]
                         EventDelegate.NotifyEventHander(option.FailDelegate,
                                                         this.Client,
-                                                        new SCMFailEventArgs(-200,
+                                                        new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                                                              $"Ambiguous argument '{option.Identity.GetIdentifier()}': unknown revision or path not in the working tree."
                                                                             ),
                                                         null);
@@ -322,7 +322,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     }
                 } catch (Exception ex) {
                     // !! EVENT !! [Begin]
-                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(-299, ex.Message), null);
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message), null);
                     // !! EVENT !! [End]
 
                     return false;                   // Error!
@@ -364,7 +364,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                             // !! EVENT !! [Begin]
                             EventDelegate.NotifyEventHander(option.FailDelegate,
                                                             this.Client,
-                                                            new SCMFailEventArgs(-200,
+                                                            new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                                                                  $"Ambiguous argument '{option.SpecifiedBranch.GetIdentifier()}': unknown revision not in the working tree."
                                                                                 ),
                                                             null);
@@ -379,7 +379,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                             // !! EVENT !! [Begin]
                             EventDelegate.NotifyEventHander(option.FailDelegate,
                                                             this.Client,
-                                                            new SCMFailEventArgs(-200,
+                                                            new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                                                                  $"Ambiguous argument '{option.SpecifiedBranch.GetIdentifier()}': unknown branch not in the working tree."
                                                                                 ),
                                                             null);
@@ -393,7 +393,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                             // !! EVENT !! [Begin]
                             EventDelegate.NotifyEventHander(option.FailDelegate,
                                                             this.Client,
-                                                            new SCMFailEventArgs(-303,
+                                                            new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE,
                                                                                  $"Specify an invalid identifiers for branch identity ({option.SpecifiedBranch.GetIdentifier()})."
                                                                                 ),
                                                             null);
@@ -487,7 +487,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     if (cancel) return false;
                 } catch (Exception ex) {
                     // !! EVENT !! [Begin]
-                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(-299, ex.Message), null);
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message), null);
                     // !! EVENT !! [End]
 
                     return false;                               // Error!

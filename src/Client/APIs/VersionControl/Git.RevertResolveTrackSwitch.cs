@@ -134,7 +134,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Every failure, including status and revert failures, is reported with code
                     // -299 and the exception message.
-                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-299, ex.Message));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                     return false;
                 }
                 return true;
@@ -217,7 +217,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Processing stops at the first failing entry. Entries resolved before it stay
                     // resolved.
-                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-299, ex.Message));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                     return false;
                 }
                 return true;
@@ -253,7 +253,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (option.GitPushOption.Source.Type != eSCMIdentityType.Branch
                         && option.GitPushOption.Source.Type != (eSCMIdentityType.GIT | eSCMIdentityType.Head | eSCMIdentityType.Zero))
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-303,
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE,
                                                                 String.Format("Specify an invalid identifiers for source branch identity ({0}).", option.GitPushOption.Source.GetIdentifier())));
                         return false;
                     }
@@ -261,7 +261,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (option.GitPushOption.Destination.Type != eSCMIdentityType.Branch
                         && option.GitPushOption.Destination.Type != (eSCMIdentityType.GIT | eSCMIdentityType.Head | eSCMIdentityType.Zero))
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-303,
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE,
                                                                 String.Format("Specify an invalid identifiers for destination branch identity ({0}).", option.GitPushOption.Destination.GetIdentifier())));
                         return false;
                     }
@@ -274,21 +274,21 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // also bad.
                     if (!TryToGetGitBranch(git2Accessor, option.GitPushOption.Source, out git2SourceBranch))
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-200,
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                                                 String.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.GitPushOption.Source.GetIdentifier())));
                         return false;
                     }
 
                     if (!git2SourceBranch.IsLocal)
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-204,
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_BRANCH_IS_REMOTE_AND_SET_UPSTREAM,
                                                                 String.Format("Cannot set upstream for remote branch '{0}'.", git2SourceBranch.Name)));
                         return false;
                     }
 
                     if (!TryToGetGitBranch(git2Accessor, option.GitPushOption.Destination, out git2DestinationBranch))
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-200,
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                                                 String.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.GitPushOption.Destination.GetIdentifier())));
                         return false;
                     }
@@ -297,7 +297,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // rejected with -205.
                     if (git2DestinationBranch.IsLocal)
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-205,
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_BRANCH_IS_LOCAL_TO_BE_UPSTREAM,
                                                                 String.Format("Cannot set local branch '{0}' as another branch upstream.", git2DestinationBranch.Name)));
                         return false;
                     }
@@ -313,7 +313,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Failures from the accessor and from branch lookup both end up here with code
                     // -299.
-                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-299, ex.Message));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                     return false;
                 }
                 return true;
@@ -339,7 +339,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // nothing to resolve against or switch from.
                     if (String.IsNullOrEmpty(git2Accessor.Reference.Head.Revision))
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-201,
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_COMMITS_IS_EMPTY,
                                                                 "No commits in the GIT working tree."));
                         return false;
                     }
@@ -379,7 +379,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 // repository.
                                 if (commits.Count == 0)
                                 {
-                                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-200,
+                                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                                                             String.Format("Ambiguous argument '{0}': unknown revision not in the working tree.", canonicalName.GetIdentifier())));
                                     return false;
                                 }
@@ -415,7 +415,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                                                                               || b.CommitSha.StartsWith(canonicalName.Identity, StringComparison.InvariantCultureIgnoreCase));
                                 if (git2Branch == null)
                                 {
-                                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-200,
+                                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                                                             String.Format("Ambiguous argument '{0}': unknown branch not in the working tree.", canonicalName.GetIdentifier())));
                                     return false;
                                 }
@@ -446,7 +446,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                                                                     || t.CommitSha.StartsWith(canonicalName.Identity, StringComparison.InvariantCultureIgnoreCase));
                                 if (git2Tag == null)
                                 {
-                                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-200,
+                                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                                                             String.Format("Ambiguous argument '{0}': unknown tag not in the working tree.", canonicalName.GetIdentifier())));
                                     return false;
                                 }
@@ -459,7 +459,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             {
                                 // Only revision, branch and tag identities, in the combinations
                                 // above, can be switched to.
-                                EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-303,
+                                EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE,
                                                                         String.Format("Specify an invalid identifiers for revision identity ({0}).", canonicalName.GetIdentifier())));
                                 return false;
                             }
@@ -524,7 +524,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 }
                 catch (Exception ex)
                 {
-                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-299, ex.Message));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
 
                     return false;
                 }

@@ -70,7 +70,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             else
                             {
                                 EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                                     -200,
+                                     ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                      $"Ambiguous argument '{option.SpecifiedTag.GetIdentifier()}': unknown tag not in the working tree."));
 
                                 return false;
@@ -80,7 +80,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         default:
 
                             EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                                 -303,
+                                 ErrorCode.INVALID_IDENTITY_TYPE,
                                  $"Specify an invalid identifiers for tag identity ({option.SpecifiedTag.GetIdentifier()})."));
 
                             return false;
@@ -141,7 +141,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception e)
                 {
                     EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                        -299,
+                        ErrorCode.GIT_OPERATION_FAIL,
                         e.Message));
                     return false;
                 }
@@ -166,7 +166,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception e)
                 {
                     EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                        -299,
+                        ErrorCode.GIT_OPERATION_FAIL,
                         e.Message));
                     return false;
                 }
@@ -187,7 +187,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception e)
                 {
                     EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                        -299,
+                        ErrorCode.GIT_OPERATION_FAIL,
                         e.Message));
                     return false;
                 }
@@ -204,7 +204,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception e)
                 {
                     EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                        -299,
+                        ErrorCode.GIT_OPERATION_FAIL,
                         e.Message));
                     return false;
                 }
@@ -221,7 +221,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception e)
                 {
                     EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                        -299,
+                        ErrorCode.GIT_OPERATION_FAIL,
                         e.Message));
                     return false;
                 }
@@ -270,7 +270,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception e)
                 {
                     EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                        -299,
+                        ErrorCode.GIT_OPERATION_FAIL,
                         e.Message));
                     return false;
                 }
@@ -486,7 +486,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception e)
                 {
                     EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                        -299,
+                        ErrorCode.GIT_OPERATION_FAIL,
                         e.Message));
 
                     return false;
@@ -713,7 +713,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 catch (Exception e)
                 {
                     EventDelegate.NotifyEventHander(option.FailDelegate, this.Client, new SCMFailEventArgs(
-                        -299,
+                        ErrorCode.GIT_OPERATION_FAIL,
                         e.Message));
 
                     return false;

@@ -196,7 +196,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Every failure, including a failed status or add, is reported with this code
                     // and results in false.
-                    this.NotifyFail(option, -299, ex);
+                    this.NotifyFail(option, ErrorCode.GIT_OPERATION_FAIL, ex);
                     return false;
                 }
 
@@ -220,7 +220,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 }
                 catch (System.Exception ex)
                 {
-                    this.NotifyFail(option, -299, ex);
+                    this.NotifyFail(option, ErrorCode.GIT_OPERATION_FAIL, ex);
                     return false;
                 }
                 return true;
@@ -333,7 +333,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         default:
                             if (!this.CheckoutToIdentity(accessor, option.Identity))
                             {
-                                this.NotifyFail(option, -200,
+                                this.NotifyFail(option, ErrorCode.GIT_IDENTIFIER_NOT_FOUND,
                                     "Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.Identity.GetIdentifier());
                                 return false;
                             }
@@ -351,7 +351,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                 IXVOTIA.Common.Utility.EventDelegate.NotifyEventHander(
                     option.FailDelegate, this.Client,
-                    new IXVOTIA.SCM.Client.APIs.EventArgs.SCMFailEventArgs(-299, ex.Message));
+                    new IXVOTIA.SCM.Client.APIs.EventArgs.SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                 return false;
             }
 
@@ -457,7 +457,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     IXVOTIA.Common.Utility.EventDelegate.NotifyEventHander(
                         option.FailDelegate, this.Client,
-                        new IXVOTIA.SCM.Client.APIs.EventArgs.SCMFailEventArgs(-299, ex.Message));
+                        new IXVOTIA.SCM.Client.APIs.EventArgs.SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                     return false;
                 }
             }
@@ -516,7 +516,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     IXVOTIA.Common.Utility.EventDelegate.NotifyEventHander(
                         option.FailDelegate, this.Client,
-                        new IXVOTIA.SCM.Client.APIs.EventArgs.SCMFailEventArgs(-299, ex.Message));
+                        new IXVOTIA.SCM.Client.APIs.EventArgs.SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                     return false;
                 }
 
