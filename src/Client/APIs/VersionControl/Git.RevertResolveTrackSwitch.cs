@@ -33,7 +33,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
     /// </summary>
     internal partial class Git : SCMApi, IVersionControl
     {
-        #region Public Methods - Local Diffs and Logs
+        #region Public Methods - Revert and Resolve Conflicts
 
         /// <summary>
         /// Revert changes for specific local workspace.
@@ -224,9 +224,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             }
         }
 
-        #endregion Public Methods - Local Diffs and Logs
+        #endregion Public Methods - Revert and Resolve Conflicts
 
-        #region Public Methods - Merge
+        #region Public Methods - Track Branch
 
         /// <summary>
         /// Set the upstream tracking branch of a local branch.
@@ -320,7 +320,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             }
         }
 
-        #endregion Public Methods - Merge
+        #endregion Public Methods - Track Branch
 
         #region Public Methods - Switch
 
