@@ -407,8 +407,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     // remote's info below.
                     if (!libGit2.Remote.List(out remotes)) throw new GitGetRemotesFailException();
 
-                    List<IGit2BranchInfo> browsers;
-                    if (!libGit2.Branch.List(out browsers)) throw new GitGetBranchesFailException();
+                    List<IGit2BranchInfo> branchInfos;
+                    if (!libGit2.Branch.List(out branchInfos)) throw new GitGetBranchesFailException();
 
                     // Detached state?
                     if (libGit2.Reference.Head.IsDetached) {
@@ -432,7 +432,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     }
 
                     bool cancel = false;
-                    browsers.ForEach((b) => {
+                    branchInfos.ForEach((b) => {
                         // List.ForEach cannot break, so after a cancellation each remaining branch
                         // returns here without being added or notified.
                         if (cancel) return;
@@ -471,13 +471,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                         // The branch's repo is built from the remote whose name equals
                         // b.RemoteName. For a local branch with no match, FirstOrDefault passes
                         // null.
-                        IRepoBranch user = Settings.RepoBranch.CreateGitBranch(Settings.Repo.CreateGitRepo(remotes.FirstOrDefault(r => r.Name == b.RemoteName)), b);
-                        temp.Add(user);
+                        IRepoBranch branch = Settings.RepoBranch.CreateGitBranch(Settings.Repo.CreateGitRepo(remotes.FirstOrDefault(r => r.Name == b.RemoteName)), b);
+                        temp.Add(branch);
                         cancel = !this.NotifyEventHander(eSCMAction.ListBranch,
                                                           option.ListBranchesDelegate,
                                                           option.UserCanceledDelegate,
                                                           new SCMBranchEventArgs {
-                                                              Branch = user
+                                                              Branch = branch
                                                           }
                         );
                     });
