@@ -49,9 +49,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     // Cases match exact flag combinations, not individual bits. Any other
                     // combination of eSCMIdentityType flags falls through to a default branch and
                     // fails.
-                    eSCMIdentityType type = option.EndIdentity.Type;
-
-                    switch (type)
+                    switch (option.EndIdentity.Type)
                     {
                         /* 處理沒有指定結束版本，或是希望比較全部 */
                         case eSCMIdentityType.None:
