@@ -242,7 +242,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl {
                     // empty list, and the method then returns true without fetching.
                     remoteList = String.IsNullOrWhiteSpace(option.GitFetchOption.RemoteName) ? remotes : remotes.Where(r => r.Name == option.GitFetchOption.RemoteName).ToList();
                     // OriginFirst null is treated as true. "origin" sorts before all others and
-                    // the rest go in ordinal-culture name order. For example {"b","origin","a"}
+                    // the rest go in current-culture name order. For example {"b","origin","a"}
                     // becomes {"origin","a","b"}.
                     if (option.GitFetchOption.OriginFirst ?? true)
                         remoteList.Sort((x, y) => x.Name == "origin" ? -1 : (y.Name == "origin" ? 1 : x.Name.CompareTo(y.Name)));

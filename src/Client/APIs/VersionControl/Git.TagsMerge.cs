@@ -322,8 +322,8 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         }
                     }
 
-                    // A single GUID names the stash, formatted as 32 uppercase hex digits with no
-                    // dashes. The same string is used for stashing, popping and the conflict
+                    // A single GUID names the stash, formatted as braced 0x-prefixed hex
+                    // groups. The same string is used for stashing, popping and the conflict
                     // report, so they must all keep the "X" format.
                     Guid guid = Guid.NewGuid();
 
