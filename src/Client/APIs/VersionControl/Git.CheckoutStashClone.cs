@@ -565,7 +565,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                         // Reported as code -200, unlike the -299 used for
                                         // exceptions, so callers can tell an unresolved target
                                         // from a clone failure.
-                                        NotifyFail(option, -200, "Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.Identity.GetIdentifier());
+                                        NotifyFail(option, ErrorCode.GIT_IDENTIFIER_NOT_FOUND, "Ambiguous argument '{0}': unknown revision or path not in the working tree.", option.Identity.GetIdentifier());
                                         return false;
                                     }
                                 }
@@ -585,7 +585,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     return false;
                 }
 
-                option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-299, ex.Message));
+                option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                 return false;
             }
         }
@@ -626,7 +626,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     }
 
-                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-299, ex.Message));
+                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                     return false;
                 }
             }

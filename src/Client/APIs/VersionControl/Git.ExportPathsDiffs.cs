@@ -111,7 +111,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(301,$"Path '{path}' not exist in the working tree (on revision '{option.Identity.Identity}')"));
                         continue;
                     }
-                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-299, ex.Message));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, ex.Message));
                 }
             }
 

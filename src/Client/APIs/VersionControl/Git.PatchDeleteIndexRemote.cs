@@ -32,14 +32,14 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // below reads HEAD or its previous revision, so this check has to come first.
                     if (string.IsNullOrEmpty(accessor.Reference.Head.Revision))
                     {
-                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-201, "No commits in the GIT working tree."));
+                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_COMMITS_IS_EMPTY, "No commits in the GIT working tree."));
                         return false;
                     }
                     // The reference name is validated once, up front, for all identity
                     // combinations.
                     if (!CheckIdentityType(accessor, option.ReferenceName))
                     {
-                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                                 option.ReferenceName.GetIdentifier())));
                         return false;
                     }
@@ -80,7 +80,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 case eSCMIdentityType.GIT | eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.None:
                                     if (!CheckIdentityType(accessor, option.StartIdentity))
                                     {
-                                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                                                 option.StartIdentity.GetIdentifier())));
                                         return false;
                                     }
@@ -101,7 +101,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     // Code -303 marks a start type this end type cannot be paired
                                     // with. The branches for HEAD-like and named ends report -200
                                     // instead.
-                                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-303, string.Format("Specify an invalid identifiers for start identity ({0}) and end identity ({1}).",
+                                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE, string.Format("Specify an invalid identifiers for start identity ({0}) and end identity ({1}).",
                                                                                                                             option.StartIdentity.GetIdentifier(), option.EndIdentity.GetIdentifier())));
                                     return false;
                             }
@@ -142,13 +142,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 case eSCMIdentityType.Revision:
                                     if (!CheckIdentityType(accessor, option.StartIdentity))
                                     {
-                                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                                                 option.StartIdentity.GetIdentifier())));
                                         return false;
                                     }
                                     return CreatePatchBetweenRevisionAndWorkingCopy(option, accessor, out patchPath);
                                 default:
-                                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-303, string.Format("Specify an invalid identifiers for start identity ({0}) and end identity ({1}).",
+                                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.INVALID_IDENTITY_TYPE, string.Format("Specify an invalid identifiers for start identity ({0}) and end identity ({1}).",
                                                                                                                             option.StartIdentity.GetIdentifier(), option.EndIdentity.GetIdentifier())));
                                     return false;
                             }
@@ -202,13 +202,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 case eSCMIdentityType.GIT | eSCMIdentityType.Head | eSCMIdentityType.Zero | eSCMIdentityType.None:
                                     if (!CheckIdentityType(accessor, option.StartIdentity))
                                     {
-                                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                                                 option.StartIdentity.GetIdentifier())));
                                         return false;
                                     }
                                     return CreateRevisionsPatch(option, accessor, out patchPath);
                                 default:
-                                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                                             option.StartIdentity.GetIdentifier())));
                                     return false;
                             }
@@ -224,7 +224,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             // start's name.
                             if (!CheckIdentityType(accessor, option.EndIdentity))
                             {
-                                option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                                         option.EndIdentity.GetIdentifier())));
                                 return false;
                             }
@@ -262,20 +262,20 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                 case eSCMIdentityType.Branch:
                                     if (!CheckIdentityType(accessor, option.StartIdentity))
                                     {
-                                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                        option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                                                 option.StartIdentity.GetIdentifier())));
                                         return false;
                                     }
                                     return CreateRevisionsPatch(option, accessor, out patchPath);
                                 default:
-                                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                                             option.StartIdentity.GetIdentifier())));
                                     return false;
                             }
                     }
                     // Reached only when the end type matches none of the cases above, so an
                     // unexpected end type is reported as an unknown revision.
-                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-200, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
+                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_IDENTIFIER_NOT_FOUND, string.Format("Ambiguous argument '{0}': unknown revision or path not in the working tree.",
                                                                                                             option.EndIdentity.GetIdentifier())));
                     return false;
                 }
@@ -283,7 +283,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Any exception, including from the patch writers, is reported as code -299
                     // and turned into a false result. Callers never see it thrown.
-                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-299, e.Message));//未知
+                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, e.Message));//未知
                     return false;
                 }
             }
@@ -393,7 +393,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 }
                 catch (Exception e)
                 {
-                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(-299, e.Message));
+                    option.FailDelegate.NotifyEventHander(Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, e.Message));
                     return false;
                 }
             }
@@ -418,7 +418,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 }
                 catch (Exception e)
                 {
-                    NotifyFail(option, -299, e);
+                    NotifyFail(option, ErrorCode.GIT_OPERATION_FAIL, e);
                     return false;
                 }
             }

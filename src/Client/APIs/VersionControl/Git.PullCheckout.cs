@@ -39,7 +39,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // or network work.
                     if (git2Accessor.Reference.Head.IsDetached)
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-600, "You are not currently on a branch. When entering DETACHED mode, it is not allowed to pull the branch."));
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.BRANCH_IS_DETACHED, "You are not currently on a branch. When entering DETACHED mode, it is not allowed to pull the branch."));
                         return false;
                     }
 
@@ -175,7 +175,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // -601 but still returns true.
                     if (!usePathSpec && currentBranch.Git.TrackedBranch == null)
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-601, "Unable to fetch the tracked branch information from remote."));
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.BRANCH_IS_UNTRACKING, "Unable to fetch the tracked branch information from remote."));
                         return true;
                     }
 
@@ -304,7 +304,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Every exception, including the argument checks and fetch failures above, is
                     // reported as -299 with its message and returns false.
-                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-299, exc.Message));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, exc.Message));
                     return false;
                 }
                 return true;
@@ -322,7 +322,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (git2Accessor.Reference.Head.IsDetached)
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-600, "You are not currently on a branch. When entering DETACHED mode, it is not allowed to pull the branch."));
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.BRANCH_IS_DETACHED, "You are not currently on a branch. When entering DETACHED mode, it is not allowed to pull the branch."));
                         return false;
                     }
                     if (!git2Accessor.Reference.Head.IsTracking)
@@ -400,7 +400,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // true, just like the pull.
                     if (currentBranch.Git.TrackedBranch == null)
                     {
-                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-601, "Unable to fetch the tracked branch information from remote."));
+                        EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.BRANCH_IS_UNTRACKING, "Unable to fetch the tracked branch information from remote."));
                         return true;
                     }
 
@@ -512,7 +512,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 }
                 catch (System.Exception exc)
                 {
-                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(-299, exc.Message));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, Client, new SCMFailEventArgs(ErrorCode.GIT_OPERATION_FAIL, exc.Message));
                     return false;
                 }
                 return true;
