@@ -194,7 +194,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     : IXVOTIAEnvironment.Git.GetAutoRemoteName(remotes.Select(r => r.Name), string.Empty);
 
                 var remote = CreateFeatureCacheRemote(htName, repo.URL, (int)repo.ServerType,
-                    2, kv.Value.Name, kv.Value.IsProject.GetValueOrDefault(false));
+                    (int)eRepositoryType.Git, kv.Value.Name, kv.Value.IsProject.GetValueOrDefault(false));
                 this.SyncRemoteFromOldCache(remote, kv.Value, oldCache);
                 remotes.Add(remote);
             }
@@ -239,7 +239,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 Remotes = new[]
                 {
-                    CreateFeatureCacheRemote(IXVOTIAEnvironment.Git.DefaultRemoteName, repo.URL, (int)repo.ServerType, 2, null, false),
+                    CreateFeatureCacheRemote(IXVOTIAEnvironment.Git.DefaultRemoteName, repo.URL, (int)repo.ServerType, (int)eRepositoryType.Git, null, false),
                 }
             };
             IXVOTIAEnvironment.SCM.SaveRepositoryCache(repo.URL, cache);
