@@ -43,7 +43,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         DestDir = dest,
                         PathSpec = relpath,
                         GitIdentity = revision
-                    }, out var msgs))
+                    }, out var exportedFiles))
                     {
                         throw new GitExportFileFailException();
                     }

@@ -530,11 +530,11 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             entries.Add(info);
 
             eFileEntryStatus childStatus = eFileEntryStatus.Normal;
-            foreach (var info2 in res.Infos)
+            foreach (var childInfo in res.Infos)
             {
                 // Every child status is OR-ed into one flag set. For example, Modified with one
                 // file and Added with another gives Modified|Added on the root.
-                childStatus = (eFileEntryStatus)((int)childStatus | (int)info2.Status);
+                childStatus = (eFileEntryStatus)((int)childStatus | (int)childInfo.Status);
             }
             info.ChildStatus = childStatus;
             // The root is created with a file mode and is switched to Directory only after its
@@ -672,9 +672,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             entries.Add(info);
 
             eFileEntryStatus childStatus = eFileEntryStatus.Normal;
-            foreach (var info2 in res.Infos)
+            foreach (var childInfo in res.Infos)
             {
-                childStatus = (eFileEntryStatus)((int)childStatus | (int)info2.Status);
+                childStatus = (eFileEntryStatus)((int)childStatus | (int)childInfo.Status);
             }
             info.ChildStatus = childStatus;
             info.EntryMode = eTreeEntryTargetMode.Directory;
@@ -722,11 +722,11 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                 foreach (var g in fileRes.Infos)
                 {
-                    var info2 = FileSystemEntry.CreateFileSystemEntry(g, git2Accessor.GitWorkspace);
-                    entries.Add(info2);
+                    var fileEntry = FileSystemEntry.CreateFileSystemEntry(g, git2Accessor.GitWorkspace);
+                    entries.Add(fileEntry);
                     if (!NotifyEventHander(eSCMAction.ListLoclStatus, option.ListStatusDelegate, option.UserCanceledDelegate, new SCMFileSystenEntryEventArgs()
                     {
-                        Entry = info2,
+                        Entry = fileEntry,
                         Workspace = git2Accessor.GitWorkspace,
                     }))
                     {

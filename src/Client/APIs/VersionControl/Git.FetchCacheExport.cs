@@ -190,10 +190,10 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 var repo = kv.Key;
                 // Other repositories get an automatic name chosen against the names assigned so
                 // far in this loop.
-                var htName = repo == writableRepo ? IXVOTIAEnvironment.Git.DefaultRemoteName
+                var remoteName = repo == writableRepo ? IXVOTIAEnvironment.Git.DefaultRemoteName
                     : IXVOTIAEnvironment.Git.GetAutoRemoteName(remotes.Select(r => r.Name), string.Empty);
 
-                var remote = CreateFeatureCacheRemote(htName, repo.URL, (int)repo.ServerType,
+                var remote = CreateFeatureCacheRemote(remoteName, repo.URL, (int)repo.ServerType,
                     (int)eRepositoryType.Git, kv.Value.Name, kv.Value.IsProject.GetValueOrDefault(false));
                 this.SyncRemoteFromOldCache(remote, kv.Value, oldCache);
                 remotes.Add(remote);
@@ -433,7 +433,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             if (!Directory.Exists(option.OutputDir))
                 FileBrowserUtility.CreateDirectory(option.OutputDir, FileAttributes.Directory);
 
-            List<string> zipedEntries = new List<string>();
+            List<string> exportedPaths = new List<string>();
             if (!this.NotifyEventHander(eSCMAction.ExportRepo, option.CheckingOutEntryDelegate, option.UserCanceledDelegate,
                 new SCMRepoCheckoutEntryEventArgs
                 {
@@ -455,11 +455,11 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             };
             // A failed export is not raised as an error; it is caught only by the empty-result
             // check at the end.
-            if (git2Accessor.File.Export(gitExportOption, out var zipedFiles))
+            if (git2Accessor.File.Export(gitExportOption, out var exportedFiles))
             {
-                if (zipedFiles.Count > 0)
+                if (exportedFiles.Count > 0)
                 {
-                    zipedEntries.AddRange(zipedFiles);
+                    exportedPaths.AddRange(exportedFiles);
                     EventDelegate.NotifyEventHander(option.CheckedOutEntryDelegate, Client,
                         new SCMRepoCheckoutEntryEventArgs
                         {
@@ -476,9 +476,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 if (option.Zip.Zip.Value)
                 {
-                    if (zipedEntries.Count > 0)
+                    if (exportedPaths.Count > 0)
                     {
-                        if (!this.ZipExportedFilesToOutputDir(option, workspace, outDir, zipedEntries))
+                        if (!this.ZipExportedFilesToOutputDir(option, workspace, outDir, exportedPaths))
                         {
                             FileBrowserUtility.DeleteDirectory(outDir, true);
                             return false;
@@ -490,7 +490,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 }
             }
 
-            return zipedEntries.Count > 0;
+            return exportedPaths.Count > 0;
         }
         #endregion
     }

@@ -302,7 +302,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 var paths = option.Paths.ToList();
                 paths.Sort();
 
-                var temppaths = new List<string>();
+                var relativePaths = new List<string>();
                 foreach (var path in paths.Select(p =>
                 {
                     // Relative paths are kept as given. Rooted paths are made relative to the
@@ -316,7 +316,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return FileBrowserUtility.GetRelativePath(accessor.GitWorkspace, p);
                 }).Where(p => p != null))
                 {
-                    temppaths.Add(path);
+                    relativePaths.Add(path);
                 }
 
                 try
@@ -325,7 +325,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // difference between the two snapshots is what gets reported per file.
                     var handle = new StatusHandler()
                     {
-                        PathSpec = temppaths.ToArray(),
+                        PathSpec = relativePaths.ToArray(),
                         IncludeUnaltered = false,
                         IncludeIgnored =  false,
                         UnTrackedFilesMode = eUnTrackedFilesMode.all,
@@ -333,7 +333,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     IGit2StatusCollection oldStatus;
                     if (!accessor.Status.ShortStatus(handle, out oldStatus))
                         throw new GitGetStatusFailException();
-                    foreach (var path in temppaths)
+                    foreach (var path in relativePaths)
                     {
                         // KeepLocal only untracks the path and leaves the file on disk; otherwise
                         // the file is removed from both the index and the working tree.
@@ -353,16 +353,16 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     option.TotalPathActionsDelegate.NotifyEventHander(Client, oldStatus.Infos.Count);
                     foreach (var old in oldStatus.Infos)
                     {
-                        var new1 = newStatus.GetInfo(old.SourcePath);
+                        var newInfo = newStatus.GetInfo(old.SourcePath);
                         // Only entries whose status changed or which vanished from the new
                         // snapshot are reported. Files the removal left untouched produce no
                         // event.
-                        if (new1 == null || new1.Status != old.Status)
+                        if (newInfo == null || newInfo.Status != old.Status)
                         {
                             FileSystemEntry entity = null;
 
                             //每个文件单独通知状态
-                            if (new1 == null)
+                            if (newInfo == null)
                             {
                                 entity = FileSystemEntry.CreateFileSystemEntry(old, accessor.GitWorkspace);
                                 // A file that disappears from status after having been added,
@@ -377,7 +377,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             }
                             else
                             {
-                                entity = FileSystemEntry.CreateFileSystemEntry(new1, accessor.GitWorkspace);
+                                entity = FileSystemEntry.CreateFileSystemEntry(newInfo, accessor.GitWorkspace);
                             }
                             // A false result here stops reporting and returns false without a
                             // failure event. Files already removed stay removed.
