@@ -22,7 +22,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
     /// </summary>
     internal partial class Git : SCMApi, IVersionControl
     {
-        #region Interface 
+        #region Diff, changes and status helpers
 
         #region Difference API
         /// <summary>
@@ -500,7 +500,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         }
         #endregion
 
-        #region Sub
+        #region Status
 
         /// <summary>
         /// 获得工作空间的状态

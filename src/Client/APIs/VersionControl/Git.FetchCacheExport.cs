@@ -20,7 +20,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
     internal partial class Git : SCMApi, IVersionControl
     {
-        #region APIs
+        #region Fetch, cache and export helpers
         /// <summary>
         /// Fetches every remote, or only the one named in the option, logging in to each fetch URL
         /// first. Returns false on a failed login or a user cancel, and throws if the remote list
