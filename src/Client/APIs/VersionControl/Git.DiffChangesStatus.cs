@@ -31,7 +31,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         /// <param name="option">配置</param>
         /// <param name="git2Accessor">Git2访问器</param>
         /// <param name="sr">流读取器（返回指针指向流的起始位）</param>
-        /// <returns>不存在修改时，返回真；否则返回假</returns>
+        /// <returns>获取成功返回真；因外部原因终止获取返回假</returns>
         private bool GetDiffBetweenWorkingDirAndRevision(ISCMDiffOption option, IGit2Accessor git2Accessor, out StreamReader sr)
         {
             // 获得工作空间中所有文件状态
