@@ -22,7 +22,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
     /// </summary>
     internal partial class Git : SCMApi, IVersionControl
     {
-        #region Interface 
+        #region Diff, changes and status helpers
 
         #region Difference API
         /// <summary>
@@ -31,7 +31,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         /// <param name="option">配置</param>
         /// <param name="git2Accessor">Git2访问器</param>
         /// <param name="sr">流读取器（返回指针指向流的起始位）</param>
-        /// <returns>不存在修改时，返回真；否则返回假</returns>
+        /// <returns>获取成功返回真；因外部原因终止获取返回假</returns>
         private bool GetDiffBetweenWorkingDirAndRevision(ISCMDiffOption option, IGit2Accessor git2Accessor, out StreamReader sr)
         {
             // 获得工作空间中所有文件状态
@@ -500,7 +500,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         }
         #endregion
 
-        #region Sub
+        #region Status
 
         /// <summary>
         /// 获得工作空间的状态
@@ -530,11 +530,11 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             entries.Add(info);
 
             eFileEntryStatus childStatus = eFileEntryStatus.Normal;
-            foreach (var info2 in res.Infos)
+            foreach (var childInfo in res.Infos)
             {
                 // Every child status is OR-ed into one flag set. For example, Modified with one
                 // file and Added with another gives Modified|Added on the root.
-                childStatus = (eFileEntryStatus)((int)childStatus | (int)info2.Status);
+                childStatus = (eFileEntryStatus)((int)childStatus | (int)childInfo.Status);
             }
             info.ChildStatus = childStatus;
             // The root is created with a file mode and is switched to Directory only after its
@@ -672,9 +672,9 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             entries.Add(info);
 
             eFileEntryStatus childStatus = eFileEntryStatus.Normal;
-            foreach (var info2 in res.Infos)
+            foreach (var childInfo in res.Infos)
             {
-                childStatus = (eFileEntryStatus)((int)childStatus | (int)info2.Status);
+                childStatus = (eFileEntryStatus)((int)childStatus | (int)childInfo.Status);
             }
             info.ChildStatus = childStatus;
             info.EntryMode = eTreeEntryTargetMode.Directory;
@@ -722,11 +722,11 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                 foreach (var g in fileRes.Infos)
                 {
-                    var info2 = FileSystemEntry.CreateFileSystemEntry(g, git2Accessor.GitWorkspace);
-                    entries.Add(info2);
+                    var fileEntry = FileSystemEntry.CreateFileSystemEntry(g, git2Accessor.GitWorkspace);
+                    entries.Add(fileEntry);
                     if (!NotifyEventHander(eSCMAction.ListLoclStatus, option.ListStatusDelegate, option.UserCanceledDelegate, new SCMFileSystenEntryEventArgs()
                     {
-                        Entry = info2,
+                        Entry = fileEntry,
                         Workspace = git2Accessor.GitWorkspace,
                     }))
                     {
