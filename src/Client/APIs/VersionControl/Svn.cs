@@ -200,7 +200,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -386,7 +386,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     {
                         if (Client.IsRevisionBelongTarget(checkoutId.SvnUriTarget, option.SvnCloneOption.CheckoutRevision, ref checkoutId) == false)
                         {
-                            NotifyFail(option, -500, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
                             return false;
                         }
                     }
@@ -456,7 +456,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (ex is SvnOperationCanceledException)
                         return false;
 
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -509,7 +509,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -620,7 +620,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return CreateRevisionsPatch(option, Client, previousStartIdentity, startIdentity, out patchPath);
 
                                 default:
-                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
                                     return false;
                             }
 
@@ -676,7 +676,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return CreatePatchBetweenRevisionAndWorkingCopy(option, Client, previousIdentity, out patchPath);
 
                                 default:
-                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
                                     return false;
                             }
 
@@ -759,7 +759,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     }
 
                                 default:
-                                    NotifyFail(option, -500, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                                    NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                                     return false;
                             }
 
@@ -833,13 +833,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                         }
 
                                     default:
-                                        NotifyFail(option, -500, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                                        NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                                         return false;
                                 }
                             }
 
                         default:
-                            NotifyFail(option, -500, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                             return false;
                     }
                 }
@@ -847,7 +847,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Any exception is reported with -599 and yields false, including failed info,
                     // log or export calls that were turned into CanceledException types.
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -889,7 +889,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 if (string.IsNullOrWhiteSpace(option.Zip.Filename) || FileBrowserUtility.HasInvalidPathChars(option.Zip.Filename))
                 {
-                    NotifyFail(option, -301, "Must specify the valid filename for the zip file.");
+                    NotifyFail(option, ErrorCode.INVALID_FILE_NAME_FOR_EXPORT_ZIP_FILE, "Must specify the valid filename for the zip file.");
                     return false;
                 }
             }
@@ -1020,7 +1020,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     {
                         if (Client.IsRevisionBelongTarget(checkoutId.SvnUriTarget, option.SvnCloneOption.CheckoutRevision, ref checkoutId) == false)
                         {
-                            NotifyFail(option, -500, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
                             return false;
                         }
                     }
@@ -1130,7 +1130,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -1204,7 +1204,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 #endregion
 
                 default:
-                    NotifyFail(option, -303, $"Specify an invalid identifiers for branch identity ({option.SpecifiedBranch.GetIdentifier()}).");
+                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for branch identity ({option.SpecifiedBranch.GetIdentifier()}).");
                     return false;
             }
         }
@@ -1312,7 +1312,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return GetRevisionsChanges(option, Client, startIdentity, endIdentity, _Entries);
 
                                 default:
-                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
                                     return false;
                             }
 
@@ -1355,7 +1355,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return GetDiffSummaryChanges(option, Client, startIdentity.SvnUriTarget, option.Workspace, _Entries);
 
                                 default:
-                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
                                     return false;
                             }
 
@@ -1429,12 +1429,12 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return GetRevisionsChanges(option, Client, startIdentity, endIdentity, _Entries);
 
                                 default:
-                                    NotifyFail(option, -500, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                                    NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                                     return false;
                             }
 
                         default:
-                            NotifyFail(option, -500, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                             return false;
                     }
                 }
@@ -1442,7 +1442,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -1510,7 +1510,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -1700,7 +1700,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             break;
 
                         default:
-                            NotifyFail(option, -303, $"Specify an invalid identifiers for tag identity ({option.SpecifiedTag.GetIdentifier()}).");
+                            NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for tag identity ({option.SpecifiedTag.GetIdentifier()}).");
                             return false;
                     }
 
@@ -1871,7 +1871,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -1921,7 +1921,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     if (checkoutId == null)
                     {
-                        NotifyFail(option, -500, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown branch not in the working tree.");
+                        NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown branch not in the working tree.");
                         return false;
                     }
 
@@ -2022,7 +2022,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     if (checkoutId == null)
                     {
-                        NotifyFail(option, -500, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown path not in the working tree.");
+                        NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown path not in the working tree.");
                         return false;
                     }
 
@@ -2149,7 +2149,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -2188,7 +2188,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     if (checkoutId == null)
                     {
-                        NotifyFail(option, -500, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown tag not in the working tree.");
+                        NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown tag not in the working tree.");
                         return false;
                     }
 
@@ -2303,7 +2303,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return true;
                     }
 
-                    NotifyFail(option, -500, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision in the repository.");
+                    NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision in the repository.");
                     return false;
                 #endregion
 
@@ -2326,14 +2326,14 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     switch (tagPermissionError ?? ePossiblePermissionError.List)
                     {
                         case ePossiblePermissionError.Create:
-                            NotifyFail(option, -502, $"No permission to access tag information on svn server ({client.Root.Uri}).");
+                            NotifyFail(option, ErrorCode.SVN_INSUFFICIENT_PERMISSION, $"No permission to access tag information on svn server ({client.Root.Uri}).");
                             return false;
 
                         case ePossiblePermissionError.List:
                         case ePossiblePermissionError.Delete:
                         case ePossiblePermissionError.Modify:
                         default:
-                            NotifyFail(option, -500, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision or path not in the repository.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision or path not in the repository.");
                             return false;
                     }
                 #endregion
@@ -2355,14 +2355,14 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     switch (branchPermissionError ?? ePossiblePermissionError.List)
                     {
                         case ePossiblePermissionError.Create:
-                            NotifyFail(option, -502, "No permission to access branch information on svn server.");
+                            NotifyFail(option, ErrorCode.SVN_INSUFFICIENT_PERMISSION, "No permission to access branch information on svn server.");
                             return false;
 
                         case ePossiblePermissionError.List:
                         case ePossiblePermissionError.Delete:
                         case ePossiblePermissionError.Modify:
                         default:
-                            NotifyFail(option, -500, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision or path not in the repository.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision or path not in the repository.");
                             return false;
                     }
                 #endregion
@@ -2429,24 +2429,24 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         switch (unknownPermissionError ?? ePossiblePermissionError.Delete)
                         {
                             case ePossiblePermissionError.Create:
-                                NotifyFail(option, -502, $"No permission to access branch/tag information on svn server ({client.Root.Uri}).");
+                                NotifyFail(option, ErrorCode.SVN_INSUFFICIENT_PERMISSION, $"No permission to access branch/tag information on svn server ({client.Root.Uri}).");
                                 return false;
 
                             case ePossiblePermissionError.List:
                             case ePossiblePermissionError.Delete:
                             case ePossiblePermissionError.Modify:
                             default:
-                                NotifyFail(option, -500, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision in the repository.");
+                                NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision in the repository.");
                                 return false;
                         }
                     }
 
                     // A blank UnKnow identity cannot be resolved at all.
-                    NotifyFail(option, -303, $"Specify an invalid identifier ({identity.GetIdentifier()}) for checkout.");
+                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifier ({identity.GetIdentifier()}) for checkout.");
                     return false;
                 #endregion
                 default:
-                    NotifyFail(option, -303, $"Specify an invalid identifier ({identity.GetIdentifier()}) for checkout.");
+                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifier ({identity.GetIdentifier()}) for checkout.");
                     return false;
             }
         }
@@ -3263,14 +3263,14 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         switch (permissionError ?? ePossiblePermissionError.List)
                         {
                             case ePossiblePermissionError.Create:
-                                NotifyFail(option, -502, "No permission to access branch information on svn server.");
+                                NotifyFail(option, ErrorCode.SVN_INSUFFICIENT_PERMISSION, "No permission to access branch information on svn server.");
                                 return false;
 
                             case ePossiblePermissionError.List:
                             case ePossiblePermissionError.Delete:
                             case ePossiblePermissionError.Modify:
                             default:
-                                NotifyFail(option, -500, $"Ambiguous argument '{option.SpecifiedBranch.GetIdentifier()}': unknown revision or path not in the repository.");
+                                NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.SpecifiedBranch.GetIdentifier()}': unknown revision or path not in the repository.");
                                 return false;
                         }
                     }
@@ -3549,7 +3549,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             return false;
                         if (referenceIdentity == null)
                         {
-                            NotifyFail(option, -500, $"Ambiguous argument '{option.ReferenceName.GetIdentifier()}': unknown reference not in the working tree.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.ReferenceName.GetIdentifier()}': unknown reference not in the working tree.");
                             return false;
                         }
 
