@@ -2700,7 +2700,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         }
         #endregion
 
-        #region CopyDiffSummariesToToComparisonFolder
+        #region CopyDiffSummariesToComparisonFolder
         /// <summary>
         /// Fills folderA and folderB from the repository, so that diffing them shows the change
         /// between two identities. With both identities, the server's diff summary lists the
@@ -2709,7 +2709,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         /// revision's own commit go to b. Directories, unchanged entries and paths outside the
         /// option's filter are left out.
         /// </summary>
-        private bool CopyDiffSummariesToToComparisonFolder(ISCMCreatePatchOption option, SvnClient client, SvnIdentity startIdentity, SvnIdentity endIdentity, string folderA, string folderB)
+        private bool CopyDiffSummariesToComparisonFolder(ISCMCreatePatchOption option, SvnClient client, SvnIdentity startIdentity, SvnIdentity endIdentity, string folderA, string folderB)
         {
             // A null start comes from a None start or from GetPreviousRevision finding no earlier
             // change. The single log entry at the end revision then supplies the list of added
@@ -2942,7 +2942,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                 if (client.GetInfo(Center.Environment.Workspace, out SvnInfoEventArgs info) == false)
                     throw new CanceledException.SvnGetInfoFailException();
-                CopyDiffSummariesToToComparisonFolder(option, client, svnIdentity, new SvnIdentity()
+                CopyDiffSummariesToComparisonFolder(option, client, svnIdentity, new SvnIdentity()
                 {
                     Uri = info.Uri,
                     Revision = info.LastChangeRevision
@@ -2978,7 +2978,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 if (client.GetInfo(Center.Environment.Workspace, out SvnInfoEventArgs info) == false)
                     throw new CanceledException.SvnGetInfoFailException();
 
-                CopyDiffSummariesToToComparisonFolder(option, client, svnIdentity, new SvnIdentity()
+                CopyDiffSummariesToComparisonFolder(option, client, svnIdentity, new SvnIdentity()
                 {
                     Uri = info.Uri,
                     Revision = info.LastChangeRevision
@@ -3010,7 +3010,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 if (string.IsNullOrWhiteSpace(Path.GetExtension(patchPath)))
                     patchPath = patchPath + ".patch";
 
-                CopyDiffSummariesToToComparisonFolder(option, client, startIdentity, endIdentity, folderA, folderB);
+                CopyDiffSummariesToComparisonFolder(option, client, startIdentity, endIdentity, folderA, folderB);
                 return CreatePatchFile(option, tempFolder.Folder, folderA, folderB, patchPath);
             }
         }
