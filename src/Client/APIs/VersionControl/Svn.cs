@@ -3141,13 +3141,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     {
                         // The same info is passed twice: once as the branch's source and once as
                         // the working copy to compare it with.
-                        IRepoBranch black = RepoBranch.CreateSvnBranch(repo, info, info);//local branch
-                        if (black != null)
+                        IRepoBranch localBranch = RepoBranch.CreateSvnBranch(repo, info, info);//local branch
+                        if (localBranch != null)
                         {
-                            _Branches.Add(black);//local branch
+                            _Branches.Add(localBranch);//local branch
                             if (NotifyEventHander(eSCMAction.ListBranch, option.ListBranchesDelegate, option.UserCanceledDelegate, new SCMBranchEventArgs()
                             {
-                                Branch = black
+                                Branch = localBranch
                             }) == false)
                                 return false;//system Cancel
                         }
@@ -3727,29 +3727,29 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 // The marker is "r" when the entry is the workspace folder itself and "x" for
                 // everything else.
-                bool IsInWorkingCopy = FileBrowserUtility.IsSamePath(option.Workspace, entry.FullPath);
+                bool IsWorkspaceRoot = FileBrowserUtility.IsSamePath(option.Workspace, entry.FullPath);
                 // Characters that are invalid in paths, plus ':', are replaced by '%' and two hex
                 // digits of the character's low byte. For example, svn:eol-style becomes svn, then
                 // '%' with the hex of 0x3A, then eol-style.
-                var tempList = new List<char>(Path.GetInvalidPathChars());
-                tempList.Add(':');
-                StringBuilder Filename0 = new StringBuilder();
+                var invalidChars = new List<char>(Path.GetInvalidPathChars());
+                invalidChars.Add(':');
+                StringBuilder EscapedKey = new StringBuilder();
                 foreach (char c in key)
                 {
-                    if (tempList.Contains(c))
-                        Filename0.Append("%" + FormatTransformUtility.ConvertByteToHex((byte)c, 2, false, false, false));
+                    if (invalidChars.Contains(c))
+                        EscapedKey.Append("%" + FormatTransformUtility.ConvertByteToHex((byte)c, 2, false, false, false));
                     else
-                        Filename0.Append(c);
+                        EscapedKey.Append(c);
                 }
 
                 // The a side uses the entry's own file name; the b side uses the copy source's
                 // name for copied or renamed entries.
-                string fna1 = Path.GetFileName(entry.FullPath);
-                string fna2 = (entry.IsCopied || entry.IsRenamed) ? Path.GetFileName(FileBrowserUtility.PathCombine(option.Workspace, entry.CopyFromRelPath)) : Path.GetFileName(entry.FullPath);
+                string filenameA = Path.GetFileName(entry.FullPath);
+                string filenameB = (entry.IsCopied || entry.IsRenamed) ? Path.GetFileName(FileBrowserUtility.PathCombine(option.Workspace, entry.CopyFromRelPath)) : Path.GetFileName(entry.FullPath);
                 // A name is built from the file name, the marker and the escaped property, for
                 // example main.c-x-(svn%3Aeol-style).
-                string TempFullPath1 = FileBrowserUtility.PathCombine(folderA, $"{fna1}-{(IsInWorkingCopy ? "r" : "x")}-({Filename0})");
-                string TempFullPath2 = FileBrowserUtility.PathCombine(folderB, $"{fna2}-{(IsInWorkingCopy ? "r" : "x")}-({Filename0})");
+                string TempFullPath1 = FileBrowserUtility.PathCombine(folderA, $"{filenameA}-{(IsWorkspaceRoot ? "r" : "x")}-({EscapedKey})");
+                string TempFullPath2 = FileBrowserUtility.PathCombine(folderB, $"{filenameB}-{(IsWorkspaceRoot ? "r" : "x")}-({EscapedKey})");
                 if (oldSvnProperties != null)
                 {
                     foreach (SvnPropertyCollection svnPropertyCollection in oldSvnProperties.Where(p => p.Properties != null).Select(p => p.Properties))
