@@ -237,7 +237,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 return false;
             #endregion
 
-            #region Check path is empty
+            #region Create workspace if absent
             // The workspace folder is created when it is absent; an existing folder is used as it
             // is.
             if (Directory.Exists(Center.Environment.Workspace) == false)
@@ -921,7 +921,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     #endregion
 
-                    #region Check path is empty
+                    #region Create workspace if absent
                     if (Directory.Exists(Center.Environment.Workspace) == false)
                         FileBrowserUtility.CreateDirectory(Center.Environment.Workspace, FileAttributes.Directory);
                     #endregion
@@ -1035,7 +1035,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     }) == false)
                         return false;//system Cancel
 
-                    #region Clone Repo
+                    #region Export Repo
                     // Declared here so the Notify and Cancel handlers share it; a cancel from
                     // CheckoutEntryDelegate stops the export the same way it stops a checkout.
                     bool cancelCheckout = false;
@@ -1169,7 +1169,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
             switch (option.SpecifiedBranch.Type)
             {
-                #region None Or Head
+                #region None
                 case eSCMIdentityType.None:
                     return GetLocalBranches(option, out branches);
                 #endregion
@@ -1651,7 +1651,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 try
                 {
-                    #region Login
+                    #region Parsing URL
                     if (Client.GetInfo(option.Workspace, out SvnInfoEventArgs info) == false)
                         throw new CanceledException.SvnGetInfoFailException();
                     if (string.IsNullOrWhiteSpace(option.URL))
@@ -1931,7 +1931,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (checkoutBranch.IsCurrentRepositoryHead)
                         return false;//branch already checkout
 
-                    #region Clone Repo
+                    #region Switch Repo
                     if (NotifyEventHander(eSCMAction.CheckoutBranch, option.BeginCheckoutBranchDelegate, option.UserCanceledDelegate, new SCMBranchSwitchEventArgs()
                     {
                         Workspace = option.Workspace,
@@ -2026,7 +2026,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     }
 
-                    #region Clone Repo
+                    #region Switch Repo
                     if (NotifyEventHander(eSCMAction.CheckoutBranch, option.BeginCheckoutDelegate, option.UserCanceledDelegate, new SCMRepoCheckoutEventArgs()
                     {
                         Workspace = option.Workspace,
@@ -2042,7 +2042,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         AllowObstructions = true
                     };
 
-                    #region Check Out Branch
+                    #region Check Out Path
                     Client.Notify += (object s, SvnNotifyEventArgs e) =>
                     {
                         if (string.IsNullOrEmpty(e.Path))
@@ -2107,7 +2107,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (GetCheckoutIdentity(option, checkoutIdentity, repo, Client, out SvnIdentity checkoutId) == false)
                         return false;
 
-                    #region Clone Repo
+                    #region Switch Repo
                     if (NotifyEventHander(eSCMAction.CheckoutBranch, option.BeginCheckoutDelegate, option.UserCanceledDelegate, new SCMRepoCheckoutEventArgs()
                     {
                         Workspace = option.Workspace,
@@ -2196,7 +2196,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // BeginCheckoutTagDelegate receives.
                     IRepoTag tag = RepoTag.CreateSvnTag(repo, checkoutId);
 
-                    #region Clone Repo
+                    #region Switch Repo
                     if (NotifyEventHander(eSCMAction.CheckoutTag, option.BeginCheckoutTagDelegate, option.UserCanceledDelegate, new SCMTagSwitchEventArgs()
                     {
                         Workspace = option.Workspace,
@@ -2833,7 +2833,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         }
         #endregion
 
-        #region CreatePatchBase
+        #region Patch Builders
         /// <summary>
         /// Runs the diff helper over the two folders inside tempFolder and writes the result to
         /// patchPath, then tells PatchedDelegate about the new file. It returns false only when
@@ -3126,7 +3126,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 try
                 {
-                    #region Login
+                    #region Parsing URL
                     // Reading the working copy's info first gives option.URL a value before any
                     // login takes place.
                     if (Client.GetInfo(option.Workspace, out SvnInfoEventArgs info) == false)
@@ -3372,7 +3372,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         if (Entry == null || Entry.IsUntracked)
                             continue;
 
-                        #region check checkout statue
+                        #region Check diff content is needed
                         if (IsNeedToGetDiffContent(option, Entry, CheckoutedPath) == false)
                             continue;
                         #endregion
