@@ -200,7 +200,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -237,7 +237,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 return false;
             #endregion
 
-            #region Check path is empty
+            #region Create workspace if absent
             // The workspace folder is created when it is absent; an existing folder is used as it
             // is.
             if (Directory.Exists(Center.Environment.Workspace) == false)
@@ -386,7 +386,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     {
                         if (Client.IsRevisionBelongTarget(checkoutId.SvnUriTarget, option.SvnCloneOption.CheckoutRevision, ref checkoutId) == false)
                         {
-                            NotifyFail(option, -500, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
                             return false;
                         }
                     }
@@ -456,7 +456,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (ex is SvnOperationCanceledException)
                         return false;
 
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -509,7 +509,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -620,7 +620,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return CreateRevisionsPatch(option, Client, previousStartIdentity, startIdentity, out patchPath);
 
                                 default:
-                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
                                     return false;
                             }
 
@@ -676,7 +676,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return CreatePatchBetweenRevisionAndWorkingCopy(option, Client, previousIdentity, out patchPath);
 
                                 default:
-                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
                                     return false;
                             }
 
@@ -759,7 +759,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     }
 
                                 default:
-                                    NotifyFail(option, -500, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                                    NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                                     return false;
                             }
 
@@ -833,13 +833,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                         }
 
                                     default:
-                                        NotifyFail(option, -500, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                                        NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                                         return false;
                                 }
                             }
 
                         default:
-                            NotifyFail(option, -500, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                             return false;
                     }
                 }
@@ -847,7 +847,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     // Any exception is reported with -599 and yields false, including failed info,
                     // log or export calls that were turned into CanceledException types.
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -889,7 +889,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 if (string.IsNullOrWhiteSpace(option.Zip.Filename) || FileBrowserUtility.HasInvalidPathChars(option.Zip.Filename))
                 {
-                    NotifyFail(option, -301, "Must specify the valid filename for the zip file.");
+                    NotifyFail(option, ErrorCode.INVALID_FILE_NAME_FOR_EXPORT_ZIP_FILE, "Must specify the valid filename for the zip file.");
                     return false;
                 }
             }
@@ -921,7 +921,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     #endregion
 
-                    #region Check path is empty
+                    #region Create workspace if absent
                     if (Directory.Exists(Center.Environment.Workspace) == false)
                         FileBrowserUtility.CreateDirectory(Center.Environment.Workspace, FileAttributes.Directory);
                     #endregion
@@ -1020,7 +1020,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     {
                         if (Client.IsRevisionBelongTarget(checkoutId.SvnUriTarget, option.SvnCloneOption.CheckoutRevision, ref checkoutId) == false)
                         {
-                            NotifyFail(option, -500, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Invalid revision '{option.SvnCloneOption.CheckoutRevision}': unknown revision in the repository.");
                             return false;
                         }
                     }
@@ -1035,7 +1035,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     }) == false)
                         return false;//system Cancel
 
-                    #region Clone Repo
+                    #region Export Repo
                     // Declared here so the Notify and Cancel handlers share it; a cancel from
                     // CheckoutEntryDelegate stops the export the same way it stops a checkout.
                     bool cancelCheckout = false;
@@ -1130,7 +1130,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -1169,7 +1169,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
             switch (option.SpecifiedBranch.Type)
             {
-                #region None Or Head
+                #region None
                 case eSCMIdentityType.None:
                     return GetLocalBranches(option, out branches);
                 #endregion
@@ -1204,7 +1204,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 #endregion
 
                 default:
-                    NotifyFail(option, -303, $"Specify an invalid identifiers for branch identity ({option.SpecifiedBranch.GetIdentifier()}).");
+                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for branch identity ({option.SpecifiedBranch.GetIdentifier()}).");
                     return false;
             }
         }
@@ -1312,7 +1312,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return GetRevisionsChanges(option, Client, startIdentity, endIdentity, _Entries);
 
                                 default:
-                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
                                     return false;
                             }
 
@@ -1355,7 +1355,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return GetDiffSummaryChanges(option, Client, startIdentity.SvnUriTarget, option.Workspace, _Entries);
 
                                 default:
-                                    NotifyFail(option, -303, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
+                                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for start identity ({option.StartIdentity.GetIdentifier()}) and end identity ({option.EndIdentity.GetIdentifier()}).");
                                     return false;
                             }
 
@@ -1429,12 +1429,12 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                                     return GetRevisionsChanges(option, Client, startIdentity, endIdentity, _Entries);
 
                                 default:
-                                    NotifyFail(option, -500, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                                    NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.StartIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                                     return false;
                             }
 
                         default:
-                            NotifyFail(option, -500, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.EndIdentity.GetIdentifier()}': unknown revision or path not in the working tree.");
                             return false;
                     }
                 }
@@ -1442,7 +1442,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -1510,7 +1510,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -1651,7 +1651,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 try
                 {
-                    #region Login
+                    #region Parsing URL
                     if (Client.GetInfo(option.Workspace, out SvnInfoEventArgs info) == false)
                         throw new CanceledException.SvnGetInfoFailException();
                     if (string.IsNullOrWhiteSpace(option.URL))
@@ -1700,7 +1700,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             break;
 
                         default:
-                            NotifyFail(option, -303, $"Specify an invalid identifiers for tag identity ({option.SpecifiedTag.GetIdentifier()}).");
+                            NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifiers for tag identity ({option.SpecifiedTag.GetIdentifier()}).");
                             return false;
                     }
 
@@ -1871,7 +1871,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -1921,7 +1921,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     if (checkoutId == null)
                     {
-                        NotifyFail(option, -500, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown branch not in the working tree.");
+                        NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown branch not in the working tree.");
                         return false;
                     }
 
@@ -1931,7 +1931,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (checkoutBranch.IsCurrentRepositoryHead)
                         return false;//branch already checkout
 
-                    #region Clone Repo
+                    #region Switch Repo
                     if (NotifyEventHander(eSCMAction.CheckoutBranch, option.BeginCheckoutBranchDelegate, option.UserCanceledDelegate, new SCMBranchSwitchEventArgs()
                     {
                         Workspace = option.Workspace,
@@ -2022,11 +2022,11 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     if (checkoutId == null)
                     {
-                        NotifyFail(option, -500, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown path not in the working tree.");
+                        NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown path not in the working tree.");
                         return false;
                     }
 
-                    #region Clone Repo
+                    #region Switch Repo
                     if (NotifyEventHander(eSCMAction.CheckoutBranch, option.BeginCheckoutDelegate, option.UserCanceledDelegate, new SCMRepoCheckoutEventArgs()
                     {
                         Workspace = option.Workspace,
@@ -2042,7 +2042,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         AllowObstructions = true
                     };
 
-                    #region Check Out Branch
+                    #region Check Out Path
                     Client.Notify += (object s, SvnNotifyEventArgs e) =>
                     {
                         if (string.IsNullOrEmpty(e.Path))
@@ -2107,7 +2107,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     if (GetCheckoutIdentity(option, checkoutIdentity, repo, Client, out SvnIdentity checkoutId) == false)
                         return false;
 
-                    #region Clone Repo
+                    #region Switch Repo
                     if (NotifyEventHander(eSCMAction.CheckoutBranch, option.BeginCheckoutDelegate, option.UserCanceledDelegate, new SCMRepoCheckoutEventArgs()
                     {
                         Workspace = option.Workspace,
@@ -2149,7 +2149,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 {
                     if (ex is SvnOperationCanceledException)
                         return false;
-                    NotifyFail(option, -599, ex);
+                    NotifyFail(option, ErrorCode.SVN_OPERATION_FAIL, ex);
                     return false;
                 }
             }
@@ -2188,7 +2188,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return false;
                     if (checkoutId == null)
                     {
-                        NotifyFail(option, -500, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown tag not in the working tree.");
+                        NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{checkoutIdentity.GetIdentifier()}': unknown tag not in the working tree.");
                         return false;
                     }
 
@@ -2196,7 +2196,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     // BeginCheckoutTagDelegate receives.
                     IRepoTag tag = RepoTag.CreateSvnTag(repo, checkoutId);
 
-                    #region Clone Repo
+                    #region Switch Repo
                     if (NotifyEventHander(eSCMAction.CheckoutTag, option.BeginCheckoutTagDelegate, option.UserCanceledDelegate, new SCMTagSwitchEventArgs()
                     {
                         Workspace = option.Workspace,
@@ -2303,7 +2303,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         return true;
                     }
 
-                    NotifyFail(option, -500, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision in the repository.");
+                    NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision in the repository.");
                     return false;
                 #endregion
 
@@ -2326,14 +2326,14 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     switch (tagPermissionError ?? ePossiblePermissionError.List)
                     {
                         case ePossiblePermissionError.Create:
-                            NotifyFail(option, -502, $"No permission to access tag information on svn server ({client.Root.Uri}).");
+                            NotifyFail(option, ErrorCode.SVN_INSUFFICIENT_PERMISSION, $"No permission to access tag information on svn server ({client.Root.Uri}).");
                             return false;
 
                         case ePossiblePermissionError.List:
                         case ePossiblePermissionError.Delete:
                         case ePossiblePermissionError.Modify:
                         default:
-                            NotifyFail(option, -500, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision or path not in the repository.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision or path not in the repository.");
                             return false;
                     }
                 #endregion
@@ -2355,14 +2355,14 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     switch (branchPermissionError ?? ePossiblePermissionError.List)
                     {
                         case ePossiblePermissionError.Create:
-                            NotifyFail(option, -502, "No permission to access branch information on svn server.");
+                            NotifyFail(option, ErrorCode.SVN_INSUFFICIENT_PERMISSION, "No permission to access branch information on svn server.");
                             return false;
 
                         case ePossiblePermissionError.List:
                         case ePossiblePermissionError.Delete:
                         case ePossiblePermissionError.Modify:
                         default:
-                            NotifyFail(option, -500, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision or path not in the repository.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision or path not in the repository.");
                             return false;
                     }
                 #endregion
@@ -2429,24 +2429,24 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         switch (unknownPermissionError ?? ePossiblePermissionError.Delete)
                         {
                             case ePossiblePermissionError.Create:
-                                NotifyFail(option, -502, $"No permission to access branch/tag information on svn server ({client.Root.Uri}).");
+                                NotifyFail(option, ErrorCode.SVN_INSUFFICIENT_PERMISSION, $"No permission to access branch/tag information on svn server ({client.Root.Uri}).");
                                 return false;
 
                             case ePossiblePermissionError.List:
                             case ePossiblePermissionError.Delete:
                             case ePossiblePermissionError.Modify:
                             default:
-                                NotifyFail(option, -500, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision in the repository.");
+                                NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{identity.GetIdentifier()}': unknown revision in the repository.");
                                 return false;
                         }
                     }
 
                     // A blank UnKnow identity cannot be resolved at all.
-                    NotifyFail(option, -303, $"Specify an invalid identifier ({identity.GetIdentifier()}) for checkout.");
+                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifier ({identity.GetIdentifier()}) for checkout.");
                     return false;
                 #endregion
                 default:
-                    NotifyFail(option, -303, $"Specify an invalid identifier ({identity.GetIdentifier()}) for checkout.");
+                    NotifyFail(option, ErrorCode.INVALID_IDENTITY_TYPE, $"Specify an invalid identifier ({identity.GetIdentifier()}) for checkout.");
                     return false;
             }
         }
@@ -2700,7 +2700,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         }
         #endregion
 
-        #region CopyDiffSummariesToToComparisonFolder
+        #region CopyDiffSummariesToComparisonFolder
         /// <summary>
         /// Fills folderA and folderB from the repository, so that diffing them shows the change
         /// between two identities. With both identities, the server's diff summary lists the
@@ -2709,7 +2709,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         /// revision's own commit go to b. Directories, unchanged entries and paths outside the
         /// option's filter are left out.
         /// </summary>
-        private bool CopyDiffSummariesToToComparisonFolder(ISCMCreatePatchOption option, SvnClient client, SvnIdentity startIdentity, SvnIdentity endIdentity, string folderA, string folderB)
+        private bool CopyDiffSummariesToComparisonFolder(ISCMCreatePatchOption option, SvnClient client, SvnIdentity startIdentity, SvnIdentity endIdentity, string folderA, string folderB)
         {
             // A null start comes from a None start or from GetPreviousRevision finding no earlier
             // change. The single log entry at the end revision then supplies the list of added
@@ -2833,7 +2833,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
         }
         #endregion
 
-        #region CreatePatchBase
+        #region Patch Builders
         /// <summary>
         /// Runs the diff helper over the two folders inside tempFolder and writes the result to
         /// patchPath, then tells PatchedDelegate about the new file. It returns false only when
@@ -2942,7 +2942,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
                 if (client.GetInfo(Center.Environment.Workspace, out SvnInfoEventArgs info) == false)
                     throw new CanceledException.SvnGetInfoFailException();
-                CopyDiffSummariesToToComparisonFolder(option, client, svnIdentity, new SvnIdentity()
+                CopyDiffSummariesToComparisonFolder(option, client, svnIdentity, new SvnIdentity()
                 {
                     Uri = info.Uri,
                     Revision = info.LastChangeRevision
@@ -2978,7 +2978,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 if (client.GetInfo(Center.Environment.Workspace, out SvnInfoEventArgs info) == false)
                     throw new CanceledException.SvnGetInfoFailException();
 
-                CopyDiffSummariesToToComparisonFolder(option, client, svnIdentity, new SvnIdentity()
+                CopyDiffSummariesToComparisonFolder(option, client, svnIdentity, new SvnIdentity()
                 {
                     Uri = info.Uri,
                     Revision = info.LastChangeRevision
@@ -3010,7 +3010,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                 if (string.IsNullOrWhiteSpace(Path.GetExtension(patchPath)))
                     patchPath = patchPath + ".patch";
 
-                CopyDiffSummariesToToComparisonFolder(option, client, startIdentity, endIdentity, folderA, folderB);
+                CopyDiffSummariesToComparisonFolder(option, client, startIdentity, endIdentity, folderA, folderB);
                 return CreatePatchFile(option, tempFolder.Folder, folderA, folderB, patchPath);
             }
         }
@@ -3126,7 +3126,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 try
                 {
-                    #region Login
+                    #region Parsing URL
                     // Reading the working copy's info first gives option.URL a value before any
                     // login takes place.
                     if (Client.GetInfo(option.Workspace, out SvnInfoEventArgs info) == false)
@@ -3141,13 +3141,13 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                     {
                         // The same info is passed twice: once as the branch's source and once as
                         // the working copy to compare it with.
-                        IRepoBranch black = RepoBranch.CreateSvnBranch(repo, info, info);//local branch
-                        if (black != null)
+                        IRepoBranch localBranch = RepoBranch.CreateSvnBranch(repo, info, info);//local branch
+                        if (localBranch != null)
                         {
-                            _Branches.Add(black);//local branch
+                            _Branches.Add(localBranch);//local branch
                             if (NotifyEventHander(eSCMAction.ListBranch, option.ListBranchesDelegate, option.UserCanceledDelegate, new SCMBranchEventArgs()
                             {
-                                Branch = black
+                                Branch = localBranch
                             }) == false)
                                 return false;//system Cancel
                         }
@@ -3263,14 +3263,14 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         switch (permissionError ?? ePossiblePermissionError.List)
                         {
                             case ePossiblePermissionError.Create:
-                                NotifyFail(option, -502, "No permission to access branch information on svn server.");
+                                NotifyFail(option, ErrorCode.SVN_INSUFFICIENT_PERMISSION, "No permission to access branch information on svn server.");
                                 return false;
 
                             case ePossiblePermissionError.List:
                             case ePossiblePermissionError.Delete:
                             case ePossiblePermissionError.Modify:
                             default:
-                                NotifyFail(option, -500, $"Ambiguous argument '{option.SpecifiedBranch.GetIdentifier()}': unknown revision or path not in the repository.");
+                                NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.SpecifiedBranch.GetIdentifier()}': unknown revision or path not in the repository.");
                                 return false;
                         }
                     }
@@ -3372,7 +3372,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                         if (Entry == null || Entry.IsUntracked)
                             continue;
 
-                        #region check checkout statue
+                        #region Check diff content is needed
                         if (IsNeedToGetDiffContent(option, Entry, CheckoutedPath) == false)
                             continue;
                         #endregion
@@ -3549,7 +3549,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
                             return false;
                         if (referenceIdentity == null)
                         {
-                            NotifyFail(option, -500, $"Ambiguous argument '{option.ReferenceName.GetIdentifier()}': unknown reference not in the working tree.");
+                            NotifyFail(option, ErrorCode.SVN_IDENTIFIER_NOT_FOUND, $"Ambiguous argument '{option.ReferenceName.GetIdentifier()}': unknown reference not in the working tree.");
                             return false;
                         }
 
@@ -3727,29 +3727,29 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
             {
                 // The marker is "r" when the entry is the workspace folder itself and "x" for
                 // everything else.
-                bool IsInWorkingCopy = FileBrowserUtility.IsSamePath(option.Workspace, entry.FullPath);
+                bool IsWorkspaceRoot = FileBrowserUtility.IsSamePath(option.Workspace, entry.FullPath);
                 // Characters that are invalid in paths, plus ':', are replaced by '%' and two hex
                 // digits of the character's low byte. For example, svn:eol-style becomes svn, then
                 // '%' with the hex of 0x3A, then eol-style.
-                var tempList = new List<char>(Path.GetInvalidPathChars());
-                tempList.Add(':');
-                StringBuilder Filename0 = new StringBuilder();
+                var invalidChars = new List<char>(Path.GetInvalidPathChars());
+                invalidChars.Add(':');
+                StringBuilder EscapedKey = new StringBuilder();
                 foreach (char c in key)
                 {
-                    if (tempList.Contains(c))
-                        Filename0.Append("%" + FormatTransformUtility.ConvertByteToHex((byte)c, 2, false, false, false));
+                    if (invalidChars.Contains(c))
+                        EscapedKey.Append("%" + FormatTransformUtility.ConvertByteToHex((byte)c, 2, false, false, false));
                     else
-                        Filename0.Append(c);
+                        EscapedKey.Append(c);
                 }
 
                 // The a side uses the entry's own file name; the b side uses the copy source's
                 // name for copied or renamed entries.
-                string fna1 = Path.GetFileName(entry.FullPath);
-                string fna2 = (entry.IsCopied || entry.IsRenamed) ? Path.GetFileName(FileBrowserUtility.PathCombine(option.Workspace, entry.CopyFromRelPath)) : Path.GetFileName(entry.FullPath);
+                string filenameA = Path.GetFileName(entry.FullPath);
+                string filenameB = (entry.IsCopied || entry.IsRenamed) ? Path.GetFileName(FileBrowserUtility.PathCombine(option.Workspace, entry.CopyFromRelPath)) : Path.GetFileName(entry.FullPath);
                 // A name is built from the file name, the marker and the escaped property, for
                 // example main.c-x-(svn%3Aeol-style).
-                string TempFullPath1 = FileBrowserUtility.PathCombine(folderA, $"{fna1}-{(IsInWorkingCopy ? "r" : "x")}-({Filename0})");
-                string TempFullPath2 = FileBrowserUtility.PathCombine(folderB, $"{fna2}-{(IsInWorkingCopy ? "r" : "x")}-({Filename0})");
+                string TempFullPath1 = FileBrowserUtility.PathCombine(folderA, $"{filenameA}-{(IsWorkspaceRoot ? "r" : "x")}-({EscapedKey})");
+                string TempFullPath2 = FileBrowserUtility.PathCombine(folderB, $"{filenameB}-{(IsWorkspaceRoot ? "r" : "x")}-({EscapedKey})");
                 if (oldSvnProperties != null)
                 {
                     foreach (SvnPropertyCollection svnPropertyCollection in oldSvnProperties.Where(p => p.Properties != null).Select(p => p.Properties))
