@@ -127,7 +127,7 @@ namespace IXVOTIA.SCM.Unit
                         {
                             if (loggingFeatureRepositories.Count == 0)
                             {
-                                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-103, "All feature servers cannot log in."));
+                                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.SERVERS_UNABLE_TO_LOGIN, "All feature servers cannot log in."));
                                 return false;
                             }
                             else
@@ -200,7 +200,7 @@ namespace IXVOTIA.SCM.Unit
             {
                 if (this.Environment.LocalRepo == null)
                 {
-                    EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-300, "No URL specified to export."));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.NO_URL_SPECIFIED_TO_EXPORT, "No URL specified to export."));
                     return false;
                 }
 
@@ -468,7 +468,7 @@ namespace IXVOTIA.SCM.Unit
             {
                 if (option.TryToLogin == false)
                 {
-                    EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-102, String.Format("Login error ({0}). Unable to login the server (type:{1}), or insufficient permissions", new Uri(option.URL).AbsoluteUri, (int)(option.LoginType ?? eServerType.UnKnow))));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.SERVER_SPECIFY_INVALID_TYPE_TO_LOGIN, String.Format("Login error ({0}). Unable to login the server (type:{1}), or insufficient permissions", new Uri(option.URL).AbsoluteUri, (int)(option.LoginType ?? eServerType.UnKnow))));
                     return false;
                 }
             }
@@ -479,7 +479,7 @@ namespace IXVOTIA.SCM.Unit
             // When LoginType was given, serverType keeps that value and no probe runs.
             if (serverType == eServerType.UnKnow && LoginServer(option, urlCredential.UrlCredentials.UserName, urlCredential.UrlCredentials.Password, out serverType) == false)
             {
-                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-101, String.Format("Login error ({0}). Unable to identifier the server type, or insufficient permissions", new Uri(option.URL).AbsoluteUri)));
+                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.SERVER_TYPE_UNIDENTIFIED, String.Format("Login error ({0}). Unable to identifier the server type, or insufficient permissions", new Uri(option.URL).AbsoluteUri)));
                 return false;
             }
 
@@ -560,7 +560,7 @@ namespace IXVOTIA.SCM.Unit
 
             // Failure code -100 is reported when the prompts are used up, when there is no prompt
             // handler, or when the stored credentials were rejected and no handler exists.
-            EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-100, String.Format("Make sure you have the access rights to connect to {0}.", new Uri(option.URL).AbsoluteUri)));
+            EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.UNAUTHORIZED_ACCESS, String.Format("Make sure you have the access rights to connect to {0}.", new Uri(option.URL).AbsoluteUri)));
             return false;
         }
 
@@ -753,11 +753,9 @@ namespace IXVOTIA.SCM.Unit
         {
             serverType = eServerType.UnKnow;
 
-            const int eNetworkIsNotAviliable = -700;
-
             if (NetworkUtility.IsNetworkAvailable() == false)
             {
-                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(eNetworkIsNotAviliable, "No internet connection."));
+                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.NO_NETWORK_AVAILABLE, "No internet connection."));
                 return false;
             }
 

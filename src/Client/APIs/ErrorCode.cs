@@ -23,7 +23,7 @@ namespace IXVOTIA.SCM.Client.APIs
         /// <summary>
         /// 伺服器類型無法辨識
         /// </summary>
-        public const int SERVER_TYPE_UNIDETITIER = -101;
+        public const int SERVER_TYPE_UNIDENTIFIED = -101;
 
         /// <summary>
         /// 伺服器登入指定類型錯誤
