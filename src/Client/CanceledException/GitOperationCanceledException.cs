@@ -51,7 +51,7 @@ namespace IXVOTIA.SCM.Client.CanceledException
 		{
 			get
 			{
-				return -599;
+				return IXVOTIA.SCM.Client.APIs.ErrorCode.SVN_OPERATION_FAIL;
 			}
 		}
 	}
@@ -71,7 +71,7 @@ namespace IXVOTIA.SCM.Client.CanceledException
         {
             get
             {
-                return -299;
+                return IXVOTIA.SCM.Client.APIs.ErrorCode.GIT_OPERATION_FAIL;
             }
         }
     }

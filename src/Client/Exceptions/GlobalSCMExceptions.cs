@@ -24,7 +24,7 @@ namespace IXVOTIA.SCM.Client.Exceptions
         {
 			get
             {
-                return -400;
+                return IXVOTIA.SCM.Client.APIs.ErrorCode.LOCAL_REPO_NOT_FOUND;
             }
         }
     }
