@@ -209,10 +209,10 @@ namespace IXVOTIA.SCM.Settings
 
                     // The remote named "origin" is preferred; otherwise the first listed remote is
                     // used, and with no remotes the URL is empty.
-                    var orignRemote = remotes.FirstOrDefault(r => r.Name == "origin");
-                    if (orignRemote != null)
+                    var originRemote = remotes.FirstOrDefault(r => r.Name == "origin");
+                    if (originRemote != null)
                     {
-                        this.localRepo = new Repo(orignRemote.FetchUrl, eRepositoryType.Git, this.Username, this.Password);
+                        this.localRepo = new Repo(originRemote.FetchUrl, eRepositoryType.Git, this.Username, this.Password);
                     }
                     else
                     {

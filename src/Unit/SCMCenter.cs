@@ -775,7 +775,7 @@ namespace IXVOTIA.SCM.Unit
             // option.Username, option.Password and option.TryToLogin, and no two probes read or
             // write them at once. The loop below chooses serverType only from the returned repos.
             object probeLock = new object();
-            var loginRuslts = loginCallbacks
+            var loginResults = loginCallbacks
                               .AsParallel()
                               .Select(c =>
                                       {
@@ -789,7 +789,7 @@ namespace IXVOTIA.SCM.Unit
                                           return repo;
                                       })
                               .Where(r => r != null);
-            foreach (IRepo repo in loginRuslts)
+            foreach (IRepo repo in loginResults)
             {
                 switch (repo.ServerType)
                 {
@@ -941,7 +941,7 @@ namespace IXVOTIA.SCM.Unit
                                 return false;
                             }
 
-                            List<eEntryPermission?> queryPermisions = new List<eEntryPermission?>()
+                            List<eEntryPermission?> queryPermissions = new List<eEntryPermission?>()
                             {
                                 eEntryPermission.ReadOnly,
                                 eEntryPermission.ReadWrite,
@@ -950,7 +950,7 @@ namespace IXVOTIA.SCM.Unit
                                 eEntryPermission.Lock,
                             };
 
-                            eEntryPermission? entryPermission = queryPermisions.FirstOrDefault(p =>
+                            eEntryPermission? entryPermission = queryPermissions.FirstOrDefault(p =>
                             {
                                 if (p.HasValue == false)
                                 { return false; }
