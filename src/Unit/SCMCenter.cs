@@ -474,7 +474,7 @@ namespace IXVOTIA.SCM.Unit
             }
 
             // 常规登入
-            eServerType serverType = (eServerType)(option.LoginType ?? eServerType.UnKnow);
+            eServerType serverType = option.LoginType ?? eServerType.UnKnow;
             // LoginType is null or UnKnow here, so the server is detected by probing every kind.
             // When LoginType was given, serverType keeps that value and no probe runs.
             if (serverType == eServerType.UnKnow && LoginServer(option, urlCredential.UrlCredentials.UserName, urlCredential.UrlCredentials.Password, out serverType) == false)
