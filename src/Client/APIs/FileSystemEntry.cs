@@ -234,7 +234,7 @@ namespace IXVOTIA.SCM.Client.APIs
                 case eCheckoutNotifyFlags.Updated:
                     entry.Status = eFileEntryStatus.Staged;
                     break;
-            };
+            }
 
             return entry;
         }
