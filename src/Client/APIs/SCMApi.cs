@@ -99,7 +99,7 @@ namespace IXVOTIA.SCM.Client.APIs
         ///     The scm command option.
         /// </param>
         /// <param name="errorCode">
-        ///     The error code. The possible value is 1.
+        ///     The error code.
         /// </param>
         /// <param name="message">
         ///     The error message.
@@ -138,7 +138,7 @@ namespace IXVOTIA.SCM.Client.APIs
         ///     The scm command option.
         /// </param>
         /// <param name="error">
-        ///     The error code. The possible value is 1.
+        ///     The error code.
         /// </param>
         /// <param name="e">
         ///     The <see cref="Exception"/>.

@@ -211,7 +211,7 @@ namespace IXVOTIA.SCM.Client.APIs
     }
     #endregion
 
-    #region SCMLogEventArgs
+    #region CommitLog
 
     /// <summary>
     /// Holds one history entry for either backend. Only the sub-object for the backend that
