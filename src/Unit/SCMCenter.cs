@@ -127,7 +127,7 @@ namespace IXVOTIA.SCM.Unit
                         {
                             if (loggingFeatureRepositories.Count == 0)
                             {
-                                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-103, "All feature servers cannot log in."));
+                                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.SERVERS_UNABLE_TO_LOGIN, "All feature servers cannot log in."));
                                 return false;
                             }
                             else
@@ -200,7 +200,7 @@ namespace IXVOTIA.SCM.Unit
             {
                 if (this.Environment.LocalRepo == null)
                 {
-                    EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-300, "No URL specified to export."));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.NO_URL_SPECIFIED_TO_EXPORT, "No URL specified to export."));
                     return false;
                 }
 
@@ -468,18 +468,18 @@ namespace IXVOTIA.SCM.Unit
             {
                 if (option.TryToLogin == false)
                 {
-                    EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-102, String.Format("Login error ({0}). Unable to login the server (type:{1}), or insufficient permissions", new Uri(option.URL).AbsoluteUri, (int)(option.LoginType ?? eServerType.UnKnow))));
+                    EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.SERVER_SPECIFY_INVALID_TYPE_TO_LOGIN, String.Format("Login error ({0}). Unable to login the server (type:{1}), or insufficient permissions", new Uri(option.URL).AbsoluteUri, (int)(option.LoginType ?? eServerType.UnKnow))));
                     return false;
                 }
             }
 
             // 常规登入
-            eServerType serverType = (eServerType)(option.LoginType ?? eServerType.UnKnow);
+            eServerType serverType = option.LoginType ?? eServerType.UnKnow;
             // LoginType is null or UnKnow here, so the server is detected by probing every kind.
             // When LoginType was given, serverType keeps that value and no probe runs.
             if (serverType == eServerType.UnKnow && LoginServer(option, urlCredential.UrlCredentials.UserName, urlCredential.UrlCredentials.Password, out serverType) == false)
             {
-                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-101, String.Format("Login error ({0}). Unable to identifier the server type, or insufficient permissions", new Uri(option.URL).AbsoluteUri)));
+                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.SERVER_TYPE_UNIDENTIFIED, String.Format("Login error ({0}). Unable to identifier the server type, or insufficient permissions", new Uri(option.URL).AbsoluteUri)));
                 return false;
             }
 
@@ -560,7 +560,7 @@ namespace IXVOTIA.SCM.Unit
 
             // Failure code -100 is reported when the prompts are used up, when there is no prompt
             // handler, or when the stored credentials were rejected and no handler exists.
-            EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(-100, String.Format("Make sure you have the access rights to connect to {0}.", new Uri(option.URL).AbsoluteUri)));
+            EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.UNAUTHORIZED_ACCESS, String.Format("Make sure you have the access rights to connect to {0}.", new Uri(option.URL).AbsoluteUri)));
             return false;
         }
 
@@ -753,11 +753,9 @@ namespace IXVOTIA.SCM.Unit
         {
             serverType = eServerType.UnKnow;
 
-            const int eNetworkIsNotAviliable = -700;
-
             if (NetworkUtility.IsNetworkAvailable() == false)
             {
-                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(eNetworkIsNotAviliable, "No internet connection."));
+                EventDelegate.NotifyEventHander(option.FailDelegate, this.client, new SCMFailEventArgs(ErrorCode.NO_NETWORK_AVAILABLE, "No internet connection."));
                 return false;
             }
 
@@ -777,7 +775,7 @@ namespace IXVOTIA.SCM.Unit
             // option.Username, option.Password and option.TryToLogin, and no two probes read or
             // write them at once. The loop below chooses serverType only from the returned repos.
             object probeLock = new object();
-            var loginRuslts = loginCallbacks
+            var loginResults = loginCallbacks
                               .AsParallel()
                               .Select(c =>
                                       {
@@ -791,7 +789,7 @@ namespace IXVOTIA.SCM.Unit
                                           return repo;
                                       })
                               .Where(r => r != null);
-            foreach (IRepo repo in loginRuslts)
+            foreach (IRepo repo in loginResults)
             {
                 switch (repo.ServerType)
                 {
@@ -943,7 +941,7 @@ namespace IXVOTIA.SCM.Unit
                                 return false;
                             }
 
-                            List<eEntryPermission?> queryPermisions = new List<eEntryPermission?>()
+                            List<eEntryPermission?> queryPermissions = new List<eEntryPermission?>()
                             {
                                 eEntryPermission.ReadOnly,
                                 eEntryPermission.ReadWrite,
@@ -952,7 +950,7 @@ namespace IXVOTIA.SCM.Unit
                                 eEntryPermission.Lock,
                             };
 
-                            eEntryPermission? entryPermission = queryPermisions.FirstOrDefault(p =>
+                            eEntryPermission? entryPermission = queryPermissions.FirstOrDefault(p =>
                             {
                                 if (p.HasValue == false)
                                 { return false; }
