@@ -542,7 +542,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
         {
             get
             {
-                return disposing;
+                return isDisposed;
             }
         }
 
@@ -589,7 +589,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
                 return;
             }
 
-            this.disposing = true;
+            this.isDisposed = true;
         }
 
 
@@ -610,6 +610,6 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl.Ability
         /// <summary>
         /// Backs IsDisposed; once set, it is never cleared.
         /// </summary>
-        private bool disposing;
+        private bool isDisposed;
     }
 }
