@@ -101,7 +101,7 @@ namespace IXVOTIA.SCM.Client.APIs.Options
 
         #endregion
 
-        #region Implements of ISCMFetchOption
+        #region Implements of ISCMCloneOption
 
         /// <summary>
         /// Login and feature-cache hooks for the fetch phase. Each is stored through EventDelegate
