@@ -31,12 +31,6 @@ namespace IXVOTIA.Common.Utility
 
         /// <summary>string.IsNullOrEmpty, callable on the value.</summary>
         public static bool IsNullOrEmpty(this string value) => string.IsNullOrEmpty(value);
-
-        /// <summary>Splits at any of the separators, dropping empty parts when removeEmptyEntries is true.</summary>
-        public static string[] Split(this string value, bool removeEmptyEntries, params string[] separators)
-        {
-            return value.Split(separators, removeEmptyEntries ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None);
-        }
     }
 
     /// <summary>Facts about the running platform.</summary>

@@ -12,8 +12,6 @@ namespace IXVOTIA.Git2Sharp.Enum
         Default = 0,
         /// <summary>No untracked files.</summary>
         No = 1,
-        /// <summary>Same as <see cref="No"/>.</summary>
-        NoUnTrackedFiles = No,
         /// <summary>Untracked files, untracked folders shown as one entry.</summary>
         Normal = 2,
         /// <summary>Every untracked file, recursing into untracked folders.</summary>

@@ -45,7 +45,5 @@ namespace IXVOTIA.Git2Sharp.Exceptions
     {
         /// <summary>Creates the exception.</summary>
         public GitIsOnProgressException() : base("Another git operation (merge, rebase, revert...) is in progress.") { }
-        /// <summary>Creates the exception.</summary>
-        public GitIsOnProgressException(string message, Exception inner = null) : base(message, inner) { }
     }
 }
