@@ -970,8 +970,7 @@ namespace IXVOTIA.Git2Sharp.Accessor
         {
             Name = t.FriendlyName;
             CanonicalName = t.CanonicalName;
-            var peeled = t.PeeledTarget;
-            CommitSha = peeled?.Sha;
+            CommitSha = t.PeeledTarget?.Sha;
             IsAnnotated = t.IsAnnotated;
             Message = t.Annotation?.Message;
             TagAnnotationTagger = t.Annotation?.Tagger != null ? new Git2SignatureInfo(t.Annotation.Tagger) : null;
