@@ -13,7 +13,7 @@ using Xunit;
 
 namespace IXVOTIA.SCM.Tests
 {
-    /// <summary>The Git jobs of PLAN.md, each run the way a caller runs it: SCMClient, an option, one call.</summary>
+    /// <summary>The Git jobs, each run the way a caller runs it: SCMClient, an option, one call.</summary>
     public sealed class GitJobsTests : IDisposable
     {
         private readonly Repos repos = new Repos();
