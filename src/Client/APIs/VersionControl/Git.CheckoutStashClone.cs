@@ -191,7 +191,7 @@ namespace IXVOTIA.SCM.Client.APIs.VersionControl
 
             // A pop that leaves conflicts is reported as failure even though the stash was
             // applied.
-            return git2accessor.Stash.Pop() && git2accessor.Info.Conflict.IsFullyMerged ? true : false;
+            return git2accessor.Stash.Pop() && git2accessor.Info.Conflict.IsFullyMerged;
         }
 
         private bool IsRepositoryReady(string repoRoot)
