@@ -62,7 +62,7 @@ namespace IXVOTIA.SCM.Tests
         #endregion
 
         [Fact]
-        public void Job01_RootAndAbility()
+        public void RootAndAbility()
         {
             string ws = Clone("ws");
             string plain = repos.NewFolder("plain");
@@ -83,7 +83,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job01_RootAndAbility_UntrackedFileAndFolder()
+        public void RootAndAbility_UntrackedFileAndFolder()
         {
             string ws = Clone("ws");
             File.WriteAllText(Path.Combine(ws, "new.txt"), "new\n");
@@ -102,7 +102,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job02_ServerTypeAndLogin()
+        public void ServerTypeAndLogin()
         {
             string plain = repos.NewFolder("plain");
             using (var client = new SCMClient(plain))
@@ -124,7 +124,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job03_Clone()
+        public void CloneRepository()
         {
             string ws = Path.Combine(repos.Root, "ws");
             var events = new List<string>();
@@ -164,7 +164,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job03_Clone_Identity()
+        public void CloneRepository_Identity()
         {
             // The requested branch or tag, or the target the user picks, is what gets checked out,
             // through the cache or not.
@@ -196,7 +196,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job04_Export()
+        public void ExportRepository()
         {
             // From the remote's URL into a folder.
             string plain = repos.NewFolder("plain");
@@ -234,7 +234,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job04_Export_NamedPaths()
+        public void ExportRepository_NamedPaths()
         {
             // The checked-out event names the exported file in the export folder.
             string plain = repos.NewFolder("plain");
@@ -256,7 +256,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job05_LocalStatus()
+        public void LocalStatus()
         {
             string ws = Clone("ws");
             File.AppendAllText(Path.Combine(ws, "a.txt"), "four\n");
@@ -285,7 +285,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job05_LocalStatus_NamedPaths()
+        public void LocalStatus_NamedPaths()
         {
             string ws = Clone("ws");
             File.AppendAllText(Path.Combine(ws, "a.txt"), "four\n");
@@ -301,7 +301,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job06_Index()
+        public void Index()
         {
             string ws = Clone("ws");
             File.WriteAllText(Path.Combine(ws, "new.txt"), "new\n");
@@ -343,7 +343,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job06_Index_RootedPaths()
+        public void Index_RootedPaths()
         {
             // A rooted path outside the workspace is dropped; the one inside is removed.
             string ws = Clone("ws");
@@ -361,7 +361,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job07_Commit()
+        public void Commit()
         {
             string ws = Clone("ws");
             File.WriteAllText(Path.Combine(ws, "a.txt"), "changed\n");
@@ -386,7 +386,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job08_LogsAndDiffs()
+        public void LogsAndDiffs()
         {
             string ws = Clone("ws");
             string first = Git(ws, "rev-parse", "master~2"), third = Git(ws, "rev-parse", "master");
@@ -425,7 +425,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job09_Patch()
+        public void Patch()
         {
             string ws = Clone("ws");
             string first = Git(ws, "rev-parse", "master~2"), third = Git(ws, "rev-parse", "master");
@@ -459,7 +459,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job09_Patch_FailedSection()
+        public void Patch_FailedSection()
         {
             // One section applies, the other does not: the call reports it and returns false.
             string ws = Clone("ws");
@@ -479,7 +479,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job10_Branches()
+        public void Branches()
         {
             string ws = Clone("ws");
             string first = Git(ws, "rev-parse", "master~2");
@@ -523,7 +523,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job11_Tags()
+        public void Tags()
         {
             string ws = Clone("ws");
             using (var client = new SCMClient(ws))
@@ -547,7 +547,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job12_Remotes()
+        public void Remotes()
         {
             string ws = Clone("ws");
             using (var client = new SCMClient(ws))
@@ -605,7 +605,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job12_Remotes_PushHeadToNestedBranch()
+        public void Remotes_PushHeadToNestedBranch()
         {
             // HEAD pushed to "topic/x" lands there on the remote, whole name kept.
             string ws = Clone("ws");
@@ -626,7 +626,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job12_Remotes_PullCancelKeepsEdits()
+        public void Remotes_PullCancelKeepsEdits()
         {
             // A pull cancelled at BeginCheckout leaves the local edit in place.
             string ws = Clone("ws"), other = Clone("other");
@@ -645,7 +645,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job12_Remotes_PullConflictFails()
+        public void Remotes_PullConflictFails()
         {
             // A pull whose rebase stops in conflict is reported as a failure.
             string ws = Clone("ws"), other = Clone("other");
@@ -664,7 +664,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job13_Merge()
+        public void Merge()
         {
             string ws = Clone("ws");
             string first = Git(ws, "rev-parse", "master~2");
@@ -721,7 +721,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job13_Merge_CancelKeepsEdits()
+        public void Merge_CancelKeepsEdits()
         {
             // A rebase merge cancelled at BeginMergeBranches leaves the local edit in place.
             string ws = Clone("ws");

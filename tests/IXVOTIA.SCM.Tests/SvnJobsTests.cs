@@ -60,7 +60,7 @@ namespace IXVOTIA.SCM.Tests
         #endregion
 
         [Fact]
-        public void Job01_RootAndAbility()
+        public void RootAndAbility()
         {
             string ws = Checkout();
             using (var client = new SCMClient(ws))
@@ -75,7 +75,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job02_ServerTypeAndLogin()
+        public void ServerTypeAndLogin()
         {
             string ws = repos.NewFolder("empty");
             using (var client = new SCMClient(ws))
@@ -94,7 +94,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job03_Checkout()
+        public void CheckoutRepository()
         {
             string ws = Path.Combine(repos.Root, "wc");
             var option = Watch(new SCMCloneOption { Workspace = ws, URL = url });
@@ -132,7 +132,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job03_CheckoutFromFeatureServers()
+        public void CheckoutFromFeatureServers()
         {
             string none = new Uri(repos.NewFolder("no-repo")).AbsoluteUri;
             FeatureListCache.FeatureServer Server(string serverUrl, int priority, bool active) => new FeatureListCache.FeatureServer
@@ -164,7 +164,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job04_Export()
+        public void ExportRepository()
         {
             string ws = repos.NewFolder("exportws");
             string outDir = repos.NewFolder("out");
@@ -200,7 +200,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job05_LocalStatus()
+        public void LocalStatus()
         {
             string ws = Checkout();
             File.AppendAllText(Path.Combine(ws, "a.txt"), "three\n");
@@ -225,7 +225,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job06_AddToIndexAndRevert()
+        public void AddToIndexAndRevert()
         {
             string ws = Checkout();
             Repos.Write(ws, "sub/new.txt", "new\n");
@@ -253,7 +253,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job07_Commit()
+        public void Commit()
         {
             string ws = Checkout();
             File.AppendAllText(Path.Combine(ws, "a.txt"), "three\n");
@@ -284,7 +284,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job08_LogsDiffAndChanges()
+        public void LogsDiffAndChanges()
         {
             string ws = Checkout();
             using (var client = new SCMClient(ws))
@@ -344,7 +344,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job09_PatchAndApply()
+        public void PatchAndApply()
         {
             string ws = Checkout();
             string other = Checkout("wc2");
@@ -390,7 +390,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job10_BranchesAndRevision()
+        public void BranchesAndRevision()
         {
             string ws = Checkout();
             using (var client = new SCMClient(ws))
@@ -419,7 +419,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job11_Tags()
+        public void Tags()
         {
             string ws = Checkout();
             using (var client = new SCMClient(ws))
@@ -436,7 +436,7 @@ namespace IXVOTIA.SCM.Tests
         }
 
         [Fact]
-        public void Job12_Remotes()
+        public void Remotes()
         {
             string ws = Checkout();
             using (var client = new SCMClient(ws))
